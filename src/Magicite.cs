@@ -16,6 +16,38 @@ namespace MystMod
 
         private static string prefix = "VALRODOR_MYST_MAGICITE_";
         /// <summary>
+        /// Names for the entries the class loadouts start with. Each value is the entry's index in
+        /// magicites below (its //N comment); the loadouts list them in the order of the class kit
+        /// texts in Tokens.
+        /// </summary>
+        public enum MagiciteIndex
+        {
+            none = 0,
+            terror = 1,     // Fireball
+            recluse = 2,    // Cone of Frost
+            cactus = 3,     // Call Lightning
+            pandemic = 4,   // Magnet
+            fire3 = 6,      // Fortify
+            fire2 = 7,      // Haste
+            twilight = 8,   // Mend Wounds
+            water2 = 10,    // Ultima
+            water = 14,     // Magic Missile
+            rainbow = 20,   // MP Turbo
+            ice = 21,       // MP Thrift
+            moss2 = 25,     // Limit Syphon
+            fire1 = 26,     // Fated Circle
+            water1 = 27,    // Explosion
+            earth1 = 28,    // Blasting Zone
+            mercury = 32,   // Power-Word Kill
+            dust1 = 35,     // Berserk Form
+            lightbulb = 36, // Judgement Cut
+            burn = 37,      // Challenging Shout
+            hellfire = 38,  // Blade Dance
+            sand2 = 41,     // Judgement Cut End
+            steam = 42,     // Eclipse Gate
+            earth3 = 43     // Shillelagh
+        }
+        /// <summary>
         /// Each entry's position in this array is its identity: the category lists below and the
         /// value returned by AddMagiciteDef are indices into it. Entries must never be reordered or
         /// removed, only appended, or every stored index would point at a different crystal.

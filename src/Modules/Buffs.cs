@@ -1,5 +1,6 @@
 using OrographicGambitBaseMod.Modules;
 using R2API;
+using RoR2;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using RoR2;
 using MystMod.Modules.Survivors;
-using MystMod.Survivors.Myst.Components;
 using RoR2.CharacterAI;
 using UnityEngine.Networking;
 using MystMod.Modules.Components;

@@ -11,7 +11,7 @@ using static RoR2.CharacterAI.AISkillDriver;
 
 namespace MystMod.Modules.Survivors
 {
-    public static class Myst
+    public static partial class Myst
     {
         /// <summary>
         /// Clones the Loader monster master, swaps in Myst's body and its own skill drivers, then

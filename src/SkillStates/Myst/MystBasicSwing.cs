@@ -14,7 +14,6 @@ using static UnityEngine.ParticleSystem;
 using static RoR2.DotController;
 using System.Runtime.CompilerServices;
 using static UnityEngine.UI.GridLayoutGroup;
-using MystMod.Modules.Characters.Myst;
 
 namespace MystMod.SkillStates.Myst
 {

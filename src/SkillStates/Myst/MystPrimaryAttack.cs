@@ -1,5 +1,4 @@
 using EntityStates;
-using MystMod.Content.Projectiles;
 using MystMod.Modules.Components;
 using UnityEngine;
 

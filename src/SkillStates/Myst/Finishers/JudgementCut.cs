@@ -2,7 +2,6 @@ using MystMod.Modules;
 using UnityEngine;
 using EntityStates;
 using RoR2;
-using MystMod.Modules.Networking;
 using System.Security.Policy;
 using System.Runtime.CompilerServices;
 using RoR2.Orbs;

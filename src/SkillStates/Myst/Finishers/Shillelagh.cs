@@ -3,7 +3,6 @@ using MystMod.Modules;
 using UnityEngine;
 using EntityStates;
 using RoR2;
-using MystMod.Modules.Networking;
 using System.Security.Policy;
 using System.Runtime.CompilerServices;
 using UnityEngine.Networking;

@@ -6,7 +6,6 @@ using UnityEngine.AddressableAssets;
 using RoR2.CharacterAI;
 using RoR2.Projectile;
 using MystMod.Modules;
-using MystMod.Modules.Attributes;
 using MystMod.Modules.Components;
 using RoR2.Audio;
 using UnityEngine.Networking;

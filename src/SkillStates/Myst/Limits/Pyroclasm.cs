@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using RoR2.CharacterAI;
 using MystMod.Modules;
-using MystMod.Modules.Attributes;
 using MystMod.Modules.Components;
 using RoR2.Audio;
 using EntityStates.Loader;

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using MystMod.Modules;
 using RoR2.Orbs;
-using static MystMod.Modules.Components.MageSpellComponent;
 using MystMod.SkillStates.Myst.Spells;
 using R2API;
 using R2API.Networking;

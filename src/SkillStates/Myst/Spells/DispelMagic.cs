@@ -1,14 +1,11 @@
 using EntityStates;
 using EntityStates.Merc;
-using MystMod.Content;
-using MystMod.Modules.Achievements;
 using MystMod.Modules.Components;
 using MystMod.SkillStates.BaseStates;
 using RoR2;
 using UnityEngine;
 using UnityEngine.Networking;
 using MystMod.Modules;
-using MystMod.Modules.BaseStates;
 using R2API.Networking.Interfaces;
 using MystMod.SkillStates.Myst.Networking;
 using RoR2.Projectile;

@@ -1,7 +1,5 @@
 using EntityStates;
 using EntityStates.Merc;
-using MystMod.Content;
-using MystMod.Modules.Achievements;
 using MystMod.Modules.Components;
 using MystMod.SkillStates.BaseStates;
 using RoR2;
@@ -9,7 +7,6 @@ using RoR2.Orbs;
 using UnityEngine;
 using UnityEngine.Networking;
 using MystMod.Modules;
-using MystMod.Modules.BaseStates;
 using R2API.Networking.Interfaces;
 using MystMod.SkillStates.Myst.Networking;
 using RoR2.Projectile;

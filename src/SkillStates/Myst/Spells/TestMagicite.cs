@@ -9,7 +9,6 @@ using RoR2.UI;
 using Rewired;
 using MystMod.Modules;
 using EntityStates;
-using MystMod.SkillStates.Myst.Networking.Balance;
 
 namespace MystMod.SkillStates.Myst.Spells
 {

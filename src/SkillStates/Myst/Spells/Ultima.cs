@@ -1,5 +1,6 @@
 using MystMod.Modules.Components;
 using MystMod.SkillStates.Myst.Spells.Orbs;
+using EntityStates;
 using RoR2;
 using RoR2.Orbs;
 using System.Linq;

@@ -1,4 +1,5 @@
 using MystMod.Modules.Components;
+using EntityStates;
 using RoR2;
 using System;
 using System.Linq;

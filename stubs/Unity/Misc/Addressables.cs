@@ -1,0 +1,42 @@
+// Stand-in for Unity Addressables / ResourceManagement (async asset loading): plain replacement written for MystMod's host; not the real code.
+using System;
+using UnityEngine.ResourceManagement.AsyncOperations;
+
+namespace UnityEngine.AddressableAssets
+{
+    public static class Addressables
+    {
+        // Loads at once through the game stand-in's resolver; the handle is already done.
+        public static AsyncOperationHandle<T> LoadAssetAsync<T>(object key)
+        {
+            var resolver = StandIn.AddressableResolver;
+            object found = resolver == null ? null : resolver(key?.ToString(), typeof(T));
+            return new AsyncOperationHandle<T>(found is T t ? t : default, found is T);
+        }
+    }
+
+    // Only held as a field by the mod.
+    public class AssetReference { }
+}
+
+namespace UnityEngine.ResourceManagement.AsyncOperations
+{
+    public enum AsyncOperationStatus { None, Succeeded, Failed }
+
+    public struct AsyncOperationHandle<TObject>
+    {
+        private readonly bool ok;
+        internal AsyncOperationHandle(TObject result, bool succeeded) { Result = result; ok = succeeded; }
+        public TObject Result { get; }
+        public bool IsDone => true;
+        public AsyncOperationStatus Status => ok ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
+        public TObject WaitForCompletion() => Result;
+        public event Action<AsyncOperationHandle<TObject>> Completed { add { value?.Invoke(this); } remove { } }
+    }
+}
+
+namespace UnityEngine.ResourceManagement.Util
+{
+    // Only the namespace is used by the mod (a using directive).
+    public static class ResourceManagerConfig { }
+}

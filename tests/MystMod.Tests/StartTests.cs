@@ -1,0 +1,115 @@
+using System.IO;
+using System.Linq;
+using MystMod.Modules;
+using MystMod.Modules.Survivors;
+using MystMod.SkillStates;
+using MystMod.SkillStates.Myst;
+using MystMod.SkillStates.Myst.Networking;
+using R2API.Networking;
+using R2API.Networking.Interfaces;
+using RoR2;
+using RoR2.CharacterAI;
+using Xunit;
+
+namespace MystMod.Tests
+{
+    /// <summary>Jobs 1-3 and 5-11: what the plug-in start registers.</summary>
+    [Collection("host")]
+    public class StartTests
+    {
+        private readonly HostFixture host;
+        public StartTests(HostFixture host) { this.host = host; }
+
+        [Fact]
+        public void PluginStartSpawnsMystInARun()
+        {
+            Assert.NotNull(MystPlugin.instance);
+            Assert.True(MystPlugin.RiskOfOptionsInstalled);
+            Assert.False(MystPlugin.scepterInstalled);
+            Assert.Equal("ValrodorMystBody(Clone)", host.session.body.name);
+            Assert.IsType<MystMain>(host.session.body.GetComponent<EntityStateMachine>().state);
+        }
+
+        [Fact]
+        public void EveryLoadedEffectIsRegistered()
+        {
+            Assert.NotNull(Assets.mainAssetBundle);
+            Assert.NotEmpty(Assets.effectDefs);
+            Assert.All(Assets.effectDefs, def => Assert.NotEqual(EffectIndex.Invalid, EffectCatalog.FindEffectIndexFromPrefab(def.prefab)));
+            Assert.Contains(Assets.effectDefs, def => def.prefab == Assets.MystBlockImpact);
+        }
+
+        [Fact]
+        public void ConfigFilesAreWrittenAndBalanceIsResetWhenNotEnabled()
+        {
+            string main = File.ReadAllText(Path.Combine(host.configPath, MystPlugin.MODUID + ".cfg"));
+            Assert.Contains("OpenMenu = ", main);
+            Assert.Contains("Resource Meter Scale = ", main);
+            Assert.Equal(160f, Modules.Config.health.Value);
+            Assert.Contains("Health = 160", File.ReadAllText(Path.Combine(host.configPath, "com.ValroDor.MystMod-Balance.cfg")));
+        }
+
+        [Fact]
+        public void BodyDisplayAndSurvivorAreBuilt()
+        {
+            CharacterBody body = BodyCatalog.FindBodyPrefab("ValrodorMystBody").GetComponent<CharacterBody>();
+            Assert.Equal(Modules.Config.health.Value, body.baseMaxHealth);
+            CharacterModel model = body.GetComponentInChildren<CharacterModel>();
+            Assert.Equal(8, model.baseRendererInfos.Length);
+            Assert.Equal(new[] { "Sword", "SwordWide", "SwordLarge" }, model.GetComponents<HitBoxGroup>().Select(g => g.groupName));
+            SurvivorDef survivor = SurvivorCatalog.allSurvivorDefs.Single(s => s.cachedName == "MYST");
+            Assert.NotNull(survivor.displayPrefab.GetComponent<Modules.Components.MystMenuSound>());
+        }
+
+        [Fact]
+        public void SkillSlotsHoldTheirFamilies()
+        {
+            GenericSkill[] skills = BodyCatalog.FindBodyPrefab("ValrodorMystBody").GetComponents<GenericSkill>();
+            Assert.Equal(new[] { "JOBCLASS_MYSTIC_NAME", "JOBCLASS_WARRIOR_NAME", "JOBCLASS_SORCERER_NAME", "JOBCLASS_CHAD_NAME" },
+                skills[0].skillFamily.variants.Select(v => v.skillDef.skillNameToken.Substring(v.skillDef.skillNameToken.IndexOf("JOBCLASS"))));
+            SkillLocator locator = host.session.body.skillLocator;
+            Assert.EndsWith("BASEFORM_SLASH_NAME", locator.primary.skillDef.skillNameToken);
+            Assert.Equal(2, locator.secondary.skillFamily.variants.Length);
+            Assert.Equal(typeof(MagicMenu), locator.utility.skillDef.activationState.stateType);
+            Assert.Equal(typeof(LimitMenu), locator.special.skillDef.activationState.stateType);
+            Assert.NotNull(EmptySkill.Empty);
+        }
+
+        [Fact]
+        public void TokensResolve()
+        {
+            Assert.Equal("Jobclass: Mystic", Language.GetString(host.session.body.skillLocator.allSkills[0].skillDef.skillNameToken));
+            Assert.NotEqual(host.session.body.baseNameToken, Language.GetString(host.session.body.baseNameToken));
+        }
+
+        [Fact]
+        public void BuffsAreRegisteredBesideTheSharedOnes()
+        {
+            Assert.All(Buffs.buffDefs, buff => Assert.Same(buff, BuffCatalog.GetBuffDef(buff.buffIndex)));
+            Assert.Same(OrographicGambitBaseMod.Modules.Buffs.GenericArmorPlus, BuffCatalog.GetBuffDef(OrographicGambitBaseMod.Modules.Buffs.GenericArmorPlus.buffIndex));
+        }
+
+        [Fact]
+        public void MagiciteCatalogIsSortedAndDustIsAnItem()
+        {
+            Assert.Equal(45, MagiciteDefs.magicites.Length);
+            Assert.DoesNotContain(MagiciteDefs.magicites.Skip(1), m => m.ID == 99999999);
+            Assert.Same(MagiciteDust.itemDef, ItemCatalog.GetItemDef(MagiciteDust.itemDef.itemIndex));
+        }
+
+        [Fact]
+        public void NetworkMessagesArriveAfterTheByteRoundTrip()
+        {
+            MystPassiveManager manager = host.session.passiveManager;
+            new MystNetworkComponent { networkMasterID = host.session.master.netId, Magic = 42 }.Send(NetworkDestination.Clients);
+            Assert.Equal(42f, manager.magicRN);
+            manager.magicRN = manager.magicMAX;
+        }
+
+        [Fact]
+        public void MonsterMasterHasItsSixDrivers()
+        {
+            Assert.Equal(6, MasterCatalog.FindMasterPrefab("MystMonsterMaster").GetComponents<AISkillDriver>().Length);
+        }
+    }
+}
