@@ -38,6 +38,8 @@ namespace MystHost
         public CharacterMaster master;
         public CharacterBody body => master.GetBody();
         public MystPassiveManager passiveManager => body.GetComponent<MystPassiveManager>();
+        /// <summary>Myst's limit as her passive manager keeps it (the master's copy is written back only when the body goes).</summary>
+        public float limit => (float)typeof(MystPassiveManager).GetField("limitRN", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(passiveManager);
         public readonly List<CharacterMaster> spawned = new List<CharacterMaster>();
         private readonly HashSet<string> heldButtons = new HashSet<string>();
 
@@ -92,6 +94,7 @@ namespace MystHost
                     inputBank.sprint.PushState(heldButtons.Contains("sprint"));
                     inputBank.jump.PushState(heldButtons.Contains("jump"));
                 }
+                ReInput.players.GetPlayer(0).SetButton(ActionIds.Sprint, heldButtons.Contains("sprint"));
                 StandIn.Tick(1);
             }
         }
@@ -117,8 +120,8 @@ namespace MystHost
             switch (words.Length > 0 ? words[0] : "")
             {
                 case "": break;
-                case "hold": heldButtons.Add(words[1]); break;
-                case "release": heldButtons.Remove(words[1]); break;
+                case "hold": if (Enum.TryParse(words[1], out KeyCode heldKey)) StandIn.SetKey(heldKey, true); else heldButtons.Add(words[1]); break;
+                case "release": if (Enum.TryParse(words[1], out KeyCode releasedKey)) StandIn.SetKey(releasedKey, false); else heldButtons.Remove(words[1]); break;
                 case "press":
                     KeyCode key = Enum.Parse<KeyCode>(words[1]);
                     StandIn.SetKey(key, true);
@@ -127,6 +130,8 @@ namespace MystHost
                     break;
                 case "spawn": output = "spawned " + Spawn(words[1], float.Parse(words[2]), words.Length > 3 ? words[3] : "LemurianMaster").name; break;
                 case "aim": Aim(spawned[int.Parse(words[1])].GetBody()); break;
+                case "loadout": GenericSkill loadoutSlot = body.GetComponents<GenericSkill>()[int.Parse(words[1])]; loadoutSlot.SetBaseSkill(loadoutSlot.skillFamily.variants[int.Parse(words[2])].skillDef); break;
+                case "move": body.GetComponent<InputBankTest>().moveVector = new Vector3(float.Parse(words[1]), 0f, float.Parse(words[2])); break;
                 case "damage":
                     body.healthComponent.TakeDamage(new DamageInfo { damage = float.Parse(words[1]), position = body.transform.position, procCoefficient = 1f });
                     break;
@@ -135,9 +140,66 @@ namespace MystHost
                 case "drag": StandInPointer.DragTo(GameObject.Find(words[1]), GameObject.Find(words[2])); break;
                 case "tick": Tick(words.Length > 1 ? int.Parse(words[1]) : 1); break;
                 case "status": output = Status(); break;
-                default: output = "commands: hold|release <skill1-4|sprint|jump>, press <KeyCode>, spawn enemy|ally <distance> [master], aim <n>, damage <amount>, click|hover <ui>, drag <ui> <ui>, tick [n], status"; break;
+                case "limit": passiveManager.GrantNetworkedLimit(float.Parse(words[1]), true); break;
+                case "equip": Equip(int.Parse(words[1]), int.Parse(words[2])); break;
+                case "give": Give(words[1], words.Length > 2 ? int.Parse(words[2]) : 1); break;
+                case "items": output = Items(); break;
+                case "option": output = SetOption(string.Join(" ", words.Skip(1).SkipLast(1)), words.Last()); break;
+                case "arena": Arena(words[1]); break;
+                case "show":
+                    GameObject shown = GameObject.Find(words[1]);
+                    output = shown ? $"{shown.name}: scale {shown.transform.localScale}" : "no active " + words[1];
+                    break;
+                default: output = "commands: hold|release <skill1-4|sprint|jump|KeyCode>, press <KeyCode>, spawn enemy|ally <distance> [master], aim <n>, loadout <skill 0-4> <variant>, move <x> <z>, damage <amount>, click|hover <ui>, drag <ui> <ui>, tick [n], status, give <item|equipment> [count], items, option <key> <value|r,g,b>, arena <waiting-area radius>|off, show <object>, limit <amount>, equip <slot 0-15> <magicite #>"; break;
             }
             return string.Join(Environment.NewLine, StandIn.TakeLog().Append(output).Where(s => s.Length > 0));
+        }
+
+        /// <summary>Gives Myst's master an item (a negative count takes it), or sets its equipment.</summary>
+        public void Give(string name, int count)
+        {
+            ItemIndex item = ItemCatalog.FindItemIndex(name);
+            if (item != ItemIndex.None) master.inventory.GiveItem(item, count);
+            else master.inventory.SetEquipmentIndex(EquipmentCatalog.FindEquipmentIndex(name));
+        }
+
+        /// <summary>
+        /// Held items and equipment, each with the model children its display rules on Myst's body attach to,
+        /// and the equipped slots the menu shows (8, and 2 more per ExtraSlots step).
+        /// </summary>
+        public string Items()
+        {
+            ItemDisplayRuleSet rules = body.GetComponentInChildren<CharacterModel>().itemDisplayRuleSet;
+            var held = master.inventory.itemAcquisitionOrder.Select(i => (UnityEngine.Object)ItemCatalog.GetItemDef(i))
+                .Append(EquipmentCatalog.GetEquipmentDef(master.inventory.currentEquipmentIndex)).Where(d => d);
+            return "items: " + string.Join(", ", held.Select(d => d.name + " shown on [" + (rules ? string.Join(" ", (rules.FindDisplayRuleGroup(d).rules
+                ?? new ItemDisplayRule[0]).Select(r => r.childName)) : "no rule set") + "]"))
+                + $"\nmenu slots {8 + 2 * MystRunComponent.Instance.menuAnimator.GetInteger("ExtraSlots")}";
+        }
+
+        /// <summary>Changes a settings-menu option as the menu does (a colour as r,g,b); without the menu plug-in there is none.</summary>
+        public static string SetOption(string key, string text)
+        {
+            if (RiskOfOptions.ModSettingsManager.Find(key) == null) return "no settings option " + key;
+            float[] rgb = text.Contains(',') ? text.Split(',').Select(float.Parse).ToArray() : null;
+            RiskOfOptions.ModSettingsManager.SetOption(key, rgb != null ? new Color(rgb[0], rgb[1], rgb[2]) : text);
+            return "";
+        }
+
+        /// <summary>Turns the arena mode on with its waiting area centred on Myst, or off.</summary>
+        public void Arena(string radius)
+        {
+            NS_KingKombatArena.KingKombatArenaMainPlugin.s_GAME_MODE_ACTIVE = radius != "off";
+            NS_KingKombatArena.KingKombatArenaMainPlugin.waitingAreaCenter = body.transform.position;
+            NS_KingKombatArena.KingKombatArenaMainPlugin.waitingAreaRadius = radius == "off" ? 0f : float.Parse(radius);
+        }
+
+        /// <summary>Puts catalog magicite #index into an equipped slot and re-equips, as a drop in the menu does.</summary>
+        public void Equip(int slot, int index)
+        {
+            passiveManager.equippedMagicites[slot] = new MystMod.SkillStates.ObtainedMagicite { magicite = MagiciteDefs.magicites[index] };
+            passiveManager.equippedMagicites[slot].SetUpMagicite();
+            passiveManager.EquipMagicite();
         }
 
         public string Status()
@@ -145,7 +207,7 @@ namespace MystHost
             MystPassiveManager manager = passiveManager;
             string buffs = string.Join(", ", BuffCatalog.buffDefs.Where(b => body.HasBuff(b)).Select(b => b.name + " x" + body.GetBuffCount(b)));
             string texts = string.Join(", ", UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.name + "=" + t.text));
-            return $"state {body.GetComponent<EntityStateMachine>().state?.GetType().Name}, health {body.healthComponent.health:0.#}/{body.healthComponent.fullHealth:0.#}, magic {manager.magicRN:0.#}/{manager.magicMAX:0.#}, limit {master.GetComponent<MystMasterComponent>().limitRN:0.#}\n"
+            return $"state {body.GetComponent<EntityStateMachine>().state?.GetType().Name}, weapon {EntityStateMachine.FindByCustomName(body.gameObject, "Weapon").state?.GetType().Name}, at {body.transform.position}, health {body.healthComponent.health:0.#}/{body.healthComponent.fullHealth:0.#}, magic {manager.magicRN:0.#}/{manager.magicMAX:0.#}, limit {limit:0.#}\n"
                 + $"buffs: {buffs}\n"
                 + $"equipped: {string.Join(", ", manager.equippedMagicites.Select(m => m.magicite.name + " Lv" + m.levelRN))}\n"
                 + $"inventory: {string.Join(", ", manager.inventoryMagicites.Where(m => m != null && m.magicite.name != "").Select(m => m.magicite.name))}\n"

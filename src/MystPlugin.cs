@@ -62,14 +62,17 @@ namespace MystMod
             MagiciteDust.setUp();
             EmptySkill.SetUpEmpty();
             Myst.CreateCharacter();
+            ItemDisplays.SetUp();
             MagiciteDefs.SetSortOrder();
             Tokens.AddTokens();
+            MystHuD.SetUp();
 
             NetworkingAPI.RegisterMessageType<MystNetworkComponent>();
             NetworkingAPI.RegisterMessageType<MystTargetEffect>();
             NetworkingAPI.RegisterMessageType<MystTextBoxSync>();
 
             RegisterContent();
+            Hooks.Init();
         }
 
         private static void RegisterContent()

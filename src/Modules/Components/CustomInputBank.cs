@@ -19,5 +19,13 @@ namespace MystMod.Modules.Components
         }
 
         public InputBankTest.ButtonState weaponSwapSkill;
+
+        /// <summary>
+        /// Pushes the local player's Rewired weapon-swap action each tick.
+        /// </summary>
+        private void FixedUpdate()
+        {
+            weaponSwapSkill.PushState(GetComponent<CharacterBody>().master.playerCharacterMasterController.networkUser.inputPlayer.GetButton(Misc.RewiredActions.WeaponSwapSkill));
+        }
     }
 }

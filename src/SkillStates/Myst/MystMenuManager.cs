@@ -176,9 +176,9 @@ namespace MystMod.SkillStates.Myst
         private void SynthesisItem(int slotID)
         {
             Inventory inventory = characterBody.inventory;
-            // The health cost is checked as 2 percent through the game's PercentHealth cost type,
-            // using this body's Interactor.
-            if(CostTypeCatalog.GetCostTypeDef(CostTypeIndex.PercentHealth).IsAffordable(2, characterBody.GetComponent<Interactor>()))
+            // The cost of 2 white items is checked through the game's WhiteItem cost type, the one
+            // RemoveIngredients pays, using this body's Interactor.
+            if(CostTypeCatalog.GetCostTypeDef(CostTypeIndex.WhiteItem).IsAffordable(2, characterBody.GetComponent<Interactor>()))
             {
                 new MystNetworkComponent
                 {

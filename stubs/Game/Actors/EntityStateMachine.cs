@@ -7,7 +7,8 @@ using UnityEngine.Networking;
 namespace RoR2
 {
     // Runs one EntityState at a time. A state set during the machine's FixedUpdate/Update (or from outside) is entered
-    // at the end of that step, and again before the next one, so a change takes effect within the same frame.
+    // at the end of that step, and again before the next one, so a change takes effect within the same frame. One entered
+    // at the end of FixedUpdate has its first Update in the next frame, as in the game, which enters it at the next FixedUpdate.
     public class EntityStateMachine : MonoBehaviour
     {
         public string customName;
@@ -16,6 +17,7 @@ namespace RoR2
 
         public EntityState state { get; private set; }
         private EntityState nextState;
+        private EntityState enteredAfterFixedUpdate;
 
         internal CharacterBody cBody;
         internal CharacterMotor cMotor;
@@ -43,13 +45,15 @@ namespace RoR2
         {
             ApplyNextState();
             state?.FixedUpdate();
+            EntityState ran = state;
             ApplyNextState();
+            enteredAfterFixedUpdate = state != ran ? state : null;
         }
 
         private void Update()
         {
             ApplyNextState();
-            state?.Update();
+            if (state != enteredAfterFixedUpdate) state?.Update();
             ApplyNextState();
         }
 

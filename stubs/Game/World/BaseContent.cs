@@ -318,7 +318,8 @@ namespace RoR2
         }
     }
 
-    // Pushes (positive force) or pulls (negative) the bodies of other teams within radius, weaker toward the edge.
+    // Pushes (positive force) or pulls (negative) the bodies of other teams within radius, weaker toward the edge: one
+    // impulse each fixed step, strong enough to move a body standing on the ground.
     public class RadialForce : MonoBehaviour
     {
         public float radius = 10f, forceMagnitude = -1000f, forceCoefficientAtEdge = 0.5f;
@@ -334,7 +335,7 @@ namespace RoR2
                 float distance = offset.magnitude;
                 if (distance > radius || distance < 0.01f) continue;
                 float scale = Mathf.Lerp(1f, forceCoefficientAtEdge, distance / radius);
-                body.characterMotor.ApplyForce(offset / distance * (forceMagnitude * scale * Time.fixedDeltaTime));
+                body.characterMotor.ApplyForce(offset / distance * (forceMagnitude * scale));
             }
         }
     }

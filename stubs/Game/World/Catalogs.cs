@@ -79,6 +79,9 @@ namespace RoR2
             def.pickupToken = token + "_PICKUP";
             def.descriptionToken = token + "_DESC";
             def.cooldown = cooldown;
+            // A blank placeholder icon (no art), named after the equipment; Sprite has no public constructor.
+            def.pickupIconSprite = (Sprite)Activator.CreateInstance(typeof(Sprite), true);
+            def.pickupIconSprite.name = name;
             Language.SetString(def.nameToken, display);
             return def;
         }

@@ -141,6 +141,7 @@ namespace RoR2
             health = Mathf.Max(floor, health - rest);
             lastHitAttacker = info.attacker;
             lastHitTime = Time.time;
+            if (info.force != Vector3.zero && body && body.characterMotor) body.characterMotor.ApplyForce(info.force);
             CharacterBody attackerBody = info.attacker ? info.attacker.GetComponent<CharacterBody>() : null;
             if (body) { body.outOfDangerStopwatch = 0f; body.outOfCombatStopwatch = 0f; }
             if (attackerBody) attackerBody.outOfCombatStopwatch = 0f;

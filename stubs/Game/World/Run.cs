@@ -129,6 +129,7 @@ namespace RoR2
         public SceneDef nextStageScene;
         private float runStopwatch;
         private bool runStopwatchPaused;
+        private int pauseAskedFrame = -1;
         private readonly HashSet<ExpansionDef> enabledExpansions = new HashSet<ExpansionDef>();
 
         public float time => runStopwatch;
@@ -171,6 +172,8 @@ namespace RoR2
         private void FixedUpdate()
         {
             fixedTime += Time.fixedDeltaTime;
+            // The game works the pause out again every tick, so a pause holds only while something asks for it each tick.
+            if (runStopwatchPaused && pauseAskedFrame < Time.frameCount - 1) SetRunStopwatchPaused(false);
             if (!runStopwatchPaused) runStopwatch += Time.fixedDeltaTime;
         }
 
@@ -179,6 +182,7 @@ namespace RoR2
 
         public void SetRunStopwatchPaused(bool isPaused)
         {
+            if (isPaused) pauseAskedFrame = Time.frameCount;
             if (runStopwatchPaused == isPaused) return;
             runStopwatchPaused = isPaused;
             StandIn.Log(isPaused ? "run timer paused" : "run timer resumed");
@@ -214,11 +218,22 @@ namespace RoR2
         private void Awake() => instance = this;
         private void OnDestroy() { if (instance == this) instance = null; }
 
+        private SceneDef destination;
+        private float transitionLeft;
+
+        // Advancing fades the stage out first (1 s); the run enters the destination when the fade ends. A stage that is
+        // already advancing ignores further calls.
         public void BeginAdvanceStage(SceneDef destinationStage)
         {
-            if (!Run.instance || !destinationStage) return;
+            if (destination || !Run.instance || !destinationStage) return;
+            destination = destinationStage;
+            transitionLeft = 1f;
             StandIn.Log($"advancing to {destinationStage.cachedName}");
-            Run.instance.AdvanceStage(destinationStage);
+        }
+
+        private void FixedUpdate()
+        {
+            if (destination && Run.instance && (transitionLeft -= Time.fixedDeltaTime) <= 0f) Run.instance.AdvanceStage(destination);
         }
     }
 

@@ -38,6 +38,8 @@ namespace RoR2.UI
             HUD hud = root.AddComponent<HUD>();
             hud.localUserViewer = localUser;
             hud.targetMaster = master;
+            // The game's camera comes up with the HUD.
+            new GameObject("Scene Camera").AddComponent<SceneCamera>();
             StandIn.Log("hud up");
             return hud;
         }

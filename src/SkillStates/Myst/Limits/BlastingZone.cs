@@ -101,7 +101,7 @@ namespace MystMod.SkillStates.Myst.Limits
                     base.characterBody.AddTimedBuff(Modules.Buffs.LimitLock, this.duration + 20);
                 }
 
-                // Hurtboxes are disabled here, and nothing in this state enables them again.
+                // Hurtboxes are disabled here; OnExit enables them again.
                 base.characterBody.disablingHurtBoxes = true;
 
                 if (base.isAuthority)
@@ -155,6 +155,7 @@ namespace MystMod.SkillStates.Myst.Limits
                 this.characterMotor.velocity.y = 0f;
             }
             this.characterDirection.enabled = true;
+            base.characterBody.disablingHurtBoxes = false;
             base.cameraTargetParams.RemoveParamsOverride(camOverrideHandle, 1f);
             this.passiveManager.isLimitBreaking = false;
         }

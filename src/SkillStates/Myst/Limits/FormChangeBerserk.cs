@@ -163,6 +163,7 @@ namespace MystMod.SkillStates.Myst.Limits
             base.OnExit();
             characterMotor.enabled = true;
             characterDirection.enabled = true;
+            base.characterBody.disablingHurtBoxes = false;
             
             // This runs even when succeed is false, when no override was ever added and the handle
             // is still default.

@@ -185,6 +185,7 @@ namespace MystMod.SkillStates.Myst.Limits
             }
             
             this.characterDirection.enabled = true;
+            base.characterBody.disablingHurtBoxes = false;
 
             this.passiveManager.isLimitBreaking = false;
             base.characterBody.outOfCombatStopwatch = 0f;

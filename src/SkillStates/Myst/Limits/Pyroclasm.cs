@@ -145,6 +145,7 @@ namespace MystMod.SkillStates.Myst.Limits
             }
             characterMotor.enabled = true;
             characterDirection.enabled = true;
+            characterBody.disablingHurtBoxes = false;
 
             // camOverrideHandle is never assigned in this class, so this call is handed a default
             // handle.

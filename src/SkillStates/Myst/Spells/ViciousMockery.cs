@@ -187,7 +187,7 @@ namespace MystMod.SkillStates.Myst.Spells
 
                 // The target check comes first, so with no target ResourceCost is not called and
                 // nothing is taken.
-                if (target && (spellComboIndex > 0 | passiveManager.ResourceCost(currentMagicCost, baseLimitCost)))
+                if (target && (spellComboIndex > 0 || passiveManager.ResourceCost(currentMagicCost, baseLimitCost)))
                 {
                     this.succeed = true;
 
