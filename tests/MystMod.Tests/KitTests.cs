@@ -106,11 +106,7 @@ namespace MystMod.Tests
             return seen;
         }
 
-        private void Hold(string key, bool held)
-        {
-            if (key.StartsWith("skill")) S.Command((held ? "hold " : "release ") + key);
-            else StandIn.SetKey(Enum.Parse<KeyCode>(key), held);
-        }
+        private void Hold(string key, bool held) => S.Command((held ? "hold " : "release ") + key);
 
         [Fact]
         public void TrackerPicksEnemiesInItsConeAndAnAllyButNothingBehindOrOutOfRange()

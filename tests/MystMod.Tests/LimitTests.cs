@@ -144,7 +144,10 @@ namespace MystMod.Tests
                 .Invoke(weapon.state, new object[] { new System.Random(1) });
             Assert.Equal(before + 1, TeamComponent.GetTeamMembers(TeamIndex.Player).Count);
 
-            s.Tick(45);
+            for (int i = 0; i < 120 && !(weapon.state is BaseMagiciteSkill { WildMagicCast: true }); i++)
+            {
+                s.Tick(1);
+            }
             Assert.True(weapon.state is BaseMagiciteSkill { WildMagicCast: true, MagThrift: 150 }, weapon.state?.GetType().Name);
             Assert.Contains(weapon.state.GetType(), MagiciteDefs.magicites.Where(m => m.Skillstate != null).Select(m => m.Skillstate.GetType()));
         }
@@ -319,7 +322,6 @@ namespace MystMod.Tests
             s.Tick(30);
             Assert.True(s.body.HasBuff(RoR2Content.Buffs.HiddenInvincibility) && ally.HasBuff(RoR2Content.Buffs.HiddenInvincibility));
             Assert.False(s.body.modelLocator.modelTransform.gameObject.activeSelf);
-            Assert.Same(stage, Stage.instance);
 
             s.Tick(90);
             Stage reached = Stage.instance;

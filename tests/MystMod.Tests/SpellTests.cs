@@ -12,6 +12,7 @@ using RoR2.Projectile;
 using UnityEngine;
 using Xunit;
 using static RoR2.RoR2Content.Buffs;
+using Object = UnityEngine.Object;
 
 namespace MystMod.Tests
 {
@@ -43,9 +44,9 @@ namespace MystMod.Tests
         {
             public float before, least;
             public float spent => before - least;
-            public readonly List<DamageReport> hits = new List<DamageReport>();
-            public readonly List<ProjectileController> shots = new List<ProjectileController>();
-            public readonly Dictionary<ProjectileController, (GameObject target, float damage)> shot = new Dictionary<ProjectileController, (GameObject, float)>();
+            public readonly List<DamageReport> hits = new();
+            public readonly List<ProjectileController> shots = new();
+            public readonly Dictionary<ProjectileController, (GameObject target, float damage)> shot = new();
             public int interactions, kills;
             public IEnumerable<DamageReport> On(CharacterBody body) => hits.Where(h => h.victimBody == body && h.damageInfo.dotIndex == DotController.DotIndex.None);
             public float Hit(CharacterBody body) => On(body).Single().damageInfo.damage;
@@ -70,8 +71,7 @@ namespace MystMod.Tests
 
         private void Follow(Cast cast, int ticks)
         {
-            Action<DamageReport> onHit = r => { if (r.attacker == myst.gameObject) cast.hits.Add(r); };
-            Action<DamageReport> onDeath = r => { if (r.attacker == myst.gameObject && !r.victimBody) cast.kills++; };
+            Action<DamageReport> onHit = r => { if (r.attacker == myst.gameObject) cast.hits.Add(r); }, onDeath = r => { if (r.attacker == myst.gameObject && !r.victimBody) cast.kills++; };
             Action<Interactor, IInteractable, GameObject> onUse = (a, b, c) => cast.interactions++;
             GlobalEventManager.onServerDamageDealt += onHit;
             GlobalEventManager.onCharacterDeathGlobal += onDeath;
@@ -80,7 +80,7 @@ namespace MystMod.Tests
             {
                 s.Tick(1);
                 cast.least = Mathf.Min(cast.least, pm.magicRN);
-                foreach (ProjectileController p in UnityEngine.Object.FindObjectsOfType<ProjectileController>())
+                foreach (ProjectileController p in Find<ProjectileController>())
                     if (!cast.shot.ContainsKey(p))
                     {
                         cast.shots.Add(p);
@@ -101,15 +101,16 @@ namespace MystMod.Tests
             return body;
         }
 
+        private static T[] Find<T>() where T : Object => Object.FindObjectsOfType<T>();
         private string Overhead => pm.textBoxHandler.GetComponentsInChildren<UnityEngine.UI.Text>()[0].text;
 
         public void Dispose()
         {
             s.Command("release skill1"); s.Command("release skill3");
-            foreach (CharacterMaster m in s.spawned) if (m) UnityEngine.Object.Destroy(m.gameObject);
+            foreach (CharacterMaster m in s.spawned) if (m) Object.Destroy(m.gameObject);
             s.spawned.Clear();
-            foreach (ProjectileController p in UnityEngine.Object.FindObjectsOfType<ProjectileController>()) UnityEngine.Object.Destroy(p.gameObject);
-            foreach (CharacterBody b in UnityEngine.Object.FindObjectsOfType<CharacterBody>()) if (b != myst) UnityEngine.Object.Destroy(b.gameObject);
+            foreach (ProjectileController p in Find<ProjectileController>()) Object.Destroy(p.gameObject);
+            foreach (CharacterBody b in Find<CharacterBody>()) if (b != myst) Object.Destroy(b.gameObject);
             EntityStateMachine.FindByCustomName(myst.gameObject, "Weapon").SetNextStateToMain();
             s.Tick(40);
             Array.Copy(loadout, pm.equippedMagicites, 16);
@@ -262,7 +263,7 @@ namespace MystMod.Tests
             Assert.True(enemy.HasBuff(Weak));
             Assert.DoesNotMatch(@"^(\.\.\.)?$", Overhead);
             Assert.Equal(4f, c.spent, 3);
-            UnityEngine.Object.Destroy(enemy.gameObject);
+            Object.Destroy(enemy.gameObject);
             s.Tick(12);
             c = CastSpell(Mockery, ticks: 40);
             Assert.Equal("...", Overhead);
@@ -274,7 +275,7 @@ namespace MystMod.Tests
         {
             Vector3 aimPoint = myst.inputBank.aimOrigin + myst.inputBank.aimDirection * 80f;
             Cast c = CastSpell(PotId, ticks: 40);
-            CharacterBody pot = UnityEngine.Object.FindObjectsOfType<CharacterBody>().Single(b => b.name.StartsWith("ExplosivePotDestructibleBody"));
+            CharacterBody pot = Find<CharacterBody>().Single(b => b.name.StartsWith("ExplosivePotDestructibleBody"));
             Assert.True(Vector3.Distance(aimPoint, pot.transform.position) < 0.1f);
             Assert.Equal(10f, c.spent, 3);
         }
@@ -347,10 +348,10 @@ namespace MystMod.Tests
             {
                 pm.GrantMagic(pm.magicMAX / 2f, true);
                 Cast c = CastSpell(spell, ticks: 220);
-                Assert.True(c.spent == 0f && c.hits.Count == 0 && c.shots.Count == 0, MagiciteDefs.magicites[spell].name);
-                Assert.False(myst.HasBuff(Buffs.MystFortify) || myst.HasBuff(Buffs.MystHaste) || pm.isReflecting, MagiciteDefs.magicites[spell].name);
+                Assert.True(c.spent == 0f && c.hits.Count == 0 && c.shots.Count == 0 && !myst.HasBuff(Buffs.MystFortify) && !myst.HasBuff(Buffs.MystHaste)
+                    && !pm.isReflecting, MagiciteDefs.magicites[spell].name);
             }
-            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<CharacterBody>(), b => b.name.StartsWith("ExplosivePot"));
+            Assert.DoesNotContain(Find<CharacterBody>(), b => b.name.StartsWith("ExplosivePot"));
         }
 
         [Fact]
