@@ -209,8 +209,8 @@ namespace MystHost
             string texts = string.Join(", ", UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.name + "=" + t.text));
             return $"state {body.GetComponent<EntityStateMachine>().state?.GetType().Name}, weapon {EntityStateMachine.FindByCustomName(body.gameObject, "Weapon").state?.GetType().Name}, at {body.transform.position}, health {body.healthComponent.health:0.#}/{body.healthComponent.fullHealth:0.#}, magic {manager.magicRN:0.#}/{manager.magicMAX:0.#}, limit {limit:0.#}\n"
                 + $"buffs: {buffs}\n"
-                + $"equipped: {string.Join(", ", manager.equippedMagicites.Select(m => m.magicite.name + " Lv" + m.levelRN))}\n"
-                + $"inventory: {string.Join(", ", manager.inventoryMagicites.Where(m => m != null && m.magicite.name != "").Select(m => m.magicite.name))}\n"
+                + $"equipped: {string.Join(", ", manager.equippedMagicites.Select(m => Language.GetString(m.magicite.name) + " Lv" + m.levelRN))}\n"
+                + $"inventory: {string.Join(", ", manager.inventoryMagicites.Where(m => m != null && m.magicite.name != "").Select(m => Language.GetString(m.magicite.name)))}\n"
                 + $"HUD: {texts}";
         }
     }
