@@ -4,16 +4,13 @@ using MystMod.Modules;
 using MystMod.Modules.Survivors;
 using MystMod.SkillStates;
 using MystMod.SkillStates.Myst;
-using MystMod.SkillStates.Myst.Networking;
-using R2API.Networking;
-using R2API.Networking.Interfaces;
 using RoR2;
 using RoR2.CharacterAI;
 using Xunit;
 
 namespace MystMod.Tests
 {
-    /// <summary>Jobs 1-3 and 5-11: what the plug-in start registers.</summary>
+    /// <summary>Jobs 1-3, 5-9 and 11: what the plug-in start registers (job 10's messages: HookTests).</summary>
     [Collection("host")]
     public class StartTests
     {
@@ -95,15 +92,6 @@ namespace MystMod.Tests
             Assert.Equal(45, MagiciteDefs.magicites.Length);
             Assert.DoesNotContain(MagiciteDefs.magicites.Skip(1), m => m.ID == 99999999);
             Assert.Same(MagiciteDust.itemDef, ItemCatalog.GetItemDef(MagiciteDust.itemDef.itemIndex));
-        }
-
-        [Fact]
-        public void NetworkMessagesArriveAfterTheByteRoundTrip()
-        {
-            MystPassiveManager manager = host.session.passiveManager;
-            new MystNetworkComponent { networkMasterID = host.session.master.netId, Magic = 42 }.Send(NetworkDestination.Clients);
-            Assert.Equal(42f, manager.magicRN);
-            manager.magicRN = manager.magicMAX;
         }
 
         [Fact]
