@@ -16,7 +16,7 @@ namespace MystMod.Modules
             Myst.itemDisplayRules = new List<ItemDisplayRuleSet.KeyAssetRuleGroup>();
             Myst.InitializeItemDisplays();
 
-            if (Chainloader.PluginInfos.ContainsKey(MystPlugin.ScepterGUID))
+            if (MystPlugin.scepterInstalled)
             {
                 Myst.SetUpAncientScepterDisplay();
             }

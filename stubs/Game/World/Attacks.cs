@@ -42,8 +42,9 @@ namespace RoR2
             return best;
         }
 
-        // The nearest enemy hurtbox of `team` within `radius` of `point`, skipping `ignore`.
-        internal static HurtBox FindEnemyNear(Vector3 point, float radius, TeamIndex team, GameObject ignore)
+        // The nearest enemy hurtbox of `team` within `radius` of `point`, skipping `ignore`; with a cone,
+        // only one within coneAngle (full width, degrees) around coneForward.
+        internal static HurtBox FindEnemyNear(Vector3 point, float radius, TeamIndex team, GameObject ignore, Vector3 coneForward = default, float coneAngle = 360f)
         {
             HurtBox best = null;
             float bestDistance = float.PositiveInfinity;
@@ -51,7 +52,9 @@ namespace RoR2
             {
                 if (body.gameObject == ignore || !FriendlyFireManager.ShouldDirectHitProceed(body.healthComponent, team)) continue;
                 HurtBox h = Nearest(body, point, out float d);
-                if (h && d <= radius && d < bestDistance) { best = h; bestDistance = d; }
+                if (!h || d > radius || d >= bestDistance) continue;
+                if (coneAngle < 360f && Vector3.Angle(coneForward, h.transform.position - point) > coneAngle * 0.5f) continue;
+                best = h; bestDistance = d;
             }
             return best;
         }

@@ -130,18 +130,8 @@ namespace RoR2.Projectile
             ProjectileTargetComponent targetComponent = GetComponent<ProjectileTargetComponent>();
             if (!targetComponent || (onlySearchIfNoTarget && targetComponent.target)) return;
             ProjectileController controller = GetComponent<ProjectileController>();
-            TeamIndex team = controller ? controller.teamIndex : TeamIndex.None;
-            HurtBox best = null;
-            float bestDistance = float.PositiveInfinity;
-            foreach (CharacterBody body in StandInTargets.LiveBodies())
-            {
-                if (controller && body.gameObject == controller.owner) continue;
-                if (!FriendlyFireManager.ShouldDirectHitProceed(body.healthComponent, team)) continue;
-                HurtBox h = StandInTargets.Nearest(body, transform.position, out float d);
-                if (!h || d > lookRange || d >= bestDistance) continue;
-                if (Vector3.Angle(transform.forward, h.transform.position - transform.position) > lookCone * 0.5f) continue;
-                best = h; bestDistance = d;
-            }
+            HurtBox best = StandInTargets.FindEnemyNear(transform.position, lookRange, controller ? controller.teamIndex : TeamIndex.None,
+                controller ? controller.owner : null, transform.forward, lookCone);
             if (best) targetComponent.target = best.transform;
             else if (allowTargetLoss) targetComponent.target = null;
         }
