@@ -63,7 +63,7 @@ namespace MystMod.Modules
 
         /// <summary>
         /// Limit from combat: each hit Myst lands gives its proc coefficient (in Berserk Form it
-        /// lengthens the form instead), and damage she takes gives its amount.
+        /// lengthens the form instead), and damage she takes outside the form gives its amount.
         /// </summary>
         private static void GlobalEventManager_onServerDamageDealt(DamageReport damageReport)
         {
@@ -73,7 +73,7 @@ namespace MystMod.Modules
             {
                 attacker.GrantNetworkedLimit(damageReport.damageInfo.procCoefficient);
             }
-            if (victim)
+            if (victim && !damageReport.victimBody.HasBuff(Buffs.FormchangeBerserk))
             {
                 victim.GrantNetworkedLimit(damageReport.damageDealt);
             }
@@ -106,12 +106,12 @@ namespace MystMod.Modules
                 self.jumpPower += FormChangeBerserk.jumpPowerModifier;
                 self.armor += FormChangeBerserk.armourModifier;
             }
-            // Time-locked bodies can neither move nor attack.
+            // Time-locked bodies can neither move nor jump. Attack speed stays, since states divide
+            // their durations by it.
             if (self.HasBuff(Buffs.TimeLock))
             {
                 self.moveSpeed = 0f;
                 self.jumpPower = 0f;
-                self.attackSpeed = 0f;
             }
         }
 

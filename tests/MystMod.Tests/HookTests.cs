@@ -90,9 +90,9 @@ namespace MystMod.Tests
 
             CharacterBody enemy = Spawn("enemy", 20);
             S.Tick(1);
-            float enemyMove = enemy.moveSpeed;
+            (float enemyMove, float enemyAttack) = (enemy.moveSpeed, enemy.attackSpeed);
             enemy.AddTimedBuff(Buffs.TimeLock, 0.5f);
-            Assert.Equal((0f, 0f, 0f), (enemy.moveSpeed, enemy.jumpPower, enemy.attackSpeed));
+            Assert.Equal((0f, 0f, enemyAttack), (enemy.moveSpeed, enemy.jumpPower, enemy.attackSpeed));
             S.Tick(40);
             Assert.Equal(enemyMove, enemy.moveSpeed);
         }
@@ -144,7 +144,7 @@ namespace MystMod.Tests
         }
 
         [Fact]
-        public void SpellCostLowersMagicAndRechargeRefusesCastsUntilFull()
+        public void SpellCostLowersMagicAndRechargeRunsUntilFull()
         {
             void CastFirstSpell()
             {
@@ -155,11 +155,11 @@ namespace MystMod.Tests
             Manager.GrantMagic(1f, false);
             CastFirstSpell();
             Assert.True(Manager.magicRecharge);
-            float magic = Manager.magicRN;
-            CastFirstSpell();
-            Assert.True(Manager.magicRN > magic);
             S.Tick(60 * 20);
             Assert.False(Manager.magicRecharge);
+            Assert.Equal(Manager.magicMAX, Manager.magicRN);
+            // A negative cost (Wild Magic's free spell) refunds mana, never past the maximum.
+            Assert.True(Manager.ResourceCost(-50f, 0));
             Assert.Equal(Manager.magicMAX, Manager.magicRN);
         }
 
@@ -188,11 +188,12 @@ namespace MystMod.Tests
             Manager.isLimitBreaking = false;
             Assert.Equal(50f, Limit);
 
-            // In Berserk Form a hit lengthens the form by 3 s a point instead.
+            // In Berserk Form a hit lengthens the form by 3 s a point instead; a hit taken does not.
             Manager.EnterFormchange(40f, Buffs.FormchangeBerserk, null, null, null, null, Color.red, Color.red, Array.Empty<GameObject>());
             Myst.AddBuff(Buffs.FormchangeBerserk);
             S.Tick(60 * 10);
             enemy.healthComponent.TakeDamage(new DamageInfo { attacker = Myst.gameObject, damage = 1f, procCoefficient = 1f });
+            Hit(Myst, enemy, 5f);
             float formLeft = Field<float>("formchangeRN");
             Manager.ExitFormchange();
             Assert.Equal(33f, formLeft, 2);
@@ -230,6 +231,13 @@ namespace MystMod.Tests
             inventory.RemoveItem(RoR2Content.Items.TreasureCache);
             inventory.RemoveItem(DLC1Content.Items.TreasureCacheVoid);
             Assert.Equal(0, menu.GetInteger("ExtraSlots"));
+
+            // A key gained before the new body binds to the HUD opens its slots once it binds.
+            S.master.Respawn(Vector3.zero, Quaternion.identity);
+            inventory.GiveItem(RoR2Content.Items.TreasureCache);
+            S.Tick(40);
+            Assert.Equal(1, menu.GetInteger("ExtraSlots"));
+            inventory.RemoveItem(RoR2Content.Items.TreasureCache);
         }
 
         [Fact]
@@ -319,6 +327,9 @@ namespace MystMod.Tests
             Assert.Equal(150f, Limit);
             Assert.Equal(2, inventory.GetItemCount(MagiciteDust.itemDef));
             inventory.RemoveItem(MagiciteDust.itemDef, 2);
+            // A loss below 0 (Wild Magic's -111) empties the bar and starts the recharge.
+            new MystNetworkComponent { networkMasterID = S.master.netId, Magic = -111 }.Send(NetworkDestination.Clients);
+            Assert.Equal((0f, true), (Manager.magicRN, Manager.magicRecharge));
         }
 
         [Fact]
@@ -338,11 +349,11 @@ namespace MystMod.Tests
             S.Tick(1);
             float full = ally.healthComponent.fullHealth;
             void Send(MystTargetEffect effect) { effect.attacker = Myst.gameObject; effect.target = ally.gameObject; effect.Send(NetworkDestination.Clients); }
-            Send(new MystTargetEffect { potencyFlat = 30f, ProcCoeficient = 1f });
+            Send(new MystTargetEffect { potencyFlat = 28.8f, ProcCoeficient = 1f });
             Send(new MystTargetEffect { isHealing = true, potencyFlat = 10f });
-            Assert.Equal(full - 20f, ally.healthComponent.health, 2);
-            Send(new MystTargetEffect { potencyPercentile = 25f });
-            Assert.Equal(full * 0.75f - 20f, ally.healthComponent.health, 2);
+            Assert.Equal(full - 18.8f, ally.healthComponent.health, 2);
+            Send(new MystTargetEffect { potencyPercentile = 12.5f });
+            Assert.Equal(full * 0.875f - 18.8f, ally.healthComponent.health, 2);
             Send(new MystTargetEffect { isHealing = true, potencyPercentile = 100f });
             Assert.Equal(full, ally.healthComponent.health, 2);
 

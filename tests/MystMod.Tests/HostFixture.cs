@@ -23,6 +23,7 @@ namespace MystMod.Tests
             File.WriteAllText(Path.Combine(configPath, "com.ValroDor.MystMod-Balance.cfg"),
                 "[1 Enable Balance Config]\nEnable Balance Config = false\n\n[BaseStats]\nHealth = 999\n");
             session = HostSession.Start("Mystic", new[] { "options" }, configPath);
+            session.Tick(30); // the body binds to the HUD after 0.5 s
         }
     }
 

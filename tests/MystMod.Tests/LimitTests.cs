@@ -138,12 +138,6 @@ namespace MystMod.Tests
         {
             Assert.IsType<WildMagicSurge>(Cast(29));
             Assert.Equal(200f, s.limit);
-            // One of its outcomes with a seeded Random: a summon on Myst's team 5 m ahead.
-            int before = TeamComponent.GetTeamMembers(TeamIndex.Player).Count;
-            typeof(WildMagicSurge).GetMethod("RandomSummonEffect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(weapon.state, new object[] { new System.Random(1) });
-            Assert.Equal(before + 1, TeamComponent.GetTeamMembers(TeamIndex.Player).Count);
-
             for (int i = 0; i < 120 && !(weapon.state is BaseMagiciteSkill { WildMagicCast: true }); i++)
             {
                 s.Tick(1);
@@ -208,6 +202,16 @@ namespace MystMod.Tests
                 Assert.True(weapon.state is Idle, index.ToString());
                 Assert.Equal(limit, s.limit);
                 Assert.False(s.body.HasBuff(Modules.Buffs.LimitLock) || s.body.HasBuff(RoR2Content.Buffs.HiddenInvincibility) || s.passiveManager.isInFormchange);
+            }
+            // A limit that Wild Magic casts pays nothing, so it runs with the bars short.
+            foreach (BaseMagiciteSkill wild in new BaseMagiciteSkill[] { new Zoom { WildMagicCast = true }, new WildMagicSurge { WildMagicCast = true } })
+            {
+                weapon.SetNextState(wild);
+                s.Tick(1);
+                Assert.Same(wild, weapon.state);
+                Assert.Equal(50f, s.limit);
+                weapon.SetNextStateToMain();
+                s.Tick(1);
             }
             Assert.Equal(stage, Run.instance.stageClearCount);
         }

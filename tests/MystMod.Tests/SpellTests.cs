@@ -153,9 +153,18 @@ namespace MystMod.Tests
         public void CallLightningStrikesTheTargetAndWithAllTheExtraTargets()
         {
             CharacterBody first = Spawn("enemy", 10), second = Spawn("enemy", 14);
+            first.characterMotor.useGravity = false; // held aloft, as Magnet's field does
+            first.characterMotor.velocity = Vector3.up;
             Cast c = CastSpell(Lightning, All);
             Assert.Equal(dmg * 8.5f, c.Hit(first), 3);
             Assert.Equal(dmg * 8.5f, c.Hit(second), 3);
+            Assert.Equal(10f, c.spent, 3);
+            Assert.Equal(0f, first.transform.position.y);
+
+            // With no target the bolt strikes ahead of where Myst aims, not where her root faces.
+            myst.inputBank.aimDirection = Vector3.back;
+            c = CastSpell(Lightning);
+            Assert.Empty(c.hits);
             Assert.Equal(10f, c.spent, 3);
         }
 

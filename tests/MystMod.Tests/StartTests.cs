@@ -6,6 +6,7 @@ using MystMod.SkillStates;
 using MystMod.SkillStates.Myst;
 using RoR2;
 using RoR2.CharacterAI;
+using UnityEngine;
 using Xunit;
 
 namespace MystMod.Tests
@@ -95,9 +96,18 @@ namespace MystMod.Tests
         }
 
         [Fact]
-        public void MonsterMasterHasItsSixDrivers()
+        public void MonsterMasterHasItsSixDriversAndClosesIn()
         {
             Assert.Equal(6, MasterCatalog.FindMasterPrefab("MystMonsterMaster").GetComponents<AISkillDriver>().Length);
+            CharacterBody monster = host.session.Spawn("enemy", 50f, "MystMonsterMaster");
+            host.session.Tick(50);
+            float distance = Vector3.Distance(monster.transform.position, host.session.body.transform.position);
+            CharacterMaster master = host.session.spawned[^1];
+            host.session.spawned.Remove(master);
+            Object.Destroy(monster.gameObject);
+            Object.Destroy(master.gameObject);
+            host.session.Tick(1);
+            Assert.InRange(distance, 0f, 45f);
         }
     }
 }

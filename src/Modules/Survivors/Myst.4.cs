@@ -91,7 +91,7 @@ namespace MystMod.Modules.Survivors
             chaseDriver.customName = "MystChaseDriver";
             chaseDriver.skillSlot = SkillSlot.None;
             chaseDriver.moveTargetType = TargetType.CurrentEnemy;
-            chaseDriver.movementType = MovementType.FleeMoveTarget;
+            chaseDriver.movementType = MovementType.ChaseMoveTarget;
             chaseDriver.aimType = AimType.AtMoveTarget;
             chaseDriver.shouldSprint = true;
             chaseDriver.ignoreNodeGraph = false;
@@ -100,7 +100,7 @@ namespace MystMod.Modules.Survivors
             fleeDriver.customName = "MystFleeDriver";
             fleeDriver.skillSlot = SkillSlot.None;
             fleeDriver.moveTargetType = TargetType.CurrentEnemy;
-            fleeDriver.movementType = MovementType.ChaseMoveTarget;
+            fleeDriver.movementType = MovementType.FleeMoveTarget;
             fleeDriver.aimType = AimType.AtMoveTarget;
             fleeDriver.maxUserHealthFraction = 0.3f;
             fleeDriver.minUserHealthFraction = 0.0f;

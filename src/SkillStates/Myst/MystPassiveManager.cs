@@ -651,7 +651,8 @@ namespace MystMod.SkillStates.Myst
             }
             else
             {
-                this.magicRN -= magic;
+                // A negative cost (a free wild magic spell) refunds mana, up to magicMAX.
+                this.magicRN = Mathf.Min(this.magicRN - magic, this.magicMAX);
                 // Limit cost is counted in whole bars, and one bar equals 100 units of limitRN.
                 this.limitRN -= limit * 100;
                 
@@ -1107,6 +1108,8 @@ namespace MystMod.SkillStates.Myst
                         // by scaling it to zero. OnDestroy reverses this.
                         this.HUDrectTransform.localScale = new Vector2(1, 1) * 1f;
                         this.defaultUI.localScale = Vector2.zero;
+                        // A body that spawns holding the key items opens their slots now.
+                        SetUpAccessorySlots();
                     }
                     else
                     {

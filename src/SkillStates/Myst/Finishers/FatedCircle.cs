@@ -9,6 +9,7 @@ using RoR2.Audio;
 using MystMod.SkillStates;
 using MystMod.SkillStates.Myst.Spells.Orbs;
 using MystMod.Modules;
+using MystMod.CompatDLL;
 
 namespace MystMod.SkillStates.Myst.Finishers
 {

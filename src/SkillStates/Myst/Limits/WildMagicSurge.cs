@@ -32,9 +32,9 @@ namespace MystMod.SkillStates.Myst.Limits
         public override void OnEnter()
         {
             base.OnEnter();
-            // The cost is paid before anything else; if it cannot be paid the state returns to
-            // main at once and FixedUpdate repeats that check, since nothing below it was set up.
-            succeedCost = passiveManager.ResourceCost(currentMagicCost, baseLimitCost);
+            // The cost is paid before anything else (a wild magic cast pays none); if it cannot be
+            // paid the state returns to main at once and FixedUpdate repeats that check, since nothing below it was set up.
+            succeedCost = WildMagicCast || passiveManager.ResourceCost(currentMagicCost, baseLimitCost);
             if (!succeedCost)
             {
                 outer.SetNextStateToMain();

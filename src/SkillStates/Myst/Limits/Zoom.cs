@@ -41,7 +41,7 @@ namespace MystMod.SkillStates.Myst.Limits
         public override void OnEnter()
         {
             base.OnEnter();
-            succeedCost = passiveManager.ResourceCost(currentMagicCost, baseLimitCost);
+            succeedCost = WildMagicCast || passiveManager.ResourceCost(currentMagicCost, baseLimitCost);
             if (!succeedCost)
             {
                 outer.SetNextStateToMain();

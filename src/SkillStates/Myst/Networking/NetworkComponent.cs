@@ -45,7 +45,7 @@ namespace MystMod.SkillStates.Myst.Networking
                     {
                         if (Limit > 0) { mystPassiveManager.GrantLimit((float)Limit); } // Grant a network limit
                         if (Limit < 0) { mystPassiveManager.GrantFormchange((float)Limit * -1f); }
-                        if (Magic > 0) { mystPassiveManager.GrantMagic((float)Magic, MagicRecharge); } // Grant magic, and can disable recharge
+                        if (Magic != 0) { mystPassiveManager.GrantMagic((float)Magic, MagicRecharge); } // Grant magic (a loss below 0 starts the recharge), and can disable recharge
                         if (magiciteEXP > 0) { mystPassiveManager.GrantMagiciteEXP((float)magiciteEXP); }
                         if (blockExtendBool) { mystPassiveManager.skillStateMachine.SetNextState(new BlockExtend() { attackDirection = blockExtendDir }); } //for extending block
                         if (parryExtendBool) { mystPassiveManager.skillStateMachine.SetNextState(new BlockParry() { damage = blockExtendDir.x }); } //for extending parry
@@ -197,9 +197,9 @@ namespace MystMod.SkillStates.Myst.Networking
             writer.Write(target);
             writer.Write(attacker);
             writer.Write(isHealing);
-            writer.Write((byte)potencyFlat);
-            writer.Write((byte)potencyPercentile);
-            writer.Write((byte)ProcCoeficient);
+            writer.Write(potencyFlat);
+            writer.Write(potencyPercentile);
+            writer.Write(ProcCoeficient);
             writer.Write(isCrit);
             writer.Write((byte)statusDuration); //will never be over 255s
             writer.Write(statusStacks);
@@ -216,9 +216,9 @@ namespace MystMod.SkillStates.Myst.Networking
             target = reader.ReadGameObject();
             attacker = reader.ReadGameObject();
             isHealing = reader.ReadBoolean();
-            potencyFlat = reader.ReadByte();
-            potencyPercentile = reader.ReadByte();
-            ProcCoeficient = reader.ReadByte();
+            potencyFlat = reader.ReadSingle();
+            potencyPercentile = reader.ReadSingle();
+            ProcCoeficient = reader.ReadSingle();
             isCrit = reader.ReadBoolean();
             statusDuration = reader.ReadByte();
             statusStacks = reader.ReadInt32();

@@ -6,20 +6,22 @@ namespace MystMod.SkillStates.Myst.Spells.Orbs
 {
     /// <summary>
     /// A lightning strike on the target after strikeDelay. With no target it strikes the ground
-    /// missDistance ahead of the attacker, hitting anything within blastRadius.
+    /// missDistance ahead of where the attacker faces, hitting anything within blastRadius. Either
+    /// hit knocks its targets down with knockDownForce.
     /// </summary>
     public class MystCallLightningOrb : GenericDamageOrb
     {
         public static float strikeDelay = 0.3f;
         public static float missDistance = 10f;
         public static float blastRadius = 3f;
+        public static float knockDownForce = 1500f;
 
         private Vector3 strikePosition;
 
         public override void Begin()
         {
             duration = strikeDelay;
-            strikePosition = target ? target.transform.position : attacker.transform.position + attacker.transform.forward * missDistance;
+            strikePosition = target ? target.transform.position : attacker.transform.position + attacker.GetComponent<CharacterBody>().characterDirection.forward * missDistance;
         }
 
         public override void OnArrival()
@@ -32,9 +34,21 @@ namespace MystMod.SkillStates.Myst.Spells.Orbs
             {
                 origin = strikePosition,
             }, true);
-            if (target)
+            HealthComponent victim = target ? target.healthComponent : null;
+            if (victim)
             {
-                base.OnArrival();
+                victim.TakeDamage(new DamageInfo
+                {
+                    damage = damageValue,
+                    attacker = attacker,
+                    force = Vector3.down * knockDownForce,
+                    crit = isCrit,
+                    procChainMask = procChainMask,
+                    procCoefficient = procCoefficient,
+                    position = strikePosition,
+                    damageColorIndex = damageColorIndex,
+                    damageType = damageType,
+                });
                 return;
             }
             new BlastAttack
@@ -50,6 +64,7 @@ namespace MystMod.SkillStates.Myst.Spells.Orbs
                 damageType = damageType,
                 position = strikePosition,
                 radius = blastRadius,
+                bonusForce = Vector3.down * knockDownForce,
                 falloffModel = BlastAttack.FalloffModel.None,
             }.Fire();
         }
