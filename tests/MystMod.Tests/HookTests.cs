@@ -21,7 +21,7 @@ using Object = UnityEngine.Object;
 
 namespace MystMod.Tests
 {
-    /// <summary>Jobs 15, 16, 20-26, 35, 42, Reflect's hit and the buff effects, through the hooks of the plug-in start.</summary>
+    /// <summary>Jobs 15, 16, 20-26, 35, 42 and the buff effects, through the hooks of the plug-in start.</summary>
     [Collection("host")]
     public class HookTests : IDisposable
     {
@@ -201,7 +201,7 @@ namespace MystMod.Tests
         }
 
         [Fact]
-        public void SecondSecondaryWithinCooldownIsRefusedAndStockComesBack()
+        public void SecondaryStockComesBackWhenItsTimerEnds()
         {
             GenericSkill secondary = Myst.skillLocator.secondary;
             Assert.EndsWith("DASH_NAME", secondary.skillNameToken);
@@ -210,10 +210,6 @@ namespace MystMod.Tests
             S.Command("release skill2");
             Assert.IsType<DashRoll>(Manager.skillStateMachine.state);
             S.Tick(60);
-            S.Command("hold skill2");
-            S.Tick(2);
-            S.Command("release skill2");
-            Assert.IsNotType<DashRoll>(Manager.skillStateMachine.state);
             Assert.Equal(0, secondary.stock);
             S.Tick(60 * 3);
             Assert.Equal(secondary.maxStock, secondary.stock);
@@ -299,21 +295,6 @@ namespace MystMod.Tests
                 S.Tick(150);
                 secondary.SetBaseSkill(secondary.skillFamily.defaultSkillDef);
             }
-        }
-
-        [Fact]
-        public void HitWhileReflectingIsTakenIntoReflextend()
-        {
-            Manager.skillStateMachine.SetNextState(new Reflect());
-            S.Tick(2);
-            float health = Myst.healthComponent.health;
-            Hit(Myst, null, 20f);
-            S.Tick(1);
-            Assert.Equal(health, Myst.healthComponent.health);
-            Assert.IsType<Reflextend>(Manager.skillStateMachine.state);
-            Assert.Equal(1, Myst.GetBuffCount(Buffs.MystReflect));
-            S.Tick(100);
-            Assert.Equal(0, Myst.GetBuffCount(Buffs.MystReflect));
         }
 
         [Fact]

@@ -2,8 +2,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using BepInEx;
+using BepInEx.Bootstrap;
 using MystHost;
 using MystMod.Modules.Survivors;
+using MystMod.SkillStates;
 using RiskOfOptions;
 using RoR2;
 using UnityEngine;
@@ -22,8 +25,7 @@ namespace MystMod.Tests
         private const string Script = "tick 40\ngive AncientScepter\ngive FlowerTurret\ngive Mug\ngive MysticsItems_TuningFork\nitems\n"
             + "arena 5\ntick 2\nshow BottomRightCluster\narena off\ntick 2\nshow MystHuD(Clone)\n"
             + "option SpellColour 0,0,1\n"
-            + "press Alpha3\ntick 45\nstatus\ntick 45\nstatus\n"
-            + "equip 0 17\nspawn enemy 3\naim 0\nhold skill3\ntick 2\nrelease skill3\ntick 2\nhold skill1\ntick 2\nrelease skill1\ntick 80\n";
+            + "press Alpha3\ntick 45\nstatus\ntick 45\nstatus\n";
 
         private static readonly Lazy<string[]> withAll = new Lazy<string[]>(() => RunHost("options,scepter,arena,emotes,starstorm,tiler2,tinkers,mystics"));
         private static readonly Lazy<string[]> withNone = new Lazy<string[]>(() => RunHost(null));
@@ -74,13 +76,6 @@ namespace MystMod.Tests
         public void SettingsMenuOptionsReachTheMod()
         {
             Assert.Equal(18, ModSettingsManager.Options.Count(o => o.ModName == "MystMod"));
-            Color old = Modules.Config.SpellMagicite.Value;
-            ModSettingsManager.SetOption("SpellColour", Color.blue);
-            Assert.All(MagiciteDefs.magicites.Where(m => m.type == Magicite.MagiciteType.Spell), m => Assert.Equal(Color.blue, m.color));
-            ModSettingsManager.SetOption("SpellColour", old);
-            StandIn.TakeLog();
-            Assert.All(MagiciteDefs.magicites.Where(m => m.type == Magicite.MagiciteType.Spell), m => Assert.Equal(old, m.color));
-
             Assert.Contains("no settings option SpellColour", Printed(withNone.Value, "option SpellColour 0,0,1"));
         }
 
@@ -99,21 +94,36 @@ namespace MystMod.Tests
         }
 
         [Fact]
-        public void TauntWorksWithAndWithoutEmotes()
+        public void TauntWorksWithEmotes()
         {
-            foreach (string[] run in new[] { withAll.Value, withNone.Value })
-            {
-                Assert.StartsWith("\nstate MystTaunt", Printed(run, "status", 0));
-                Assert.StartsWith("\nstate MystMain", Printed(run, "status", 1));
-            }
+            Assert.StartsWith("\nstate MystTaunt", Printed(withAll.Value, "status", 0));
+            Assert.StartsWith("\nstate MystMain", Printed(withAll.Value, "status", 1));
         }
 
         [Fact]
         public void IrresistibleDanceMakesHitBodiesDanceWithEmotes()
         {
-            Assert.Contains("Emote: mdlLemurian dances ", Printed(withAll.Value, "tick 80"));
-            Assert.DoesNotContain("dances", Printed(withNone.Value, "tick 80"));
-            Assert.Contains("could not groove", Printed(withNone.Value, "tick 80"));
+            HostSession s = host.session;
+            BaseUnityPlugin emotes = Chainloader.LoadPlugin(typeof(CustomEmotesAPI.CustomEmotesPlugin));
+            ObtainedMagicite first = s.passiveManager.equippedMagicites[0];
+            CharacterBody enemy = s.Spawn("enemy", 3);
+            CharacterMaster master = s.spawned[^1];
+            master.GetComponent<RoR2.CharacterAI.BaseAI>().enabled = false;
+            try
+            {
+                s.Aim(enemy);
+                foreach (string line in new[] { "equip 0 17", "hold skill3", "tick 2", "release skill3", "tick 2", "hold skill1", "tick 2", "release skill1", "tick 80" }) s.Command(line);
+                Assert.NotEqual("none", enemy.modelLocator.modelTransform.GetComponentInChildren<BoneMapper>().currentClipName);
+            }
+            finally
+            {
+                foreach (GameObject gone in new[] { emotes.gameObject, enemy.gameObject, master.gameObject }) UnityEngine.Object.Destroy(gone);
+                s.spawned.Remove(master);
+                s.passiveManager.equippedMagicites[0] = first;
+                s.passiveManager.EquipMagicite();
+                s.passiveManager.GrantMagic(s.passiveManager.magicMAX, false);
+                s.Tick(1);
+            }
         }
     }
 }

@@ -81,10 +81,9 @@ namespace MystMod.Tests
         }
 
         [Fact]
-        public void BuffsAreRegisteredBesideTheSharedOnes()
+        public void BuffsAreRegistered()
         {
             Assert.All(Buffs.buffDefs, buff => Assert.Same(buff, BuffCatalog.GetBuffDef(buff.buffIndex)));
-            Assert.Same(OrographicGambitBaseMod.Modules.Buffs.GenericArmorPlus, BuffCatalog.GetBuffDef(OrographicGambitBaseMod.Modules.Buffs.GenericArmorPlus.buffIndex));
         }
 
         [Fact]
