@@ -93,6 +93,7 @@ namespace MystHost
                     inputBank.skill4.PushState(heldButtons.Contains("skill4"));
                     inputBank.sprint.PushState(heldButtons.Contains("sprint"));
                     inputBank.jump.PushState(heldButtons.Contains("jump"));
+                    inputBank.activateEquipment.PushState(heldButtons.Contains("equipment"));
                 }
                 ReInput.players.GetPlayer(0).SetButton(ActionIds.Sprint, heldButtons.Contains("sprint"));
                 StandIn.Tick(1);
@@ -128,6 +129,7 @@ namespace MystHost
                     Tick(1);
                     StandIn.SetKey(key, false);
                     break;
+                case "use": heldButtons.Add("equipment"); Tick(1); heldButtons.Remove("equipment"); break;
                 case "spawn": output = "spawned " + Spawn(words[1], float.Parse(words[2]), words.Length > 3 ? words[3] : "LemurianMaster").name; break;
                 case "aim": Aim(spawned[int.Parse(words[1])].GetBody()); break;
                 case "loadout": GenericSkill loadoutSlot = body.GetComponents<GenericSkill>()[int.Parse(words[1])]; loadoutSlot.SetBaseSkill(loadoutSlot.skillFamily.variants[int.Parse(words[2])].skillDef); break;
@@ -150,7 +152,7 @@ namespace MystHost
                     GameObject shown = GameObject.Find(words[1]);
                     output = shown ? $"{shown.name}: scale {shown.transform.localScale}" : "no active " + words[1];
                     break;
-                default: output = "commands: hold|release <skill1-4|sprint|jump|KeyCode>, press <KeyCode>, spawn enemy|ally <distance> [master], aim <n>, loadout <skill 0-4> <variant>, move <x> <z>, damage <amount>, click|hover <ui>, drag <ui> <ui>, tick [n], status, give <item|equipment> [count], items, option <key> <value|r,g,b>, arena <waiting-area radius>|off, show <object>, limit <amount>, equip <slot 0-15> <magicite #>"; break;
+                default: output = "commands: hold|release <skill1-4|sprint|jump|KeyCode>, press <KeyCode>, use (the equipment key), spawn enemy|ally <distance> [master], aim <n>, loadout <skill 0-4> <variant>, move <x> <z>, damage <amount>, click|hover <ui>, drag <ui> <ui>, tick [n], status, give <item|equipment> [count], items, option <key> <value|r,g,b>, arena <waiting-area radius>|off, show <object>, limit <amount>, equip <slot 0-15> <magicite #>"; break;
             }
             return string.Join(Environment.NewLine, StandIn.TakeLog().Append(output).Where(s => s.Length > 0));
         }

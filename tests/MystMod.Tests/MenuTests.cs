@@ -141,6 +141,11 @@ namespace MystMod.Tests
             Assert.Same(EquipmentCatalog.GetEquipmentDef(S.master.inventory.GetEquipmentIndex()).pickupIconSprite, Run.equipmentImage.sprite);
             Assert.Equal("1", Run.equipmentStock.text);
             Assert.Equal("2", Run.secondaryCooldown.text);
+            S.Command("use");
+            S.Tick(90);
+            Assert.Equal((" ", "44"), (Run.equipmentStock.text, Run.equipmentCooldown.text));
+            S.Tick(60 * 44);
+            Assert.Equal(("1", " "), (Run.equipmentStock.text, Run.equipmentCooldown.text));
             S.master.inventory.SetEquipmentIndex(EquipmentIndex.None);
             S.Tick(130);
             Assert.Null(Run.equipmentImage.sprite);

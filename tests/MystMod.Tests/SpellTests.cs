@@ -280,13 +280,19 @@ namespace MystMod.Tests
         }
 
         [Fact]
-        public void PotAppearsAtTheAimPoint()
+        public void PotAppearsAtTheAimPointOrOnTheEnemyInTheAimLine()
         {
             Vector3 aimPoint = myst.inputBank.aimOrigin + myst.inputBank.aimDirection * 80f;
             Cast c = CastSpell(PotId, ticks: 40);
             CharacterBody pot = Find<CharacterBody>().Single(b => b.name.StartsWith("ExplosivePotDestructibleBody"));
             Assert.True(Vector3.Distance(aimPoint, pot.transform.position) < 0.1f);
             Assert.Equal(10f, c.spent, 3);
+            Object.Destroy(pot.gameObject);
+
+            CharacterBody enemy = Spawn("enemy", 10);
+            CastSpell(PotId, ticks: 40);
+            pot = Find<CharacterBody>().Single(b => b.name.StartsWith("ExplosivePotDestructibleBody"));
+            Assert.InRange(Vector3.Distance(new Vector3(enemy.transform.position.x, pot.transform.position.y, enemy.transform.position.z), pot.transform.position), 0f, 1f);
         }
 
         [Fact]

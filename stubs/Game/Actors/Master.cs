@@ -146,16 +146,47 @@ namespace RoR2
         }
     }
 
-    // The body's equipment: what its master's inventory holds. Nothing uses equipment here, so a held equipment keeps its
-    // full stock and the cooldown is not running (Infinity).
+    // The body's equipment: what its master's inventory holds, with full stock when it arrives. The equipment key
+    // (InputBankTest.activateEquipment) spends a charge and starts the equipment's cooldown, which counts down each fixed
+    // step and gives a charge back; while every charge is there the cooldown is not running (Infinity).
     public class EquipmentSlot : MonoBehaviour
     {
         public int maxStock = 1;
+        private EquipmentIndex held = EquipmentIndex.None;
+        private int charges;
+        private float cooldown = float.PositiveInfinity;
 
         private Inventory inventory { get { CharacterBody b = GetComponent<CharacterBody>(); return b ? b.inventory : null; } }
         public EquipmentIndex equipmentIndex { get { Inventory inv = inventory; return inv ? inv.GetEquipmentIndex() : EquipmentIndex.None; } }
-        public int stock => equipmentIndex == EquipmentIndex.None ? 0 : maxStock;
-        public float cooldownTimer => float.PositiveInfinity;
+        public int stock { get { Follow(); return charges; } }
+        public float cooldownTimer { get { Follow(); return cooldown; } }
+
+        // A changed equipment starts with full stock and no cooldown.
+        private void Follow()
+        {
+            if (equipmentIndex == held) return;
+            held = equipmentIndex;
+            charges = held == EquipmentIndex.None ? 0 : maxStock;
+            cooldown = float.PositiveInfinity;
+        }
+
+        private void FixedUpdate()
+        {
+            Follow();
+            if (charges < maxStock && (cooldown -= Time.fixedDeltaTime) <= 0f)
+            {
+                charges++;
+                cooldown = charges < maxStock ? EquipmentCatalog.GetEquipmentDef(held).cooldown : float.PositiveInfinity;
+            }
+            InputBankTest bank = GetComponent<InputBankTest>();
+            if (bank && bank.activateEquipment.justPressed && charges > 0)
+            {
+                EquipmentDef def = EquipmentCatalog.GetEquipmentDef(held);
+                charges--;
+                if (float.IsPositiveInfinity(cooldown)) cooldown = def.cooldown;
+                StandIn.Log($"equipment {def.name} used");
+            }
+        }
     }
 
     public class Interactor : MonoBehaviour { }

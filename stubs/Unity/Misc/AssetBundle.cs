@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
-    // Reads the placeholder bundle text (format in /work/shared/DESIGN.md and the helpers' brief): an unindented line
+    // Reads the placeholder bundle text (src/mystassetsvalrodor, named in the README): an unindented line
     // `<Type> <name> [: components]` is an asset; under a GameObject, lines indented two spaces per level are its
     // children `<name> [(inactive)] [: components]`; a component is `Type` or `Type[field=value; field=value]`.
     // Beyond string/bool/int/float/enum and Vector3 ("x y z"), a field of a UnityEngine.Object type may name another asset of the bundle.
