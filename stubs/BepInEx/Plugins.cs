@@ -79,14 +79,6 @@ namespace BepInEx.Bootstrap
     {
         public static Dictionary<string, PluginInfo> PluginInfos { get; } = new Dictionary<string, PluginInfo>();
 
-        // Host-facing: lists another plug-in's identity without loading an instance of it.
-        public static PluginInfo RegisterPresent(string guid, string name, string version = "1.0.0")
-        {
-            var info = new PluginInfo { Metadata = new BepInPlugin(guid, name, version) };
-            PluginInfos[guid] = info;
-            return info;
-        }
-
         // Host-facing: loads a plug-in as BepInEx would: checks its hard dependencies, records its
         // PluginInfo and adds it to a new scene object, so its Awake runs now.
         public static BaseUnityPlugin LoadPlugin(Type pluginType)
@@ -117,12 +109,5 @@ namespace BepInEx.Logging
     {
         public string SourceName { get; }
         public ManualLogSource(string sourceName) { SourceName = sourceName; }
-
-        private void Write(string level, object data) => StandIn.Log($"[{level,-7}:{SourceName}] {data}");
-        public void LogInfo(object data) => Write("Info", data);
-        public void LogMessage(object data) => Write("Message", data);
-        public void LogWarning(object data) => Write("Warning", data);
-        public void LogError(object data) => Write("Error", data);
-        public void LogDebug(object data) => Write("Debug", data);
     }
 }

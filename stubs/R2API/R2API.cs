@@ -72,7 +72,6 @@ namespace R2API
         private static HashSet<int> Tags(ref HashSet<int> set) => set ??= new HashSet<int>();
 
         public static void AddModdedDamageType(this BulletAttack d, ModdedDamageType t) => Tags(ref d.standInDamageTags).Add((int)t);
-        public static void AddModdedDamageType(this DamageInfo d, ModdedDamageType t) => Tags(ref d.standInDamageTags).Add((int)t);
         public static bool HasModdedDamageType(this DamageInfo d, ModdedDamageType t) => d.standInDamageTags != null && d.standInDamageTags.Contains((int)t);
     }
 
@@ -109,9 +108,6 @@ namespace R2API
                 spawnSoundEventName = component.soundName,
             });
         }
-
-        public static SerializableEntityStateType AddEntityState<T>(out bool wasAdded) where T : EntityState
-            => AddEntityState(typeof(T), out wasAdded);
 
         public static SerializableEntityStateType AddEntityState(Type entityStateType, out bool wasAdded)
         {

@@ -9,7 +9,7 @@ namespace RoR2.CharacterAI
         public enum AimType { None, AtMoveTarget, AtCurrentEnemy, AtCurrentLeader, MoveDirection }
         public enum ButtonPressType { Hold, Abstain, TapContinuous }
         public enum MovementType { Stop, ChaseMoveTarget, StrafeMovetarget, FleeMoveTarget }
-        public enum TargetType { CurrentEnemy, NearestFriendlyInSkillRange, CurrentLeader, Custom }
+        public enum TargetType { CurrentEnemy }
 
         public string customName;
         public SkillSlot skillSlot = SkillSlot.None;

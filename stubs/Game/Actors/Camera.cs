@@ -35,7 +35,6 @@ namespace RoR2
         public struct CameraParamsOverrideHandle
         {
             public object target;
-            public bool isValid => target != null;
         }
 
         public float fovOverride = -1f;

@@ -29,9 +29,6 @@ namespace RoR2
     // Stats are recalculated on Awake (without hooks), on Start, and whenever buffs, sprinting, level or the inventory change.
     public class CharacterBody : NetworkBehaviour
     {
-        [Flags]
-        public enum BodyFlags { None = 0, IgnoreFallDamage = 1, Mechanical = 2, Masterless = 4, ImmuneToGoo = 8, ImmuneToExecutes = 16, SprintAnyDirection = 32, ResistantToAOE = 64 }
-
         private static readonly List<CharacterBody> instances = new List<CharacterBody>();
         public static readonly ReadOnlyCollection<CharacterBody> readOnlyInstancesList = instances.AsReadOnly();
         public static event Action<CharacterBody> onBodyStartGlobal;
@@ -41,7 +38,6 @@ namespace RoR2
         public string baseNameToken, subtitleNameToken;
         public Color bodyColor = Color.white;
         public Texture portraitIcon;
-        public BodyFlags bodyFlags;
         public GameObject _defaultCrosshairPrefab;
         public GameObject preferredPodPrefab;
         public Transform aimOriginTransform, coreTransform;
@@ -68,11 +64,9 @@ namespace RoR2
         private Inventory subscribedInventory;
 
         public float level { get => _level; set { if (_level == value) return; _level = value; MarkStatsDirty(); } }
-        public GameObject defaultCrosshairPrefab => _defaultCrosshairPrefab;
         public CharacterMaster master => masterObject ? masterObject.GetComponent<CharacterMaster>() : null;
         public Inventory inventory { get { CharacterMaster m = master; return m ? m.inventory : null; } }
         public HealthComponent healthComponent => GetComponent<HealthComponent>();
-        public TeamComponent teamComponent => GetComponent<TeamComponent>();
         public SkillLocator skillLocator => GetComponent<SkillLocator>();
         public ModelLocator modelLocator => GetComponent<ModelLocator>();
         public CharacterMotor characterMotor => GetComponent<CharacterMotor>();
@@ -175,8 +169,6 @@ namespace RoR2
 
         public void SetAimTimer(float duration) => aimTimer = duration;
 
-        public string GetDisplayName() => Language.GetString(baseNameToken);
-
         public bool RollCrit() => Util.CheckRoll(crit, master);
 
         public void OnInventoryChanged() => On.RoR2.CharacterBody.InvokeOnInventoryChanged(this, self => self.OnInventoryChangedBody());
@@ -226,16 +218,10 @@ namespace RoR2
         }
 
         // Buff counts are kept per BuffDef; the BuffIndex overloads look the def up in BuffCatalog. A non-stacking buff counts at most 1.
-        public IEnumerable<KeyValuePair<BuffDef, int>> activeBuffs => buffCounts ?? new Dictionary<BuffDef, int>();
-
         public int GetBuffCount(BuffDef buffDef) => buffDef && buffCounts != null && buffCounts.TryGetValue(buffDef, out int c) ? c : 0;
-        public int GetBuffCount(BuffIndex buffIndex) => GetBuffCount(BuffCatalog.GetBuffDef(buffIndex));
         public bool HasBuff(BuffDef buffDef) => GetBuffCount(buffDef) > 0;
-        public bool HasBuff(BuffIndex buffIndex) => GetBuffCount(buffIndex) > 0;
         public void AddBuff(BuffDef buffDef) => SetCount(buffDef, GetBuffCount(buffDef) + 1);
-        public void AddBuff(BuffIndex buffIndex) => AddBuff(BuffCatalog.GetBuffDef(buffIndex));
         public void RemoveBuff(BuffDef buffDef) => SetCount(buffDef, GetBuffCount(buffDef) - 1);
-        public void RemoveBuff(BuffIndex buffIndex) => RemoveBuff(BuffCatalog.GetBuffDef(buffIndex));
         public void SetBuffCount(BuffIndex buffIndex, int newCount) => SetCount(BuffCatalog.GetBuffDef(buffIndex), newCount);
 
         private void SetCount(BuffDef buffDef, int newCount)
@@ -273,7 +259,6 @@ namespace RoR2
         }
 
         public void AddTimedBuff(BuffIndex buffIndex, float duration) => AddTimedBuff(BuffCatalog.GetBuffDef(buffIndex), duration);
-        public void AddTimedBuff(BuffIndex buffIndex, float duration, int maxStacks) => AddTimedBuff(BuffCatalog.GetBuffDef(buffIndex), duration, maxStacks);
 
         public void ClearTimedBuffs(BuffDef buffDef)
         {
@@ -281,7 +266,5 @@ namespace RoR2
             int removed = timedBuffs.RemoveAll(t => t.def == buffDef);
             if (removed > 0) SetCount(buffDef, GetBuffCount(buffDef) - removed);
         }
-
-        public void ClearTimedBuffs(BuffIndex buffIndex) => ClearTimedBuffs(BuffCatalog.GetBuffDef(buffIndex));
     }
 }

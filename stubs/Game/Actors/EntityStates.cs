@@ -6,7 +6,7 @@ using UnityEngine.Networking;
 
 namespace EntityStates
 {
-    public enum InterruptPriority { Any, Skill, PrioritySkill, Pain, Stun, Frozen, Vehicle, Death }
+    public enum InterruptPriority { Any, Skill, PrioritySkill, Pain, Stun, Frozen, Vehicle }
 
     public struct SerializableEntityStateType
     {
@@ -51,7 +51,6 @@ namespace EntityStates
         public Transform GetModelTransform() => modelLocator ? modelLocator.modelTransform : null;
         public Animator GetModelAnimator() { Transform m = GetModelTransform(); return m ? m.GetComponent<Animator>() : null; }
         public AimAnimator GetAimAnimator() { Transform m = GetModelTransform(); return m ? m.GetComponent<AimAnimator>() : null; }
-        protected ChildLocator GetModelChildLocator() { Transform m = GetModelTransform(); return m ? m.GetComponent<ChildLocator>() : null; }
 
         // The animator logs the state it plays; a body without one logs here.
         public void PlayAnimation(string layerName, string animationStateName)
@@ -237,12 +236,10 @@ namespace EntityStates.Commando.CommandoWeapon
     }
 }
 
-// Game state namespaces the mod imports: one plain timed state each.
-namespace EntityStates.Merc { public class Evis : StandInTimedState { } }
-namespace EntityStates.Loader { public class GroundSlam : StandInTimedState { } }
-namespace EntityStates.VagrantMonster { public class FireMegaNova : StandInTimedState { } }
-namespace EntityStates.WispMonster { public class FireEmbers : StandInTimedState { } }
-namespace EntityStates.JellyfishMonster { public class JellyNova : StandInTimedState { } }
-namespace EntityStates.JellyfishMonster.Weapon { public class JellyBarrage : StandInTimedState { } }
-namespace EntityStates.GlobalSkills.LunarNeedle { public class FireLunarNeedle : StandInTimedState { } }
-namespace EntityStates.AffixVoid { public class SelfDestruct : StandInTimedState { } }
+// Game state namespaces the mod imports with a using line.
+namespace EntityStates.Merc { internal static class StandInNamespace { } }
+namespace EntityStates.Loader { internal static class StandInNamespace { } }
+namespace EntityStates.VagrantMonster { internal static class StandInNamespace { } }
+namespace EntityStates.JellyfishMonster.Weapon { internal static class StandInNamespace { } }
+namespace EntityStates.GlobalSkills.LunarNeedle { internal static class StandInNamespace { } }
+namespace EntityStates.AffixVoid { internal static class StandInNamespace { } }

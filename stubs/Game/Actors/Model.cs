@@ -29,7 +29,6 @@ namespace RoR2
 
         public CharacterBody body;
         public RendererInfo[] baseRendererInfos = new RendererInfo[0];
-        public bool autoPopulateLightInfos = true;
         public ItemDisplayRuleSet itemDisplayRuleSet;
         public SkinnedMeshRenderer mainSkinnedMeshRenderer;
         public int invisibilityCount;
@@ -134,7 +133,6 @@ namespace RoR2
         public NameTransformPair[] transformPairs = new NameTransformPair[0];
 
         public int FindChildIndex(string childName) => Array.FindIndex(transformPairs, p => p.name == childName);
-        public Transform FindChild(int childIndex) => childIndex >= 0 && childIndex < transformPairs.Length ? transformPairs[childIndex].transform : null;
 
         public Transform FindChild(string childName)
         {

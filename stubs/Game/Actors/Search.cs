@@ -11,7 +11,6 @@ namespace RoR2
     {
         public enum SortMode { None, Distance, Angle, DistanceAndAngle }
 
-        public CharacterBody viewer;
         public TeamMask teamMaskFilter = TeamMask.all;
         public bool filterByLoS = true;
         public bool filterByDistinctEntity;

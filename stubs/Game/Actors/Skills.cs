@@ -17,7 +17,7 @@ namespace RoR2.Skills
         public InterruptPriority interruptPriority = InterruptPriority.Any;
         public float baseRechargeInterval = 1f;
         public int baseMaxStock = 1, rechargeStock = 1, requiredStock = 1, stockToConsume = 1;
-        public bool resetCooldownTimerOnUse, fullRestockOnAssign = true, dontAllowPastMaxStocks, beginSkillCooldownOnSkillEnd,
+        public bool resetCooldownTimerOnUse, fullRestockOnAssign = true, beginSkillCooldownOnSkillEnd,
             cancelSprintingOnActivation = true, forceSprintDuringState, canceledFromSprinting, isCombatSkill = true, mustKeyPress;
 
         public virtual int GetMaxStock(GenericSkill skill) => baseMaxStock;
@@ -80,7 +80,7 @@ namespace RoR2
     // which comes from the family's default variant unless SetBaseSkill picks another. Recharge runs each fixed step.
     public class GenericSkill : MonoBehaviour
     {
-        public enum SkillOverridePriority { Default, Loadout, Upgrade, Contextual, Replacement, Network }
+        public enum SkillOverridePriority { Default, Loadout, Upgrade, Contextual, Replacement }
 
         private struct SkillOverride
         {
@@ -105,7 +105,6 @@ namespace RoR2
         public int maxStock => skillDef ? skillDef.GetMaxStock(this) : 0;
         public float baseRechargeInterval => skillDef ? skillDef.GetRechargeInterval(this) : 0f;
         public float finalRechargeInterval => baseRechargeInterval * cooldownScale;
-        public float cooldownRemaining => stock >= maxStock ? 0f : Mathf.Max(0f, finalRechargeInterval - rechargeStopwatch);
         public Sprite icon => skillDef ? skillDef.icon : null;
         public string skillNameToken => skillDef ? skillDef.skillNameToken : null;
         public string skillDescriptionToken => skillDef ? skillDef.skillDescriptionToken : null;
@@ -170,15 +169,6 @@ namespace RoR2
             return true;
         }
 
-        public void DeductStock(int count) => stock = Mathf.Max(0, stock - count);
-        public void AddOneStock() => stock = Mathf.Min(maxStock, stock + 1);
-
-        public void Reset()
-        {
-            rechargeStopwatch = 0f;
-            stock = maxStock;
-        }
-
         // With beginSkillCooldownOnSkillEnd the clock waits while the state this skill started is still running.
         public void RunRecharge(float dt)
         {
@@ -217,12 +207,5 @@ namespace RoR2
             SkillSlot.Special => special,
             _ => null,
         };
-
-        public GenericSkill FindSkill(string skillName) => Array.Find(allSkills, s => s && s.skillName == skillName);
-
-        public void ResetSkills()
-        {
-            foreach (GenericSkill s in allSkills) if (s) s.Reset();
-        }
     }
 }

@@ -65,7 +65,6 @@ namespace RoR2
     {
         public byte a;
 
-        public static readonly TeamMask none = default;
         public static readonly TeamMask all = AllOf();
 
         private static TeamMask AllOf()

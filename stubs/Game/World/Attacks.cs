@@ -71,7 +71,7 @@ namespace RoR2
     public class BlastAttack
     {
         public enum FalloffModel { None, Linear, SweetSpot }
-        public enum LoSType { None, NearestHit }
+        public enum LoSType { None }
         public struct HitPoint { public HurtBox hurtBox; public Vector3 hitPosition, hitNormal; public float distanceSqr; }
         public struct Result { public int hitCount; public HitPoint[] hitPoints; }
 
@@ -181,8 +181,6 @@ namespace RoR2
             }
             return any;
         }
-
-        public void ResetIgnoredHealthComponents() => ignoredHealthComponentList.Clear();
     }
 
     public class BulletAttack
@@ -201,7 +199,6 @@ namespace RoR2
         public Vector3 origin, aimVector;
         public float maxDistance = 200f, radius, damage = 1f, force, procCoefficient = 1f, minSpread, maxSpread;
         public bool isCrit, smartCollision;
-        public string muzzleName = "";
         public FalloffModel falloffModel = FalloffModel.DefaultBullet;
         public DamageType damageType;
         public DamageColorIndex damageColorIndex;

@@ -1,7 +1,6 @@
 // Stand-in for the game (RoR2 catalogs and content: bodies, masters, survivors, buffs, items, equipment, cost types, skills, states, Language, RoR2Content): plain replacement written for MystMod's host; not the real code.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using EntityStates;
 using RoR2.CharacterAI;
 using RoR2.Skills;
@@ -11,12 +10,12 @@ namespace RoR2.ContentManagement { internal static class StandInNamespace { } }
 
 namespace RoR2
 {
-    public enum BodyIndex { None = -1 }
+    public enum BodyIndex { }
     public enum SurvivorIndex { None = -1 }
     public enum ItemIndex { None = -1 }
     public enum EquipmentIndex { None = -1 }
-    public enum ItemTier { Tier1, Tier2, Tier3, Lunar, Boss, NoTier, VoidTier1, VoidTier2, VoidTier3, VoidBoss }
-    public enum ItemTag { Any, Damage, Healing, Utility, OnKillEffect, EquipmentRelated, SprintRelated, AIBlacklist, CannotCopy, WorldUnique, Scrap }
+    public enum ItemTier { Tier1, Tier2, Tier3, Lunar, Boss, NoTier, VoidTier1 }
+    public enum ItemTag { Any, Damage, Healing, Utility, OnKillEffect, EquipmentRelated, SprintRelated, AIBlacklist }
     public enum CostTypeIndex { None, PercentHealth, WhiteItem, GreenItem, RedItem, Equipment, Count }
 
     public static class Language
@@ -24,9 +23,7 @@ namespace RoR2
         private static readonly Dictionary<string, string> strings = new Dictionary<string, string>();
 
         public static string GetString(string token) => token != null && strings.TryGetValue(token, out string s) ? s : token;
-        public static bool HasToken(string token) => token != null && strings.ContainsKey(token);
         public static void SetString(string token, string text) => strings[token] = text;
-        public static string GetStringFormatted(string token, params object[] args) => string.Format(GetString(token), args);
     }
 
     // Registers the base content the mod names into the catalogs once, before the first look-up.
@@ -137,18 +134,14 @@ namespace RoR2
         public GameObject pickupModelPrefab;
         public bool canRemove = true, hidden;
         public ItemIndex itemIndex = ItemIndex.None;
-
-        public ItemTier tier { get => deprecatedTier; set => deprecatedTier = value; }
-        public bool ContainsTag(ItemTag tag) => tags != null && Array.IndexOf(tags, tag) >= 0;
     }
 
     public class EquipmentDef : ScriptableObject
     {
-        public string nameToken, pickupToken, descriptionToken, loreToken;
+        public string nameToken, pickupToken, descriptionToken;
         public Sprite pickupIconSprite;
         public GameObject pickupModelPrefab;
         public float cooldown = 45f;
-        public bool canDrop = true, isLunar;
         public EquipmentIndex equipmentIndex = EquipmentIndex.None;
     }
 
@@ -157,14 +150,12 @@ namespace RoR2
         public GameObject bodyPrefab, displayPrefab;
         public string displayNameToken, descriptionToken, outroFlavorToken, mainEndingEscapeFailureFlavorToken, cachedName;
         public Color primaryColor;
-        public float desiredSortPosition;
-        public bool hidden;
         public SurvivorIndex survivorIndex = SurvivorIndex.None;
     }
 
     public class ArtifactDef : ScriptableObject
     {
-        public string cachedName, nameToken, descriptionToken;
+        public string cachedName, nameToken;
         public int artifactIndex = -1;
     }
 
@@ -194,7 +185,6 @@ namespace RoR2
         static BuffCatalog() => StandInBaseContent.Ensure();
 
         public static BuffDef[] buffDefs => catalog.items.ToArray();
-        public static int buffCount => catalog.items.Count;
 
         public static bool Register(BuffDef buffDef)
         {
@@ -205,7 +195,6 @@ namespace RoR2
         }
 
         public static BuffDef GetBuffDef(BuffIndex buffIndex) => catalog.Get((int)buffIndex);
-        public static BuffIndex FindBuffIndex(string buffName) => (BuffIndex)catalog.Find(buffName);
     }
 
     public static class ItemCatalog
@@ -214,8 +203,6 @@ namespace RoR2
         static ItemCatalog() => StandInBaseContent.Ensure();
 
         public static ItemDef[] itemDefs => catalog.items.ToArray();
-        public static ItemDef[] allItemDefs => itemDefs;
-        public static int itemCount => catalog.items.Count;
 
         public static bool Register(ItemDef itemDef)
         {
@@ -235,7 +222,6 @@ namespace RoR2
         static EquipmentCatalog() => StandInBaseContent.Ensure();
 
         public static EquipmentDef[] equipmentDefs => catalog.items.ToArray();
-        public static int equipmentCount => catalog.items.Count;
 
         public static bool Register(EquipmentDef equipmentDef)
         {
@@ -253,9 +239,6 @@ namespace RoR2
     {
         private static readonly StandInCatalog<GameObject> catalog = new StandInCatalog<GameObject>(g => g.name);
 
-        public static GameObject[] bodyPrefabs => catalog.items.ToArray();
-        public static int bodyCount => catalog.items.Count;
-
         public static bool Register(GameObject bodyPrefab)
         {
             if (!bodyPrefab.GetComponent<CharacterBody>()) throw new ArgumentException($"body prefab '{bodyPrefab.name}' has no CharacterBody");
@@ -269,23 +252,12 @@ namespace RoR2
             return (BodyIndex)index;
         }
 
-        public static BodyIndex FindBodyIndex(GameObject bodyObject)
-        {
-            if (!bodyObject) return BodyIndex.None;
-            int index = catalog.items.IndexOf(bodyObject);
-            return index >= 0 ? (BodyIndex)index : FindBodyIndex(bodyObject.name.Replace("(Clone)", ""));
-        }
-
         public static GameObject FindBodyPrefab(string bodyName) => catalog.Get((int)FindBodyIndex(bodyName));
-        public static GameObject GetBodyPrefab(BodyIndex bodyIndex) => catalog.Get((int)bodyIndex);
-        public static string GetBodyName(BodyIndex bodyIndex) => catalog.Get((int)bodyIndex)?.name;
     }
 
     public static class MasterCatalog
     {
         private static readonly StandInCatalog<GameObject> catalog = new StandInCatalog<GameObject>(g => g.name);
-
-        public static GameObject[] masterPrefabs => catalog.items.ToArray();
 
         // Masters driven by an AI; the base ones are built the first time the list is read.
         public static CharacterMaster[] aiMasterPrefabs
@@ -319,7 +291,6 @@ namespace RoR2
         private static readonly StandInCatalog<SurvivorDef> catalog = new StandInCatalog<SurvivorDef>(s => s.cachedName ?? s.name);
 
         public static SurvivorDef[] allSurvivorDefs => catalog.items.ToArray();
-        public static int survivorCount => catalog.items.Count;
 
         public static bool Register(SurvivorDef survivorDef)
         {
@@ -330,19 +301,12 @@ namespace RoR2
             survivorDef.survivorIndex = (SurvivorIndex)index;
             return true;
         }
-
-        public static SurvivorDef GetSurvivorDef(SurvivorIndex survivorIndex) => catalog.Get((int)survivorIndex);
-        public static SurvivorDef FindSurvivorDef(string cachedName) => catalog.Get(catalog.Find(cachedName));
-        public static SurvivorDef FindSurvivorDefFromBody(GameObject body) => catalog.items.Find(s => s.bodyPrefab == body);
     }
 
     public static class SkillCatalog
     {
         private static readonly List<SkillDef> skillDefs = new List<SkillDef>();
         private static readonly List<SkillFamily> skillFamilies = new List<SkillFamily>();
-
-        public static IEnumerable<SkillDef> allSkillDefs => skillDefs;
-        public static IEnumerable<SkillFamily> allSkillFamilies => skillFamilies;
 
         public static bool Register(SkillDef skillDef)
         {
@@ -363,17 +327,12 @@ namespace RoR2
     {
         private static readonly List<Type> stateTypes = new List<Type>();
 
-        public static ReadOnlyCollection<Type> readOnlyStateTypes => stateTypes.AsReadOnly();
-
         public static bool Register(Type stateType)
         {
             if (stateType == null || !typeof(EntityState).IsAssignableFrom(stateType) || stateTypes.Contains(stateType)) return false;
             stateTypes.Add(stateType);
             return true;
         }
-
-        public static int GetStateIndex(Type stateType) => stateTypes.IndexOf(stateType);
-        public static Type GetStateType(int stateIndex) => stateIndex >= 0 && stateIndex < stateTypes.Count ? stateTypes[stateIndex] : null;
     }
 
     public static class ArtifactCatalog
@@ -495,12 +454,10 @@ namespace RoR2
             new CostTypeDef { index = CostTypeIndex.Equipment },
         };
 
-        public static int costTypeCount => defs.Length;
         public static CostTypeDef GetCostTypeDef(CostTypeIndex costTypeIndex) => costTypeIndex >= 0 && costTypeIndex < CostTypeIndex.Count ? defs[(int)costTypeIndex] : null;
     }
 
-    public enum ItemDisplayRuleType { ParentedPrefab, LimbMask }
-    [Flags] public enum LimbFlags { None = 0, Head = 1, RightArm = 2, LeftArm = 4, RightCalf = 8, LeftCalf = 16 }
+    public enum ItemDisplayRuleType { ParentedPrefab }
 
     public struct ItemDisplayRule
     {
@@ -508,19 +465,11 @@ namespace RoR2
         public GameObject followerPrefab;
         public string childName;
         public Vector3 localPos, localAngles, localScale;
-        public LimbFlags limbMask;
     }
 
     public struct DisplayRuleGroup
     {
         public ItemDisplayRule[] rules;
-        public bool isEmpty => rules == null || rules.Length == 0;
-
-        public void AddDisplayRule(ItemDisplayRule rule)
-        {
-            var list = new List<ItemDisplayRule>(rules ?? new ItemDisplayRule[0]) { rule };
-            rules = list.ToArray();
-        }
     }
 
     public class ItemDisplayRuleSet : ScriptableObject

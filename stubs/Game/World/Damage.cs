@@ -13,13 +13,10 @@ namespace RoR2
         BypassOneShotProtection = 1u << 9, DoT = 1u << 10, AOE = 1u << 11, FlatHealth = 1u << 12, SlowOnHit = 1u << 13, IgniteOnHit = 1u << 14,
     }
 
-    public enum DamageColorIndex { Default, Bleed, Heal, Item, Poison, WeakPoint, DeathMark, Count }
+    public enum DamageColorIndex { Default, Bleed, Heal, Item, Poison }
 
     public struct ProcChainMask
     {
-        private uint mask;
-        public void AddProc(int procType) => mask |= 1u << procType;
-        public bool HasProc(int procType) => (mask & (1u << procType)) != 0;
     }
 
     public interface IOnDamageInflictedServerReceiver { void OnDamageInflictedServer(DamageReport damageReport); }
@@ -80,12 +77,10 @@ namespace RoR2
 
         public float fullHealth => body ? body.maxHealth : 0f;
         public float fullShield => body ? body.maxShield : 0f;
-        public float fullBarrier => fullHealth + fullShield;
         public float combinedHealth => health + shield + barrier;
         public float fullCombinedHealth => fullHealth + fullShield;
         public float combinedHealthFraction => fullCombinedHealth > 0f ? combinedHealth / fullCombinedHealth : 0f;
         public bool alive => !dead && (!filled || health > 0f);
-        public bool isInFrozenState => frozenTimer > 0f;
 
         private void Awake()
         {
@@ -196,20 +191,6 @@ namespace RoR2
         }
 
         public void HealFraction(float frac, ProcChainMask procChainMask) => Heal(frac * fullHealth, procChainMask, true);
-
-        public void AddBarrier(float value)
-        {
-            if (!alive) return;
-            barrier = Mathf.Clamp(barrier + value, 0f, fullBarrier);
-        }
-
-        public void Suicide(GameObject killerOverride = null)
-        {
-            if (!alive) return;
-            Fill();
-            TakeDamage(new DamageInfo { attacker = killerOverride, damage = combinedHealth + 1f, damageType = DamageType.BypassArmor, position = transform.position, procCoefficient = 0f });
-            if (alive) Die(new DamageReport(new DamageInfo { attacker = killerOverride }, this, combinedHealth, combinedHealth));
-        }
     }
 
     public class GlobalEventManager : MonoBehaviour
@@ -251,7 +232,7 @@ namespace RoR2
     // Damage over time: one component on the victim holds the stacks and ticks them through the victim's HealthComponent.
     public class DotController : MonoBehaviour
     {
-        public enum DotIndex { None = -1, Bleed, Burn, Poison, Blight, Count }
+        public enum DotIndex { None = -1, Bleed, Burn, Poison, Blight }
 
         private sealed class DotDef { public float interval, damageCoefficient; public Func<BuffDef> buff; public DamageColorIndex color; }
         private sealed class Stack { public DotIndex index; public GameObject attacker; public float damagePerTick, timeLeft, tickTimer; }
@@ -302,8 +283,6 @@ namespace RoR2
             if (!controller) return;
             foreach (Stack s in controller.stacks.ToArray()) controller.EndStack(s);
         }
-
-        public bool HasDotActive(DotIndex dotIndex) => stacks.Exists(s => s.index == dotIndex);
 
         private void EndStack(Stack s)
         {

@@ -1,7 +1,6 @@
 // Stand-in for the game (RoR2 effects and sound: EffectManager, EffectData, EffectCatalog, Util, AkSoundEngine, Chat): plain replacement written for MystMod's host; not the real code.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using RoR2.Projectile;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -9,8 +8,7 @@ using UnityEngine.Networking;
 public enum AkCurveInterpolation
 {
     AkCurveInterpolation_Log3, AkCurveInterpolation_Sine, AkCurveInterpolation_Log1, AkCurveInterpolation_InvSCurve,
-    AkCurveInterpolation_Linear, AkCurveInterpolation_SCurve, AkCurveInterpolation_Exp1, AkCurveInterpolation_SineRecip,
-    AkCurveInterpolation_Exp3, AkCurveInterpolation_Constant = 9,
+    AkCurveInterpolation_Linear,
 }
 
 // The sound engine: events are posted by name or id, each post gets a playing id that can be stopped; nothing is heard, one log line each.
@@ -19,8 +17,6 @@ public static class AkSoundEngine
     private static uint nextPlayingId = 1;
     private static readonly Dictionary<uint, string> playing = new Dictionary<uint, string>();
     private static readonly Dictionary<uint, string> namesById = new Dictionary<uint, string>();
-
-    public static IReadOnlyDictionary<uint, string> PlayingEvents => playing;
 
     // FNV-1 32-bit over the lower-cased name.
     public static uint GetIDFromString(string s)
@@ -32,9 +28,6 @@ public static class AkSoundEngine
     }
 
     public static uint PostEvent(string eventName, GameObject gameObject) => Post(eventName, gameObject, "");
-
-    public static uint PostEvent(uint eventId, GameObject gameObject)
-        => Post(namesById.TryGetValue(eventId, out string n) ? n : eventId.ToString(), gameObject, "");
 
     internal static uint Post(string eventName, GameObject gameObject, string suffix)
     {
@@ -92,8 +85,6 @@ namespace RoR2
     {
         private static readonly List<EffectDef> defs = new List<EffectDef>();
 
-        public static int effectCount => defs.Count;
-
         public static bool Register(EffectDef def)
         {
             if (def == null || !def.prefab || defs.Exists(d => d.prefab == def.prefab)) return false;
@@ -117,15 +108,9 @@ namespace RoR2
         public Vector3 origin, start;
         public Quaternion rotation = Quaternion.identity;
         public float scale = 1f, genericFloat;
-        public uint genericUInt;
-        public bool genericBool;
-        public Color32 color = new Color32(255, 255, 255, 255);
-        public short modelChildIndex = -1;
         public GameObject rootObject { get; set; }
 
         public void SetHurtBoxReference(HurtBox hurtBox) => rootObject = hurtBox ? hurtBox.gameObject : null;
-        public void SetHurtBoxReference(GameObject gameObject) => rootObject = gameObject;
-        public void SetNetworkedObjectReference(GameObject networkedObject) => rootObject = networkedObject;
 
         public EffectData Clone() => (EffectData)MemberwiseClone();
     }
@@ -145,10 +130,8 @@ namespace RoR2
 
     public class VFXAttributes : MonoBehaviour
     {
-        public enum VFXPriority { Low, Medium, Always }
-        public enum VFXIntensity { Low, Medium, High }
+        public enum VFXPriority { Low, Medium }
         public VFXPriority vfxPriority;
-        public VFXIntensity vfxIntensity;
     }
 
     public class DestroyOnTimer : MonoBehaviour
@@ -217,22 +200,8 @@ namespace RoR2
             }
         }
 
-        public static void SimpleEffect(GameObject effectPrefab, Vector3 position, Quaternion rotation, bool transmit)
-            => SpawnEffect(effectPrefab, new EffectData { origin = position, rotation = rotation }, transmit);
-
         public static void SimpleImpactEffect(GameObject effectPrefab, Vector3 hitPos, Vector3 normal, bool transmit)
             => SpawnEffect(effectPrefab, new EffectData { origin = hitPos, rotation = normal == Vector3.zero ? Quaternion.identity : Quaternion.LookRotation(normal) }, transmit);
-
-        public static void SimpleMuzzleFlash(GameObject effectPrefab, GameObject obj, string muzzleName, bool transmit)
-        {
-            if (!obj) return;
-            ModelLocator locator = obj.GetComponent<ModelLocator>();
-            ChildLocator children = locator && locator.modelTransform ? locator.modelTransform.GetComponent<ChildLocator>() : null;
-            Transform muzzle = children ? children.FindChild(muzzleName) : null;
-            var data = new EffectData { origin = muzzle ? muzzle.position : obj.transform.position };
-            if (muzzle) data.rootObject = muzzle.gameObject;
-            SpawnEffect(effectPrefab, data, transmit);
-        }
     }
 
     public class NetworkSoundEventDef : ScriptableObject
@@ -254,20 +223,11 @@ namespace RoR2
             defs.Add(def);
             return true;
         }
-
-        public static NetworkSoundEventIndex FindNetworkSoundEventIndex(string eventName)
-        {
-            NetworkSoundEventDef def = defs.Find(d => d.eventName == eventName);
-            return def ? def.index : NetworkSoundEventIndex.Invalid;
-        }
-
-        public static NetworkSoundEventDef GetNetworkSoundEventDef(NetworkSoundEventIndex index) => index >= 0 && (int)index < defs.Count ? defs[(int)index] : null;
     }
 
     public static class Chat
     {
         private static readonly List<string> log = new List<string>();
-        public static readonly ReadOnlyCollection<string> readOnlyLog = log.AsReadOnly();
 
         public static void AddMessage(string message)
         {
@@ -296,8 +256,6 @@ namespace RoR2
 
         public static bool HasEffectiveAuthority(NetworkIdentity networkIdentity)
             => networkIdentity && (networkIdentity.hasAuthority || NetworkServer.active);
-
-        public static bool HasEffectiveAuthority(GameObject gameObject) => gameObject && HasEffectiveAuthority(gameObject.GetComponent<NetworkIdentity>());
 
         public static void CleanseBody(CharacterBody characterBody, bool removeDebuffs, bool removeBuffs, bool removeCooldownBuffs, bool removeDots, bool removeStun, bool removeNearbyProjectiles)
         {

@@ -74,7 +74,6 @@ namespace On.RoR2
         public delegate void orig_OnCharacterDeath(global::RoR2.GlobalEventManager self, global::RoR2.DamageReport damageReport);
         public delegate void hook_OnCharacterDeath(orig_OnCharacterDeath orig, global::RoR2.GlobalEventManager self, global::RoR2.DamageReport damageReport);
         private static readonly StandInHookList<hook_OnCharacterDeath> onCharacterDeath = new StandInHookList<hook_OnCharacterDeath>();
-        public static event hook_OnCharacterDeath OnCharacterDeath { add => onCharacterDeath.Add(value); remove => onCharacterDeath.Remove(value); }
 
         public static void InvokeOnCharacterDeath(global::RoR2.GlobalEventManager self, global::RoR2.DamageReport damageReport, orig_OnCharacterDeath body)
             => onCharacterDeath.Chain(body, (h, o) => (s, r) => h(o, s, r))(self, damageReport);

@@ -28,8 +28,6 @@ namespace RoR2.Orbs
 
         public OrbManager() => StandIn.FixedStep += FixedStep;
 
-        public int travellingCount => travelling.Count;
-
         public void AddOrb(Orb orb)
         {
             if (orb == null) return;

@@ -61,12 +61,11 @@ namespace RoR2.Projectile
 
         public GameObject owner;
         public GameObject ghostPrefab;
-        public ProjectileGhostController ghost;
         public ProcChainMask procChainMask;
         public TeamIndex teamIndex = TeamIndex.None;
         public float procCoefficient = 1f;
         public string startSound;
-        public bool shouldPlaySounds = true, allowPrediction = true;
+        public bool shouldPlaySounds = true;
         public int catalogIndex = -1;
 
         public GameObject Networkowner { get => owner; set => owner = value; }
@@ -84,8 +83,6 @@ namespace RoR2.Projectile
 
     public class ProjectileGhostController : MonoBehaviour
     {
-        public Transform authorityTransform;
-        public bool inheritScaleFromProjectile;
     }
 
     public class ProjectileDamage : MonoBehaviour
@@ -104,7 +101,6 @@ namespace RoR2.Projectile
     public class ProjectileSimple : MonoBehaviour
     {
         public float desiredForwardSpeed = 20f, lifetime = 5f;
-        public bool updateAfterFiring = true;
         private float age;
 
         private void FixedUpdate()
@@ -115,33 +111,11 @@ namespace RoR2.Projectile
         }
     }
 
-    // Searches ahead of the projectile for the nearest enemy inside the cone and hands it to the target component.
-    public class ProjectileDirectionalTargetFinder : MonoBehaviour
-    {
-        public float lookRange = 20f, lookCone = 90f, targetSearchInterval = 0.1f;
-        public bool onlySearchIfNoTarget, allowTargetLoss = true, testLoS;
-        private float timer;
-
-        private void FixedUpdate()
-        {
-            timer -= Time.fixedDeltaTime;
-            if (timer > 0f) return;
-            timer = targetSearchInterval;
-            ProjectileTargetComponent targetComponent = GetComponent<ProjectileTargetComponent>();
-            if (!targetComponent || (onlySearchIfNoTarget && targetComponent.target)) return;
-            ProjectileController controller = GetComponent<ProjectileController>();
-            HurtBox best = StandInTargets.FindEnemyNear(transform.position, lookRange, controller ? controller.teamIndex : TeamIndex.None,
-                controller ? controller.owner : null, transform.forward, lookCone);
-            if (best) targetComponent.target = best.transform;
-            else if (allowTargetLoss) targetComponent.target = null;
-        }
-    }
-
     // Picks the nearest enemy within lookRange around the projectile as its target.
     public class ProjectileSphereTargetFinder : MonoBehaviour
     {
         public float lookRange = 20f, targetSearchInterval = 0.1f;
-        public bool onlySearchIfNoTarget, allowTargetLoss = true, testLoS;
+        public bool onlySearchIfNoTarget, allowTargetLoss = true;
         private float timer;
 
         private void FixedUpdate()
@@ -188,7 +162,7 @@ namespace RoR2.Projectile
     {
         public float blastRadius = 5f, blastDamageCoefficient = 1f, blastProcCoefficient = 1f, bonusBlastForce = 0f;
         public float lifetime = 5f, lifetimeAfterImpact;
-        public bool destroyOnEnemy = true, destroyOnWorld, timerAfterImpact;
+        public bool destroyOnEnemy = true, timerAfterImpact;
         public BlastAttack.FalloffModel falloffModel = BlastAttack.FalloffModel.Linear;
         public GameObject impactEffect, explosionEffect;
         public string explosionSoundString;
@@ -240,7 +214,6 @@ namespace RoR2.Projectile
     // Deals the projectile's damage to the one enemy it touches, then goes away.
     public class ProjectileSingleTargetImpact : MonoBehaviour
     {
-        public bool destroyWhenNotAlive = true, destroyOnWorld;
         public GameObject impactEffect;
         public string hitSoundString, enemyHitSoundString;
         private bool done;
@@ -274,8 +247,6 @@ namespace RoR2.Projectile
     {
         private static readonly List<GameObject> prefabs = new List<GameObject>();
 
-        public static int projectilePrefabCount => prefabs.Count;
-
         public static bool Register(GameObject projectilePrefab)
         {
             if (!projectilePrefab || prefabs.Contains(projectilePrefab)) return false;
@@ -285,9 +256,5 @@ namespace RoR2.Projectile
             prefabs.Add(projectilePrefab);
             return true;
         }
-
-        public static GameObject GetProjectilePrefab(int projectileIndex) => projectileIndex >= 0 && projectileIndex < prefabs.Count ? prefabs[projectileIndex] : null;
-
-        public static int FindProjectileIndex(string projectileName) => prefabs.FindIndex(p => p.name == projectileName);
     }
 }

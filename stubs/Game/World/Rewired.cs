@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Rewired
 {
-    public enum AxisRange { Full, Positive, Negative }
+    public enum AxisRange { Full }
 
     public class ActionElementMap
     {
@@ -18,8 +18,6 @@ namespace Rewired
     {
         private readonly List<ActionElementMap> maps = new List<ActionElementMap>();
         public bool enabled = true;
-
-        public IEnumerable<ActionElementMap> AllMaps => maps;
 
         public ActionElementMap GetFirstButtonMapWithAction(int actionId, bool skipDisabledMaps = false)
         {
@@ -90,9 +88,6 @@ namespace Rewired
 
         public bool GetButton(int actionId) => held.Contains(actionId);
         public bool GetButtonDown(int actionId) => held.Contains(actionId) && pressedAt.TryGetValue(actionId, out int f) && f == frame - 1;
-        public bool GetButtonUp(int actionId) => !held.Contains(actionId) && releasedAt.TryGetValue(actionId, out int f) && f == frame - 1;
-        public bool GetButton(string actionName) => GetButton(ActionIds.Find(actionName));
-        public bool GetButtonDown(string actionName) => GetButtonDown(ActionIds.Find(actionName));
     }
 
     public static class ReInput
@@ -100,7 +95,6 @@ namespace Rewired
         public sealed class PlayerHelper
         {
             private readonly List<Player> players = new List<Player>();
-            public IList<Player> Players => players;
 
             public Player GetPlayer(int playerId)
             {

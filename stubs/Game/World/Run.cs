@@ -27,8 +27,6 @@ namespace RoR2
             s1 = SplitMix(ref x);
         }
 
-        public Xoroshiro128Plus(Xoroshiro128Plus other) { s0 = other.s0; s1 = other.s1; }
-
         private static ulong SplitMix(ref ulong x)
         {
             ulong z = x += 0x9E3779B97F4A7C15UL;
@@ -51,15 +49,12 @@ namespace RoR2
             }
         }
 
-        public uint nextUint => (uint)(nextUlong >> 32);
-        public bool nextBool => (nextUlong >> 63) != 0;
         public float nextNormalizedFloat => (nextUlong >> 40) / (float)(1UL << 24);
-        public float RangeFloat(float minInclusive, float maxExclusive) => minInclusive + (maxExclusive - minInclusive) * nextNormalizedFloat;
         public int RangeInt(int minInclusive, int maxExclusive) => maxExclusive <= minInclusive ? minInclusive : minInclusive + (int)(nextUlong % (ulong)(maxExclusive - minInclusive));
         public T NextElementUniform<T>(IList<T> list) => list[RangeInt(0, list.Count)];
     }
 
-    public enum SceneType { Invalid, Stage, Intermission, Menu }
+    public enum SceneType { Invalid, Stage, Intermission }
 
     public class SceneDef : ScriptableObject
     {
@@ -67,8 +62,6 @@ namespace RoR2
         public SceneType sceneType;
         public int stageOrder;
         public ExpansionDef requiredExpansion;
-
-        public string baseSceneName => cachedName;
     }
 
     public static class SceneCatalog
@@ -102,10 +95,7 @@ namespace RoR2
             return s;
         }
 
-        public static IEnumerable<SceneDef> allSceneDefs => scenes;
-        public static SceneDef mostRecentSceneDef => Stage.instance ? Stage.instance.sceneDef : null;
         public static SceneDef GetSceneDefFromSceneName(string sceneName) => scenes.Find(s => s.cachedName == sceneName);
-        public static SceneDef GetSceneDefForCurrentScene() => mostRecentSceneDef;
 
         // The first normal stage after `current` in stage order, wrapping round after the last.
         internal static SceneDef NextStage(SceneDef current, Xoroshiro128Plus rng, Run run)
@@ -132,7 +122,6 @@ namespace RoR2
         private int pauseAskedFrame = -1;
         private readonly HashSet<ExpansionDef> enabledExpansions = new HashSet<ExpansionDef>();
 
-        public float time => runStopwatch;
         public bool isRunStopwatchPaused => runStopwatchPaused;
 
         // Host-facing: puts a run (and the managers it needs) in the scene and enters the first stage.
@@ -178,7 +167,6 @@ namespace RoR2
         }
 
         public float GetRunStopwatch() => runStopwatch;
-        public void SetRunStopwatch(float t) => runStopwatch = t;
 
         public void SetRunStopwatchPaused(bool isPaused)
         {
@@ -189,7 +177,6 @@ namespace RoR2
         }
 
         public bool IsExpansionEnabled(ExpansionDef expansionDef) => !expansionDef || enabledExpansions.Contains(expansionDef);
-        public void SetExpansionEnabled(ExpansionDef expansionDef, bool enabled) { if (enabled) enabledExpansions.Add(expansionDef); else enabledExpansions.Remove(expansionDef); }
 
         private void EnterStage(SceneDef sceneDef)
         {
@@ -240,7 +227,6 @@ namespace RoR2
     public class RoR2Application : MonoBehaviour
     {
         public static RoR2Application instance;
-        public static bool isInSinglePlayer = true;
         public static readonly Xoroshiro128Plus rng = new Xoroshiro128Plus((ulong)DateTime.UtcNow.Ticks);
 
         private void Awake() { if (!instance) instance = this; }

@@ -1,7 +1,6 @@
 // Stand-in for the game (RoR2.UI: HUD, tooltips, glyphs, the event systems): plain replacement written for MystMod's host; not the real code.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,21 +11,11 @@ namespace RoR2.UI
     public class HUD : MonoBehaviour
     {
         private static readonly List<HUD> instancesList = new List<HUD>();
-        public static readonly ReadOnlyCollection<HUD> readOnlyInstanceList = instancesList.AsReadOnly();
         public static readonly string[] StandInClusters = { "BottomLeftCluster", "BottomCenterCluster", "BottomRightCluster", "TopCenterCluster", "UpperLeftCluster", "UpperRightCluster" };
 
         public GameObject mainContainer, mainUIPanel;
         public LocalUser localUserViewer;
         public CharacterMaster targetMaster;
-
-        public GameObject targetBodyObject
-        {
-            get
-            {
-                CharacterBody body = targetMaster ? targetMaster.GetBody() : null;
-                return body ? body.gameObject : null;
-            }
-        }
 
         public static HUD StandInCreate(LocalUser localUser, CharacterMaster master)
         {
@@ -70,7 +59,7 @@ namespace RoR2.UI
     public class TooltipProvider : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     {
         public string titleToken = "", bodyToken = "", overrideTitleText = "", overrideBodyText = "";
-        public Color titleColor = Color.white, bodyColor = Color.white;
+        public Color titleColor = Color.white;
 
         public static TooltipProvider shown { get; private set; }
 
@@ -91,8 +80,6 @@ namespace RoR2.UI
         public int cursorOpenerCount;
         public LocalUser localUser;
 
-        public bool isCursorVisible => cursorOpenerCount > 0;
-
         public void GetCursorPosition(out Vector2 position)
         {
             Vector3 p = StandIn.MousePosition;
@@ -103,7 +90,6 @@ namespace RoR2.UI
     public static class MPEventSystemManager
     {
         public static MPEventSystem combinedEventSystem = new GameObject("MPEventSystem Combined").AddComponent<MPEventSystem>();
-        public static MPEventSystem primaryEventSystem => combinedEventSystem;
     }
 
     // The key glyph of an action is the name of the element bound to it in the viewing user's maps.

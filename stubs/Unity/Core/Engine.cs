@@ -42,7 +42,6 @@ namespace UnityEngine
         }
 
         public static void SetKey(KeyCode k, bool held) => Input.Set(k, held);
-        public static void SetMouse(int button, bool held) => Input.Set(KeyCode.Mouse0 + button, held);
         public static Vector3 MousePosition { get; set; }
         public static Func<string, Type, object> AddressableResolver { get; set; }
     }
@@ -52,10 +51,7 @@ namespace UnityEngine
         static double now;
         static float fixedStep = 1f / 60f;
         public static float time => (float)now;
-        public static float fixedTime => (float)now;
-        public static float unscaledTime => (float)now;
         public static float deltaTime => fixedStep;
-        public static float unscaledDeltaTime => fixedStep;
         public static float fixedDeltaTime { get => fixedStep; set => fixedStep = value > 0f ? value : fixedStep; }
         public static int frameCount { get; private set; }
         internal static double preciseTime => now;
@@ -73,13 +69,6 @@ namespace UnityEngine
         internal static void EndFrame() { down.Clear(); up.Clear(); }
         public static bool GetKey(KeyCode k) => held.Contains(k);
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
-        public static bool GetKeyUp(KeyCode k) => up.Contains(k);
-        public static bool GetMouseButton(int b) => held.Contains(KeyCode.Mouse0 + b);
-        public static bool GetMouseButtonDown(int b) => down.Contains(KeyCode.Mouse0 + b);
-        public static bool GetMouseButtonUp(int b) => up.Contains(KeyCode.Mouse0 + b);
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
-        public static Vector3 mousePosition => StandIn.MousePosition;
     }
 
     public enum KeyCode
@@ -106,23 +95,6 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random();
-        public static void InitState(int seed) => rng = new System.Random(seed);
-        public static float value => (float)rng.NextDouble();
-        public static float Range(float min, float max) => min + (max - min) * value;
-        public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;
-        public static Vector3 insideUnitSphere
-        {
-            get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; }
-        }
-        public static Vector3 onUnitSphere
-        {
-            get { Vector3 v; do v = insideUnitSphere; while (v.sqrMagnitude < 1e-4f); return v.normalized; }
-        }
-        public static Vector2 insideUnitCircle
-        {
-            get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; }
-        }
     }
 
     public static class Debug
@@ -130,10 +102,7 @@ namespace UnityEngine
         public static void Log(object m) => StandIn.Log(m?.ToString() ?? "Null");
         public static void LogWarning(object m) => StandIn.Log("Warning: " + (m?.ToString() ?? "Null"));
         public static void LogError(object m) => StandIn.Log("Error: " + (m?.ToString() ?? "Null"));
-        public static void LogException(Exception e) => StandIn.Log("Exception: " + e);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(CultureInfo.InvariantCulture, format, args));
         public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(CultureInfo.InvariantCulture, format, args));
         public static void LogWarningFormat(Object context, string format, params object[] args) => LogWarningFormat(format, args);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(CultureInfo.InvariantCulture, format, args));
     }
 }

@@ -30,8 +30,6 @@ namespace UnityEngine
         public bool activeInHierarchy => m_active && (m_transform.m_parent is null || m_transform.m_parent.m_go.activeInHierarchy);
         public void SetActive(bool value) { if (m_active == value) return; m_active = value; if (inScene) Scene.Refresh(this); }
         public int layer { get => m_layer; set => m_layer = value; }
-        public string tag { get => m_tag; set => m_tag = value; }
-        public bool CompareTag(string t) => m_tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type componentType)
@@ -70,18 +68,10 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { foreach (Component c in components) if (c is T t) return t; return default; }
-        public Component GetComponent(Type type) { foreach (Component c in components) if (type.IsInstanceOfType(c)) return c; return null; }
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
         public T[] GetComponents<T>() => Arr<T>(Search(typeof(T), 0, true, false));
-        public void GetComponents<T>(List<T> results) { results.Clear(); foreach (Component c in components) if (c is T t) results.Add(t); }
-        public Component[] GetComponents(Type type) => Search(type, 0, true, false).ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => One<T>(Search(typeof(T), 1, includeInactive, true));
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => One<Component>(Search(type, 1, includeInactive, true));
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Arr<T>(Search(typeof(T), 1, includeInactive, false));
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Search(type, 1, includeInactive, false).ToArray();
         public T GetComponentInParent<T>(bool includeInactive = false) => One<T>(Search(typeof(T), 2, includeInactive, true));
-        public Component GetComponentInParent(Type type, bool includeInactive = false) => One<Component>(Search(type, 2, includeInactive, true));
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => Arr<T>(Search(typeof(T), 2, includeInactive, false));
 
         static T One<T>(List<Component> l) => l.Count > 0 ? (T)(object)l[0] : default;
         static T[] Arr<T>(List<Component> l) { var a = new T[l.Count]; for (int i = 0; i < a.Length; i++) a[i] = (T)(object)l[i]; return a; }
@@ -132,21 +122,11 @@ namespace UnityEngine
         [NoCopy] internal GameObject m_go;
         public GameObject gameObject => m_go;
         public Transform transform => m_go?.m_transform;
-        public string tag { get => m_go.tag; set => m_go.tag = value; }
-        public bool CompareTag(string t) => m_go.CompareTag(t);
         public T GetComponent<T>() => m_go.GetComponent<T>();
-        public Component GetComponent(Type type) => m_go.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => m_go.TryGetComponent(out component);
         public T[] GetComponents<T>() => m_go.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => m_go.GetComponents(results);
-        public Component[] GetComponents(Type type) => m_go.GetComponents(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_go.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => m_go.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_go.GetComponentsInChildren<T>(includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_go.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => m_go.GetComponentInParent<T>(includeInactive);
-        public Component GetComponentInParent(Type type, bool includeInactive = false) => m_go.GetComponentInParent(type, includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_go.GetComponentsInParent<T>(includeInactive);
     }
 
     public class Behaviour : Component

@@ -26,7 +26,6 @@ namespace UnityEngine
             get => this is Component c && c.m_go is not null ? c.m_go.m_name : m_name;
             set { if (this is Component c && c.m_go is not null) c.m_go.m_name = value; else m_name = value; }
         }
-        public int GetInstanceID() => m_id;
         public override int GetHashCode() => m_id;
         public override bool Equals(object other) => other is Object o ? this == o : other is null && m_destroyed;
         public override string ToString() => m_destroyed ? "null" : $"{name} ({GetType().FullName})";
@@ -55,8 +54,6 @@ namespace UnityEngine
             else Scene.pending.Add((obj, Time.preciseTime + Math.Max(0f, t)));
         }
         public static void DestroyImmediate(Object obj) => Scene.DestroyNow(obj);
-        // There is a single scene here and it is never unloaded, so every object already survives.
-        public static void DontDestroyOnLoad(Object target) { }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);

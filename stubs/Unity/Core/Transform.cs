@@ -13,9 +13,7 @@ namespace UnityEngine
         internal Vector3 m_localScale = Vector3.one;
 
         public Vector3 localPosition { get => m_localPosition; set => m_localPosition = value; }
-        public Quaternion localRotation { get => m_localRotation; set => m_localRotation = value.normalized; }
         public Vector3 localScale { get => m_localScale; set => m_localScale = value; }
-        public Vector3 localEulerAngles { get => m_localRotation.eulerAngles; set => m_localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -27,10 +25,8 @@ namespace UnityEngine
             get => m_parent is null ? m_localRotation : m_parent.rotation * m_localRotation;
             set => m_localRotation = (m_parent is null ? value : Quaternion.Inverse(m_parent.rotation) * value).normalized;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_parent is null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p)
@@ -43,8 +39,6 @@ namespace UnityEngine
             if (m_parent is not null) p = m_parent.InverseTransformPoint(p);
             return Unscale(Quaternion.Inverse(m_localRotation) * (p - m_localPosition), m_localScale);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
         static Vector3 Unscale(Vector3 v, Vector3 s) => new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 
@@ -54,7 +48,6 @@ namespace UnityEngine
             Vector3 d = worldPosition - position;
             if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
         }
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
 
         public Transform parent { get => m_parent; set => SetParent(value, true); }
         public Transform root { get { Transform t = this; while (t.m_parent is not null) t = t.m_parent; return t; } }
@@ -108,6 +101,5 @@ namespace UnityEngine
         public Vector2 sizeDelta { get; set; }
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
     }
 }

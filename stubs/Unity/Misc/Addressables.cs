@@ -1,5 +1,4 @@
 // Stand-in for Unity Addressables / ResourceManagement (async asset loading): plain replacement written for MystMod's host; not the real code.
-using System;
 using UnityEngine.ResourceManagement.AsyncOperations;
 
 namespace UnityEngine.AddressableAssets
@@ -21,22 +20,13 @@ namespace UnityEngine.AddressableAssets
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
-    public enum AsyncOperationStatus { None, Succeeded, Failed }
-
     public struct AsyncOperationHandle<TObject>
     {
         private readonly bool ok;
         internal AsyncOperationHandle(TObject result, bool succeeded) { Result = result; ok = succeeded; }
         public TObject Result { get; }
-        public bool IsDone => true;
-        public AsyncOperationStatus Status => ok ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
         public TObject WaitForCompletion() => Result;
-        public event Action<AsyncOperationHandle<TObject>> Completed { add { value?.Invoke(this); } remove { } }
     }
 }
 
-namespace UnityEngine.ResourceManagement.Util
-{
-    // Only the namespace is used by the mod (a using directive).
-    public static class ResourceManagerConfig { }
-}
+namespace UnityEngine.ResourceManagement.Util { internal static class StandInNamespace { } }

@@ -10,13 +10,9 @@ namespace UnityEngine
         private readonly List<string> layers = new List<string> { "Base Layer" };
         private readonly List<float> weights = new List<float> { 1f };
 
-        public float speed { get; set; } = 1f;
-
         public void SetBool(string name, bool value) => parameters[name] = value ? 1f : 0f;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v != 0f;
-        public void SetTrigger(string name) => parameters[name] = 1f;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? v : 0f;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
 
@@ -30,12 +26,9 @@ namespace UnityEngine
             return layers.Count - 1;
         }
         public void SetLayerWeight(int layerIndex, float weight) { if (layerIndex >= 0 && layerIndex < weights.Count) weights[layerIndex] = weight; }
-        public float GetLayerWeight(int layerIndex) => layerIndex >= 0 && layerIndex < weights.Count ? weights[layerIndex] : 0f;
 
         public void Play(string stateName, int layer) => Played(stateName);
         public void PlayInFixedTime(string stateName, int layer, float fixedTime) => Played(stateName);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => Played(stateName);
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer) => Played(stateName);
 
         private void Played(string stateName)
         {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { Off, On }
 }
 
 namespace UnityEngine
@@ -50,7 +50,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => props[name] = value;
         public Color GetColor(string name) => props.TryGetValue(name, out var v) && v is Color c ? c : default;
         public void SetFloat(string name, float value) => props[name] = value;
-        public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetTexture(string name, Texture value) => props[name] = value;
         public Texture GetTexture(string name) => props.TryGetValue(name, out var v) ? v as Texture : null;
     }
@@ -62,7 +61,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => values[name] = value;
         public void SetFloat(string name, float value) => values[name] = value;
         public Color GetColor(string name) => values.TryGetValue(name, out var v) && v is Color c ? c : default;
-        public float GetFloat(string name) => values.TryGetValue(name, out var v) && v is float f ? f : 0f;
     }
 
     public class Renderer : Component

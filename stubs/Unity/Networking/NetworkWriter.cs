@@ -12,9 +12,7 @@ namespace UnityEngine.Networking
         byte[] buffer = new byte[64];
         int length;
 
-        public int Position => length;
         public byte[] ToArray() => buffer.AsSpan(0, length).ToArray();
-        public byte[] AsArray() => ToArray();
 
         Span<byte> Take(int n)
         {
@@ -26,12 +24,8 @@ namespace UnityEngine.Networking
 
         public void Write(byte value) => Take(1)[0] = value;
         public void Write(bool value) => Write((byte)(value ? 1 : 0));
-        public void Write(short value) => BinaryPrimitives.WriteInt16LittleEndian(Take(2), value);
         public void Write(ushort value) => BinaryPrimitives.WriteUInt16LittleEndian(Take(2), value);
         public void Write(int value) => BinaryPrimitives.WriteInt32LittleEndian(Take(4), value);
-        public void Write(uint value) => BinaryPrimitives.WriteUInt32LittleEndian(Take(4), value);
-        public void Write(long value) => BinaryPrimitives.WriteInt64LittleEndian(Take(8), value);
-        public void Write(ulong value) => BinaryPrimitives.WriteUInt64LittleEndian(Take(8), value);
         public void Write(float value) => BinaryPrimitives.WriteSingleLittleEndian(Take(4), value);
         public void Write(double value) => BinaryPrimitives.WriteDoubleLittleEndian(Take(8), value);
 
@@ -55,10 +49,7 @@ namespace UnityEngine.Networking
             } while (value != 0);
         }
 
-        public void Write(Vector2 value) { Write(value.x); Write(value.y); }
         public void Write(Vector3 value) { Write(value.x); Write(value.y); Write(value.z); }
-        public void Write(Quaternion value) { Write(value.x); Write(value.y); Write(value.z); Write(value.w); }
-        public void Write(Color value) { Write(value.r); Write(value.g); Write(value.b); Write(value.a); }
         public void Write(NetworkInstanceId value) => WritePackedUInt32(value.Value);
         public void Write(NetworkIdentity value) => Write(value ? value.netId : default);
         public void Write(GameObject value) => Write(value ? value.GetComponent<NetworkIdentity>() : null);
@@ -70,9 +61,6 @@ namespace UnityEngine.Networking
         int position;
 
         public NetworkReader(byte[] buffer) { this.buffer = buffer ?? Array.Empty<byte>(); }
-        public NetworkReader(NetworkWriter writer) : this(writer.ToArray()) { }
-        public int Position => position;
-        public int Length => buffer.Length;
 
         ReadOnlySpan<byte> Take(int n)
         {
@@ -84,12 +72,8 @@ namespace UnityEngine.Networking
 
         public byte ReadByte() => Take(1)[0];
         public bool ReadBoolean() => ReadByte() != 0;
-        public short ReadInt16() => BinaryPrimitives.ReadInt16LittleEndian(Take(2));
         public ushort ReadUInt16() => BinaryPrimitives.ReadUInt16LittleEndian(Take(2));
         public int ReadInt32() => BinaryPrimitives.ReadInt32LittleEndian(Take(4));
-        public uint ReadUInt32() => BinaryPrimitives.ReadUInt32LittleEndian(Take(4));
-        public long ReadInt64() => BinaryPrimitives.ReadInt64LittleEndian(Take(8));
-        public ulong ReadUInt64() => BinaryPrimitives.ReadUInt64LittleEndian(Take(8));
         public float ReadSingle() => BinaryPrimitives.ReadSingleLittleEndian(Take(4));
         public double ReadDouble() => BinaryPrimitives.ReadDoubleLittleEndian(Take(8));
         public string ReadString() => Encoding.UTF8.GetString(Take(ReadUInt16()));
@@ -113,17 +97,8 @@ namespace UnityEngine.Networking
             return (uint)v;
         }
 
-        public Vector2 ReadVector2() => new Vector2(ReadSingle(), ReadSingle());
         public Vector3 ReadVector3() => new Vector3(ReadSingle(), ReadSingle(), ReadSingle());
-        public Quaternion ReadQuaternion() => new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
-        public Color ReadColor() => new Color(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
         public NetworkInstanceId ReadNetworkId() => new NetworkInstanceId(ReadPackedUInt32());
         public GameObject ReadGameObject() => NetworkIdentity.Find(ReadNetworkId());
-
-        public NetworkIdentity ReadNetworkIdentity()
-        {
-            GameObject go = ReadGameObject();
-            return go ? go.GetComponent<NetworkIdentity>() : null;
-        }
     }
 }

@@ -25,12 +25,10 @@ namespace UnityEngine.Networking
         static uint lastId;
         static readonly Dictionary<uint, NetworkIdentity> live = new Dictionary<uint, NetworkIdentity>();
         NetworkInstanceId m_NetId;
-        public bool localPlayerAuthority;
         public bool hasAuthority { get; set; } = true;
         public bool isLocalPlayer { get; set; }
         public NetworkInstanceId netId => m_NetId;
         public bool isServer => NetworkServer.active && !m_NetId.IsEmpty();
-        public bool isClient => NetworkClient.active && !m_NetId.IsEmpty();
 
         void Awake() => Register();
 
@@ -69,10 +67,6 @@ namespace UnityEngine.Networking
 
         public NetworkInstanceId netId => Identity ? Identity.netId : default;
         public bool isServer => Identity && Identity.isServer;
-        public bool isClient => Identity && Identity.isClient;
-        public bool hasAuthority => Identity && Identity.hasAuthority;
-        public bool isLocalPlayer => Identity && Identity.isLocalPlayer;
-        public bool localPlayerAuthority => Identity && Identity.localPlayerAuthority;
     }
 
     public static class NetworkServer
@@ -89,17 +83,5 @@ namespace UnityEngine.Networking
             }
             identity.Register();
         }
-
-        public static GameObject FindLocalObject(NetworkInstanceId netId) => NetworkIdentity.Find(netId);
-    }
-
-    public static class NetworkClient
-    {
-        public static bool active = true;
-    }
-
-    public static class ClientScene
-    {
-        public static GameObject FindLocalObject(NetworkInstanceId netId) => NetworkIdentity.Find(netId);
     }
 }

@@ -32,7 +32,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
+        public enum InputButton { Left }
         public InputButton button;
         public Vector2 position, delta, pressPosition;
         public GameObject pointerEnter, pointerPress, rawPointerPress, pointerDrag;

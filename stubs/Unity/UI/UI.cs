@@ -13,7 +13,6 @@ namespace UnityEngine.UI
     {
         Color m_Color = Color.white;
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public bool raycastTarget = true;
     }
 
     public abstract class MaskableGraphic : Graphic { }
@@ -37,25 +36,10 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
-        public enum Axis { Horizontal, Vertical }
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
-        public Corner startCorner;
-        public Axis startAxis;
-        public Constraint constraint;
-        public int constraintCount = 2;
-        public Vector2 cellSize = new Vector2(100f, 100f), spacing;
     }
 
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
-        public enum Unit { Centimeters, Millimeters, Inches, Points, Picas }
-        public ScaleMode uiScaleMode;
-        public ScreenMatchMode screenMatchMode;
-        public Vector2 referenceResolution = new Vector2(800f, 600f);
-        public float matchWidthOrHeight, scaleFactor = 1f;
     }
 
     // Dragging moves the content by the pointer's travel since the drag began (no layout, inertia or clamping).
