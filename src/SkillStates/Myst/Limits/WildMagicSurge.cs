@@ -33,7 +33,8 @@ namespace MystMod.SkillStates.Myst.Limits
         {
             base.OnEnter();
             // The cost is paid before anything else (a wild magic cast pays none); if it cannot be
-            // paid the state returns to main at once and FixedUpdate repeats that check, since nothing below it was set up.
+            // paid the state returns to main at once and FixedUpdate repeats that check, since
+            // nothing below it was set up.
             succeedCost = WildMagicCast || passiveManager.ResourceCost(currentMagicCost, baseLimitCost);
             if (!succeedCost)
             {
