@@ -212,7 +212,7 @@ namespace RoR2
 
         internal static void RaiseDeath(DamageReport report) => onCharacterDeathGlobal?.Invoke(report);
 
-        public void OnCharacterDeath(DamageReport damageReport) => On.RoR2.GlobalEventManager.InvokeOnCharacterDeath(this, damageReport, (self, report) => RaiseDeath(report));
+        public void OnCharacterDeath(DamageReport damageReport) => RaiseDeath(damageReport);
 
         public void OnInteractionBegin(Interactor interactor, IInteractable interactable, GameObject interactableObject)
         {

@@ -227,13 +227,7 @@ namespace RoR2
 
     public static class Chat
     {
-        private static readonly List<string> log = new List<string>();
-
-        public static void AddMessage(string message)
-        {
-            log.Add(message);
-            StandIn.Log($"chat {message}");
-        }
+        public static void AddMessage(string message) => StandIn.Log($"chat {message}");
     }
 
     public static class Util

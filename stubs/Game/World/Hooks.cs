@@ -68,16 +68,6 @@ namespace On.RoR2
         public static void InvokeStart(global::RoR2.CharacterBody self, orig_Start body)
             => start.Chain(body, (h, o) => s => h(o, s))(self);
     }
-
-    public static class GlobalEventManager
-    {
-        public delegate void orig_OnCharacterDeath(global::RoR2.GlobalEventManager self, global::RoR2.DamageReport damageReport);
-        public delegate void hook_OnCharacterDeath(orig_OnCharacterDeath orig, global::RoR2.GlobalEventManager self, global::RoR2.DamageReport damageReport);
-        private static readonly StandInHookList<hook_OnCharacterDeath> onCharacterDeath = new StandInHookList<hook_OnCharacterDeath>();
-
-        public static void InvokeOnCharacterDeath(global::RoR2.GlobalEventManager self, global::RoR2.DamageReport damageReport, orig_OnCharacterDeath body)
-            => onCharacterDeath.Chain(body, (h, o) => (s, r) => h(o, s, r))(self, damageReport);
-    }
 }
 
 namespace On.RoR2.UI

@@ -10,7 +10,7 @@ namespace UnityEngine.AddressableAssets
         {
             var resolver = StandIn.AddressableResolver;
             object found = resolver == null ? null : resolver(key?.ToString(), typeof(T));
-            return new AsyncOperationHandle<T>(found is T t ? t : default, found is T);
+            return new AsyncOperationHandle<T>(found is T t ? t : default);
         }
     }
 
@@ -22,8 +22,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 {
     public struct AsyncOperationHandle<TObject>
     {
-        private readonly bool ok;
-        internal AsyncOperationHandle(TObject result, bool succeeded) { Result = result; ok = succeeded; }
+        internal AsyncOperationHandle(TObject result) { Result = result; }
         public TObject Result { get; }
         public TObject WaitForCompletion() => Result;
     }
