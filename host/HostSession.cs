@@ -42,6 +42,7 @@ namespace MystHost
         public float limit => (float)typeof(MystPassiveManager).GetField("limitRN", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(passiveManager);
         public readonly List<CharacterMaster> spawned = new List<CharacterMaster>();
         private readonly HashSet<string> heldButtons = new HashSet<string>();
+        private static readonly string[] BodyCommands = { "spawn", "aim", "loadout", "move", "damage", "status", "limit", "equip", "items", "arena" };
 
         /// <summary>Loads the plug-ins (MystMod last), starts the run and spawns Myst with the class.</summary>
         public static HostSession Start(string className, IEnumerable<string> plugins, string configPath)
@@ -121,6 +122,7 @@ namespace MystHost
             switch (words.Length > 0 ? words[0] : "")
             {
                 case "": break;
+                case string bodyCommand when !body && BodyCommands.Contains(bodyCommand): output = "no body"; break;
                 case "hold": if (Enum.TryParse(words[1], out KeyCode heldKey)) StandIn.SetKey(heldKey, true); else heldButtons.Add(words[1]); break;
                 case "release": if (Enum.TryParse(words[1], out KeyCode releasedKey)) StandIn.SetKey(releasedKey, false); else heldButtons.Remove(words[1]); break;
                 case "press":

@@ -8,7 +8,7 @@ namespace MystMod.Modules
 {
     /// <summary>
     /// The game hooks and events: damage taken while blocking, parrying or reflecting, limit from
-    /// combat, magicite EXP from kills, the buff stats, the extra slots, the stasis and the extra
+    /// combat, magicite EXP from kills, the buff stats, the time lock on skills, the extra slots, the stasis and the extra
     /// button. Subscribed once, after the content is registered.
     /// </summary>
     internal static class Hooks
@@ -19,6 +19,7 @@ namespace MystMod.Modules
             On.RoR2.CharacterBody.RecalculateStats += CharacterBody_RecalculateStats;
             On.RoR2.CharacterBody.OnInventoryChanged += CharacterBody_OnInventoryChanged;
             On.RoR2.CharacterBody.Start += CharacterBody_Start;
+            On.RoR2.GenericSkill.ExecuteIfReady += GenericSkill_ExecuteIfReady;
             On.RoR2.InputBankTest.CheckAnyButtonDown += CustomInputBank.CheckAnyButtonDownOverrideHook;
             GlobalEventManager.onServerDamageDealt += GlobalEventManager_onServerDamageDealt;
             GlobalEventManager.onCharacterDeathGlobal += GlobalEventManager_onCharacterDeathGlobal;
@@ -106,13 +107,25 @@ namespace MystMod.Modules
                 self.jumpPower += FormChangeBerserk.jumpPowerModifier;
                 self.armor += FormChangeBerserk.armourModifier;
             }
-            // Time-locked bodies can neither move nor jump. Attack speed stays, since states divide
-            // their durations by it.
+            // Time-locked bodies can neither move nor jump (nor start a skill, see
+            // GenericSkill_ExecuteIfReady).
             if (self.HasBuff(Buffs.TimeLock))
             {
                 self.moveSpeed = 0f;
                 self.jumpPower = 0f;
             }
+        }
+
+        /// <summary>
+        /// A time-locked body, player or AI, can't start a skill; a state already running ends as usual.
+        /// </summary>
+        private static bool GenericSkill_ExecuteIfReady(On.RoR2.GenericSkill.orig_ExecuteIfReady orig, GenericSkill self)
+        {
+            if (self.characterBody && self.characterBody.HasBuff(Buffs.TimeLock))
+            {
+                return false;
+            }
+            return orig(self);
         }
 
         private static void CharacterBody_OnInventoryChanged(On.RoR2.CharacterBody.orig_OnInventoryChanged orig, CharacterBody self)

@@ -333,14 +333,30 @@ namespace MystMod.Tests
             Assert.Equal(0.5f, c.spent, 3);
         }
 
+        /// <summary>While time-locked, an enemy with its AI on lands nothing and Myst's skills stay idle; both act again once it ends.</summary>
         [Fact]
         public void IrresistibleDanceStunsAndTimeLocks()
         {
-            CharacterBody enemy = Spawn("enemy", 10);
+            CharacterBody enemy = Spawn("enemy", 3);
             Cast c = CastSpell(Dance, ticks: 40);
             Assert.NotEqual(0u, (uint)(c.On(enemy).Single().damageInfo.damageType & DamageType.Stun1s));
             Assert.True(enemy.HasBuff(Buffs.TimeLock));
             Assert.Equal(65f, c.spent, 3);
+
+            s.spawned.Last().GetComponent<BaseAI>().enabled = true;
+            myst.AddTimedBuff(Buffs.TimeLock, 2f);
+            EntityStateMachine weapon = EntityStateMachine.FindByCustomName(myst.gameObject, "Weapon");
+            float hurt = 0f;
+            Action<DamageReport> onHurt = r => { if (r.victimBody == myst) hurt += r.damageDealt; };
+            GlobalEventManager.onServerDamageDealt += onHurt;
+            s.Command("hold skill1");
+            s.Tick(100);
+            Assert.Equal((0f, "Idle"), (hurt, weapon.state.GetType().Name));
+            enemy.ClearTimedBuffs(Buffs.TimeLock);
+            s.Tick(100);
+            GlobalEventManager.onServerDamageDealt -= onHurt;
+            Assert.True(hurt > 0f);
+            Assert.NotEqual("Idle", weapon.state.GetType().Name);
         }
 
         [Fact]

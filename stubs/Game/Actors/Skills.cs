@@ -162,7 +162,9 @@ namespace RoR2
         public bool IsReady() => skillDef && skillDef.IsReady(this);
         public bool CanExecute() => skillDef && skillDef.CanExecute(this);
 
-        public bool ExecuteIfReady()
+        public bool ExecuteIfReady() => On.RoR2.GenericSkill.InvokeExecuteIfReady(this, self => self.ExecuteIfReadyBody());
+
+        private bool ExecuteIfReadyBody()
         {
             if (!CanExecute()) return false;
             skillDef.OnExecute(this);

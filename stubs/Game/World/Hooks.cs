@@ -44,6 +44,17 @@ namespace On.RoR2
             => takeDamage.Chain(body, (h, o) => (s, d) => h(o, s, d))(self, damageInfo);
     }
 
+    public static class GenericSkill
+    {
+        public delegate bool orig_ExecuteIfReady(global::RoR2.GenericSkill self);
+        public delegate bool hook_ExecuteIfReady(orig_ExecuteIfReady orig, global::RoR2.GenericSkill self);
+        private static readonly StandInHookList<hook_ExecuteIfReady> executeIfReady = new StandInHookList<hook_ExecuteIfReady>();
+        public static event hook_ExecuteIfReady ExecuteIfReady { add => executeIfReady.Add(value); remove => executeIfReady.Remove(value); }
+
+        public static bool InvokeExecuteIfReady(global::RoR2.GenericSkill self, orig_ExecuteIfReady body)
+            => executeIfReady.Chain(body, (h, o) => s => h(o, s))(self);
+    }
+
     public static class CharacterBody
     {
         public delegate void orig_RecalculateStats(global::RoR2.CharacterBody self);
