@@ -330,7 +330,9 @@ namespace MystMod.Tests
             S.Tick(1);
             float full = ally.healthComponent.fullHealth;
             void Send(MystTargetEffect effect) { effect.attacker = Myst.gameObject; effect.target = ally.gameObject; effect.Send(NetworkDestination.Clients); }
-            Send(new MystTargetEffect { potencyFlat = 28.8f, ProcCoeficient = 1f });
+            float limit = S.limit;
+            Send(new MystTargetEffect { potencyFlat = 28.8f, ProcCoeficient = 0.5f });
+            Assert.Equal(limit + 0.5f, S.limit, 3);
             Send(new MystTargetEffect { isHealing = true, potencyFlat = 10f });
             Assert.Equal(full - 18.8f, ally.healthComponent.health, 2);
             Send(new MystTargetEffect { potencyPercentile = 12.5f });

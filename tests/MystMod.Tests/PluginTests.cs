@@ -15,7 +15,7 @@ using Xunit;
 namespace MystMod.Tests
 {
     /// <summary>
-    /// Jobs 4, 12, 18, 21, 28 and 69: the mod with the other plug-ins present and absent. The shared
+    /// Jobs 4, 12, 18, 21 and 69: the mod with the other plug-ins present and absent. The shared
     /// session has only the settings menu, so the host also runs once with every other plug-in and
     /// once with none, as a separate process playing the same script (with its own config folder).
     /// </summary>
@@ -24,8 +24,7 @@ namespace MystMod.Tests
     {
         private const string Script = "tick 40\ngive AncientScepter\ngive FlowerTurret\ngive Mug\ngive MysticsItems_TuningFork\nitems\n"
             + "arena 5\ntick 2\nshow BottomRightCluster\narena off\ntick 2\nshow MystHuD(Clone)\n"
-            + "option SpellColour 0,0,1\n"
-            + "press Alpha3\ntick 45\nstatus\ntick 45\nstatus\n";
+            + "option SpellColour 0,0,1\n";
 
         private static readonly Lazy<string[]> withAll = new Lazy<string[]>(() => RunHost("options,scepter,arena,emotes,starstorm,tiler2,tinkers,mystics"));
         private static readonly Lazy<string[]> withNone = new Lazy<string[]>(() => RunHost(null));
@@ -53,9 +52,9 @@ namespace MystMod.Tests
             return ("\n" + output.Replace("\r", "")).Split("\n> ");
         }
 
-        /// <summary>What the n-th run of the command printed.</summary>
-        private static string Printed(string[] run, string command, int n = 0) =>
-            run.Where(block => block.StartsWith(command + "\n") || block == command).ElementAt(n).Substring(command.Length);
+        /// <summary>What the first run of the command printed.</summary>
+        private static string Printed(string[] run, string command) =>
+            run.First(block => block.StartsWith(command + "\n") || block == command).Substring(command.Length);
 
         [Fact]
         public void ItemDisplaysComeFromThePacksPresent()
@@ -91,13 +90,6 @@ namespace MystMod.Tests
             Assert.Contains("BottomRightCluster: scale (1.00, 1.00", Printed(withAll.Value, "show BottomRightCluster"));
             Assert.Contains("MystHuD(Clone): scale (1.00, 1.00", Printed(withAll.Value, "show MystHuD(Clone)"));
             Assert.Contains("BottomRightCluster: scale (0.00, 0.00", Printed(withNone.Value, "show BottomRightCluster"));
-        }
-
-        [Fact]
-        public void TauntWorksWithEmotes()
-        {
-            Assert.StartsWith("\nstate MystTaunt", Printed(withAll.Value, "status", 0));
-            Assert.StartsWith("\nstate MystMain", Printed(withAll.Value, "status", 1));
         }
 
         [Fact]

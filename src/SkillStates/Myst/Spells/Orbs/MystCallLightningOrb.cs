@@ -34,21 +34,14 @@ namespace MystMod.SkillStates.Myst.Spells.Orbs
             {
                 origin = strikePosition,
             }, true);
-            HealthComponent victim = target ? target.healthComponent : null;
-            if (victim)
+            if (target)
             {
-                victim.TakeDamage(new DamageInfo
+                base.OnArrival();
+                CharacterMotor motor = target.healthComponent ? target.healthComponent.body.characterMotor : null;
+                if (motor)
                 {
-                    damage = damageValue,
-                    attacker = attacker,
-                    force = Vector3.down * knockDownForce,
-                    crit = isCrit,
-                    procChainMask = procChainMask,
-                    procCoefficient = procCoefficient,
-                    position = strikePosition,
-                    damageColorIndex = damageColorIndex,
-                    damageType = damageType,
-                });
+                    motor.ApplyForce(Vector3.down * knockDownForce, true);
+                }
                 return;
             }
             new BlastAttack
