@@ -75,7 +75,7 @@ namespace MystHost
             localUser.currentNetworkUser = networkUser;
             controller.networkUser = networkUser;
             session.master.SpawnBody(Vector3.zero, Quaternion.identity);
-            HUD.StandInCreate(localUser, session.master);
+            HUD.StandInCreate();
             session.Tick(1);
             return session;
         }

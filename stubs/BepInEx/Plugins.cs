@@ -1,11 +1,10 @@
-// Stand-in for BepInEx (plug-in base class, attributes, paths, chainloader, logging): plain replacement written for MystMod's host; not the real code.
+// Stand-in for BepInEx (plug-in base class, attributes, paths, chainloader): plain replacement written for MystMod's host; not the real code.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using BepInEx.Bootstrap;
 using BepInEx.Configuration;
-using BepInEx.Logging;
 using UnityEngine;
 
 namespace BepInEx
@@ -43,7 +42,6 @@ namespace BepInEx
 
     public class PluginInfo
     {
-        public BepInPlugin Metadata { get; internal set; }
         public BaseUnityPlugin Instance { get; internal set; }
     }
 
@@ -55,19 +53,15 @@ namespace BepInEx
 
     public abstract class BaseUnityPlugin : MonoBehaviour
     {
-        public PluginInfo Info { get; }
         public ConfigFile Config { get; }
-        protected ManualLogSource Logger { get; }
 
         protected BaseUnityPlugin()
         {
             BepInPlugin meta = GetType().GetCustomAttribute<BepInPlugin>()
                 ?? throw new InvalidOperationException($"{GetType().FullName} has no BepInPlugin attribute");
             if (!Chainloader.PluginInfos.TryGetValue(meta.GUID, out PluginInfo info))
-                Chainloader.PluginInfos[meta.GUID] = info = new PluginInfo { Metadata = meta };
+                Chainloader.PluginInfos[meta.GUID] = info = new PluginInfo();
             info.Instance = this;
-            Info = info;
-            Logger = new ManualLogSource(meta.Name);
             Config = new ConfigFile(Path.Combine(Paths.ConfigPath, meta.GUID + ".cfg"), false, meta);
         }
     }
@@ -95,19 +89,10 @@ namespace BepInEx.Bootstrap
                     return null;
                 }
             }
-            PluginInfos[meta.GUID] = new PluginInfo { Metadata = meta };
+            PluginInfos[meta.GUID] = new PluginInfo();
             StandIn.Log($"[Info   :BepInEx] Loading [{meta.Name} {meta.Version}]");
             var holder = new GameObject(meta.GUID);
             return (BaseUnityPlugin)holder.AddComponent(pluginType);
         }
-    }
-}
-
-namespace BepInEx.Logging
-{
-    public class ManualLogSource
-    {
-        public string SourceName { get; }
-        public ManualLogSource(string sourceName) { SourceName = sourceName; }
     }
 }

@@ -21,7 +21,6 @@ namespace RiskOfOptions
     public static class ModSettingsManager
     {
         public static readonly List<BaseOption> Options = new List<BaseOption>();
-        public static readonly Dictionary<string, Sprite> ModIcons = new Dictionary<string, Sprite>();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void AddOption(BaseOption option)
@@ -30,8 +29,7 @@ namespace RiskOfOptions
             Options.Add(option);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void SetModIcon(Sprite icon) => ModIcons[Assembly.GetCallingAssembly().GetName().Name] = icon;
+        public static void SetModIcon(Sprite icon) { }
 
         // Host-facing: finds the option whose config entry has this key (or "Section.Key").
         public static BaseOption Find(string key) =>

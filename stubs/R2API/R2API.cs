@@ -46,13 +46,8 @@ namespace R2API
     public class CustomItem
     {
         public ItemDef ItemDef { get; }
-        public ItemDisplayRule[] ItemDisplayRules { get; }
 
-        public CustomItem(ItemDef itemDef, ItemDisplayRule[] itemDisplayRules)
-        {
-            ItemDef = itemDef;
-            ItemDisplayRules = itemDisplayRules ?? new ItemDisplayRule[0];
-        }
+        public CustomItem(ItemDef itemDef, ItemDisplayRule[] itemDisplayRules) { ItemDef = itemDef; }
     }
 
     public static class ItemAPI

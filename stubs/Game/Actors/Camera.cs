@@ -6,15 +6,12 @@ namespace RoR2
 {
     public struct BlendableFloat
     {
-        public float value, alpha;
-        public static implicit operator BlendableFloat(float v) => new BlendableFloat { value = v, alpha = 1f };
+        public static implicit operator BlendableFloat(float v) => new BlendableFloat();
     }
 
     public struct BlendableVector3
     {
-        public Vector3 value;
-        public float alpha;
-        public static implicit operator BlendableVector3(Vector3 v) => new BlendableVector3 { value = v, alpha = 1f };
+        public static implicit operator BlendableVector3(Vector3 v) => new BlendableVector3();
     }
 
     public struct CharacterCameraParamsData

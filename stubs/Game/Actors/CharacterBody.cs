@@ -15,16 +15,16 @@ namespace RoR2
     {
         public BuffIndex buffIndex = BuffIndex.None;
         public Color buffColor = Color.white;
-        public bool canStack, isDebuff, isCooldown, isHidden;
+        public bool canStack, isDebuff, isCooldown;
         public Sprite iconSprite;
         public EliteDef eliteDef;
     }
 
     // Stats (RecalculateStats, documented formula):
-    //   n = level - 1;  stat = base<Stat> + level<Stat> * n   for maxHealth, maxShield, regen, moveSpeed, jumpPower, damage, attackSpeed, crit, armor;
+    //   n = level - 1;  stat = base<Stat> + level<Stat> * n   for maxHealth, maxShield, moveSpeed, jumpPower, damage, attackSpeed, crit, armor;
     //   acceleration = baseAcceleration; maxJumpCount = baseJumpCount;
     //   then the game buffs the mod applies: Slow50 moveSpeed x0.5; Weak armor -30, moveSpeed x0.6, damage x0.6; Entangle moveSpeed and jumpPower 0;
-    //   then sprinting moveSpeed x sprintingSpeedMultiplier; maxBarrier = maxHealth + maxShield, barrierDecayRate = maxBarrier / 30.
+    //   then sprinting moveSpeed x sprintingSpeedMultiplier.
     // Subscribers of On.RoR2.CharacterBody.RecalculateStats run around that and may change the public stat fields afterwards.
     // Stats are recalculated on Awake (without hooks), on Start, and whenever buffs, sprinting, level or the inventory change.
     public class CharacterBody : NetworkBehaviour
@@ -48,11 +48,11 @@ namespace RoR2
         public float baseMaxHealth = 100f, baseRegen = 1f, baseMaxShield, baseMoveSpeed = 7f, baseAcceleration = 80f, baseJumpPower = 15f,
             baseDamage = 12f, baseAttackSpeed = 1f, baseCrit = 1f, baseArmor;
         public int baseJumpCount = 1;
-        public float levelMaxHealth = 30f, levelRegen = 0.2f, levelMaxShield, levelMoveSpeed, levelJumpPower, levelDamage = 2.4f,
+        public float levelMaxHealth = 30f, levelMaxShield, levelMoveSpeed, levelJumpPower, levelDamage = 2.4f,
             levelAttackSpeed, levelCrit, levelArmor;
         public float sprintingSpeedMultiplier = 1.45f;
 
-        public float maxHealth, maxShield, maxBarrier, barrierDecayRate, regen, moveSpeed, acceleration, jumpPower, damage, attackSpeed, crit, armor;
+        public float maxHealth, maxShield, moveSpeed, acceleration, jumpPower, damage, attackSpeed, crit, armor;
         public int maxJumpCount;
         private float _level = 1f;
 
@@ -200,7 +200,6 @@ namespace RoR2
             float n = Mathf.Max(0f, level - 1f);
             maxHealth = baseMaxHealth + levelMaxHealth * n;
             maxShield = baseMaxShield + levelMaxShield * n;
-            regen = baseRegen + levelRegen * n;
             moveSpeed = baseMoveSpeed + levelMoveSpeed * n;
             jumpPower = baseJumpPower + levelJumpPower * n;
             damage = baseDamage + levelDamage * n;
@@ -213,8 +212,6 @@ namespace RoR2
             if (HasBuff(RoR2Content.Buffs.Weak)) { armor -= 30f; moveSpeed *= 0.6f; damage *= 0.6f; }
             if (HasBuff(RoR2Content.Buffs.Entangle)) { moveSpeed = 0f; jumpPower = 0f; }
             if (sprinting) moveSpeed *= sprintingSpeedMultiplier;
-            maxBarrier = maxHealth + maxShield;
-            barrierDecayRate = maxBarrier / 30f;
         }
 
         // Buff counts are kept per BuffDef; the BuffIndex overloads look the def up in BuffCatalog. A non-stacking buff counts at most 1.

@@ -16,12 +16,11 @@ namespace EntityStates
         public EntityState Instantiate() => _stateType != null && typeof(EntityState).IsAssignableFrom(_stateType) ? (EntityState)Activator.CreateInstance(_stateType) : null;
     }
 
-    // A state runs on the EntityStateMachine `outer`; the machine advances fixedAge/age through base.FixedUpdate/base.Update.
+    // A state runs on the EntityStateMachine `outer`; the machine advances fixedAge through base.FixedUpdate.
     public class EntityState
     {
         public EntityStateMachine outer;
         public float fixedAge;
-        public float age;
 
         public GameObject gameObject => outer.gameObject;
         public Transform transform => outer.transform;
@@ -40,7 +39,7 @@ namespace EntityStates
         public virtual void OnEnter() { }
         public virtual void OnExit() { }
         public virtual void FixedUpdate() { fixedAge += Time.fixedDeltaTime; }
-        public virtual void Update() { age += Time.deltaTime; }
+        public virtual void Update() { }
         public virtual InterruptPriority GetMinimumInterruptPriority() => InterruptPriority.Any;
         public virtual void OnSerialize(NetworkWriter writer) { }
         public virtual void OnDeserialize(NetworkReader reader) { }
@@ -71,7 +70,7 @@ namespace EntityStates
 
     public class BaseState : EntityState
     {
-        public float damageStat, attackSpeedStat = 1f, critStat, moveSpeedStat;
+        public float damageStat, attackSpeedStat = 1f, moveSpeedStat;
         public bool isGrounded => characterMotor && characterMotor.isGrounded;
 
         public override void OnEnter()
@@ -81,7 +80,6 @@ namespace EntityStates
             {
                 damageStat = characterBody.damage;
                 attackSpeedStat = characterBody.attackSpeed;
-                critStat = characterBody.crit;
                 moveSpeedStat = characterBody.moveSpeed;
             }
         }
@@ -112,10 +110,7 @@ namespace EntityStates
         }
     }
 
-    public class BaseSkillState : BaseState
-    {
-        public GenericSkill activatorSkillSlot;
-    }
+    public class BaseSkillState : BaseState { }
 
     public class Idle : EntityState { }
 
@@ -166,77 +161,24 @@ namespace EntityStates
     }
 }
 
-namespace EntityStates
-{
-    // The plain base of the game states below: plays its animation, and after `duration` (scaled by attack speed)
-    // returns the machine to its main state.
-    public class StandInTimedState : BaseState
-    {
-        protected float duration = 0.5f;
-
-        public override void OnEnter()
-        {
-            base.OnEnter();
-            duration /= Mathf.Max(0.1f, attackSpeedStat);
-            PlayAnimation("Gesture, Override", GetType().Name);
-        }
-
-        public override void FixedUpdate()
-        {
-            base.FixedUpdate();
-            if (fixedAge >= duration && isAuthority) outer.SetNextStateToMain();
-        }
-
-        public override InterruptPriority GetMinimumInterruptPriority() => InterruptPriority.Skill;
-    }
-}
-
 namespace EntityStates.Commando
 {
-    // A roll: the body dashes along its facing (or its move input) at three times its speed.
-    public class DodgeState : StandInTimedState
+    // Only the values the mod reads.
+    public class DodgeState
     {
         public static float dodgeFOV = 70f;
         public static string dodgeSoundString = "Play_commando_dodge";
-        private Vector3 direction;
-
-        public override void OnEnter()
-        {
-            base.OnEnter();
-            Util.PlaySound(dodgeSoundString, gameObject);
-            direction = inputBank && inputBank.moveVector != Vector3.zero ? inputBank.moveVector.normalized : characterDirection ? characterDirection.forward : transform.forward;
-        }
-
-        public override void FixedUpdate()
-        {
-            if (characterMotor) characterMotor.velocity = new Vector3(direction.x, 0f, direction.z) * moveSpeedStat * 3f + Vector3.up * characterMotor.velocity.y;
-            base.FixedUpdate();
-        }
     }
 
-    public class SlideState : StandInTimedState
+    public class SlideState
     {
         // Forward speed over the slide's normalised time: full at the start, none at the end.
         public static AnimationCurve forwardSpeedCoefficientCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f));
     }
 }
 
-namespace EntityStates.Commando.CommandoWeapon
-{
-    // One pistol shot along the aim for the body's damage.
-    public class FirePistol2 : StandInTimedState
-    {
-        public override void OnEnter()
-        {
-            base.OnEnter();
-            if (!isAuthority) return;
-            Ray aim = GetAimRay();
-            new BulletAttack { owner = gameObject, weapon = gameObject, origin = aim.origin, aimVector = aim.direction, damage = damageStat, force = 100f, isCrit = RollCrit() }.Fire();
-        }
-    }
-}
-
 // Game state namespaces the mod imports with a using line.
+namespace EntityStates.Commando.CommandoWeapon { internal static class StandInNamespace { } }
 namespace EntityStates.Merc { internal static class StandInNamespace { } }
 namespace EntityStates.Loader { internal static class StandInNamespace { } }
 namespace EntityStates.VagrantMonster { internal static class StandInNamespace { } }

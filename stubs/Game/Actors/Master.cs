@@ -34,9 +34,6 @@ namespace RoR2
             body.masterObject = gameObject;
             TeamComponent team = obj.GetComponent<TeamComponent>();
             if (team) team.teamIndex = teamIndex;
-            NetworkIdentity id = obj.GetComponent<NetworkIdentity>();
-            PlayerCharacterMasterController pcmc = playerCharacterMasterController;
-            if (id) id.isLocalPlayer = pcmc && pcmc.networkUser && pcmc.networkUser.localUser != null;
             bodyInstance = obj;
             body.RecalculateStats();
             StandIn.Log($"spawn {obj.name} for {name} ({teamIndex}) at {position}");
@@ -146,12 +143,11 @@ namespace RoR2
         }
     }
 
-    // The body's equipment: what its master's inventory holds, with full stock when it arrives. The equipment key
-    // (InputBankTest.activateEquipment) spends a charge and starts the equipment's cooldown, which counts down each fixed
-    // step and gives a charge back; while every charge is there the cooldown is not running (Infinity).
+    // The body's equipment: what its master's inventory holds, with its one charge when it arrives. The equipment key
+    // (InputBankTest.activateEquipment) spends the charge and starts the equipment's cooldown, which counts down each fixed
+    // step and gives the charge back; while the charge is there the cooldown is not running (Infinity).
     public class EquipmentSlot : MonoBehaviour
     {
-        public int maxStock = 1;
         private EquipmentIndex held = EquipmentIndex.None;
         private int charges;
         private float cooldown = float.PositiveInfinity;
@@ -166,17 +162,17 @@ namespace RoR2
         {
             if (equipmentIndex == held) return;
             held = equipmentIndex;
-            charges = held == EquipmentIndex.None ? 0 : maxStock;
+            charges = held == EquipmentIndex.None ? 0 : 1;
             cooldown = float.PositiveInfinity;
         }
 
         private void FixedUpdate()
         {
             Follow();
-            if (charges < maxStock && (cooldown -= Time.fixedDeltaTime) <= 0f)
+            if (charges == 0 && (cooldown -= Time.fixedDeltaTime) <= 0f)
             {
-                charges++;
-                cooldown = charges < maxStock ? EquipmentCatalog.GetEquipmentDef(held).cooldown : float.PositiveInfinity;
+                charges = 1;
+                cooldown = float.PositiveInfinity;
             }
             InputBankTest bank = GetComponent<InputBankTest>();
             if (bank && bank.activateEquipment.justPressed && charges > 0)

@@ -27,7 +27,6 @@ namespace RoR2
             public bool ignoreOverlays;
         }
 
-        public CharacterBody body;
         public RendererInfo[] baseRendererInfos = new RendererInfo[0];
         public ItemDisplayRuleSet itemDisplayRuleSet;
         public SkinnedMeshRenderer mainSkinnedMeshRenderer;
@@ -85,8 +84,6 @@ namespace RoR2
                 Component t = Map(a.gameObject ? a.gameObject.transform : null, modelObject);
                 if (t) t.gameObject.SetActive(a.shouldActivate);
             }
-            foreach (MeshReplacement m in meshReplacements)
-                if (Map(m.renderer, modelObject) is SkinnedMeshRenderer smr) smr.sharedMesh = m.mesh;
             StandIn.Log($"skin {modelObject.name}: {nameToken}");
         }
 
@@ -104,7 +101,6 @@ namespace RoR2
     public class ModelSkinController : MonoBehaviour
     {
         public SkinDef[] skins = new SkinDef[0];
-        public int currentSkinIndex = -1;
 
         private void Start()
         {
@@ -115,7 +111,6 @@ namespace RoR2
         public void ApplySkin(int skinIndex)
         {
             if (skinIndex < 0 || skinIndex >= skins.Length || !skins[skinIndex]) return;
-            currentSkinIndex = skinIndex;
             skins[skinIndex].Apply(gameObject);
         }
     }
@@ -195,7 +190,6 @@ namespace RoR2
     {
         public HurtBox[] hurtBoxes = new HurtBox[0];
         public HurtBox mainHurtBox;
-        public int bullseyeCount;
     }
 
     public class HitBox : MonoBehaviour { }

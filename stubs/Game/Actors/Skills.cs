@@ -35,7 +35,6 @@ namespace RoR2.Skills
         public virtual EntityState InstantiateNextState(GenericSkill skill)
         {
             EntityState state = activationState.Instantiate();
-            if (state is BaseSkillState s) s.activatorSkillSlot = skill;
             return state;
         }
 
@@ -89,7 +88,6 @@ namespace RoR2
             public SkillOverridePriority priority;
         }
 
-        public string skillName;
         public SkillFamily _skillFamily;
         public SkillFamily skillFamily => _skillFamily;
         public SkillDef baseSkill { get; private set; }

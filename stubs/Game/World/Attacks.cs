@@ -73,7 +73,7 @@ namespace RoR2
         public enum FalloffModel { None, Linear, SweetSpot }
         public enum LoSType { None }
         public struct HitPoint { public HurtBox hurtBox; public Vector3 hitPosition, hitNormal; public float distanceSqr; }
-        public struct Result { public int hitCount; public HitPoint[] hitPoints; }
+        public struct Result { public HitPoint[] hitPoints; }
 
         public GameObject attacker, inflictor;
         public TeamIndex teamIndex;
@@ -124,7 +124,7 @@ namespace RoR2
                 });
                 if (impactEffect != EffectIndex.Invalid) EffectManager.SpawnEffect(impactEffect, new EffectData { origin = hit.hitPosition }, true);
             }
-            return new Result { hitCount = hits.Count, hitPoints = hits.ToArray() };
+            return new Result { hitPoints = hits.ToArray() };
         }
     }
 
@@ -191,7 +191,6 @@ namespace RoR2
             public Vector3 direction, point, surfaceNormal;
             public float distance;
             public HurtBox hitHurtBox;
-            public GameObject entityObject;
         }
         public delegate bool HitCallback(BulletAttack bulletAttack, ref BulletHit hitInfo);
 
@@ -254,7 +253,7 @@ namespace RoR2
                         if (along < 0f || along > maxDistance) continue;
                         Vector3 closest = origin + dir * along;
                         if (Vector3.Distance(closest, p) > Mathf.Max(radius, 0.5f)) continue;
-                        hits.Add(new BulletHit { direction = dir, point = closest, surfaceNormal = -dir, distance = along, hitHurtBox = h, entityObject = body.gameObject });
+                        hits.Add(new BulletHit { direction = dir, point = closest, surfaceNormal = -dir, distance = along, hitHurtBox = h });
                         break;
                     }
                 }

@@ -99,7 +99,7 @@ namespace RoR2
         private static SkillDef Skill(string name, Type state, string machine, float recharge)
         {
             SkillDef def = ScriptableObject.CreateInstance<SkillDef>();
-            def.name = def.skillName = name;
+            def.name = name;
             def.skillNameToken = name.ToUpperInvariant() + "_NAME";
             def.activationState = new SerializableEntityStateType(state);
             def.activationStateMachineName = machine;
@@ -113,7 +113,6 @@ namespace RoR2
             family.name = body.name + slot + "Family";
             family.variants = new[] { new SkillFamily.Variant { skillDef = def } };
             GenericSkill skill = body.AddComponent<GenericSkill>();
-            skill.skillName = slot;
             skill._skillFamily = family;
             return skill;
         }
@@ -158,7 +157,6 @@ namespace RoR2
             model.gameObject.AddComponent<Animator>();
             model.gameObject.AddComponent<ChildLocator>();
             CharacterModel characterModel = model.gameObject.AddComponent<CharacterModel>();
-            characterModel.body = cb;
             SkinnedMeshRenderer mesh = Child(model, spec.model.Replace("mdl", "") + "Mesh", Vector3.zero).gameObject.AddComponent<SkinnedMeshRenderer>();
             Material material = new Material(Shader.Find("HGStandard")) { name = "mat" + spec.model.Replace("mdl", "") };
             mesh.sharedMaterial = material;
@@ -173,7 +171,6 @@ namespace RoR2
             hurtBox.isBullseye = true;
             hurtBoxGroup.hurtBoxes = new[] { hurtBox };
             hurtBoxGroup.mainHurtBox = hurtBox;
-            hurtBoxGroup.bullseyeCount = 1;
 
             EntityStateMachine bodyMachine = body.AddComponent<EntityStateMachine>();
             bodyMachine.customName = "Body";
@@ -192,11 +189,7 @@ namespace RoR2
                 group.hitBoxes = new[] { bite };
                 skills.primary = AddSkill(body, "Primary", Skill(name + "Bite", typeof(StandInMonsterBite), "Weapon", 1.5f));
             }
-            else
-            {
-                skills.primary = AddSkill(body, "Primary", Skill(name + "FirePistol", typeof(EntityStates.Commando.CommandoWeapon.FirePistol2), "Weapon", 0f));
-                skills.utility = AddSkill(body, "Utility", Skill(name + "Roll", typeof(EntityStates.Commando.DodgeState), "Body", 4f));
-            }
+            else skills.primary = AddSkill(body, "Primary", Skill(name + "Shot", typeof(StandInPistolShot), "Weapon", 0f));
             skills.allSkills = body.GetComponents<GenericSkill>();
             return body;
         }
@@ -367,6 +360,28 @@ namespace RoR2
             base.FixedUpdate();
             if (!fired && fixedAge >= fireTime) { fired = true; attack.Fire(); }
             if (fixedAge >= duration && isAuthority) outer.SetNextStateToMain();
+        }
+
+        public override InterruptPriority GetMinimumInterruptPriority() => InterruptPriority.Skill;
+    }
+
+    // A survivor body's attack: one pistol shot along the aim for its damage, then back to main.
+    internal class StandInPistolShot : BaseState
+    {
+        private const float duration = 0.5f;
+
+        public override void OnEnter()
+        {
+            base.OnEnter();
+            if (!isAuthority) return;
+            Ray aim = GetAimRay();
+            new BulletAttack { owner = gameObject, weapon = gameObject, origin = aim.origin, aimVector = aim.direction, damage = damageStat, force = 100f, isCrit = RollCrit() }.Fire();
+        }
+
+        public override void FixedUpdate()
+        {
+            base.FixedUpdate();
+            if (fixedAge >= duration / attackSpeedStat && isAuthority) outer.SetNextStateToMain();
         }
 
         public override InterruptPriority GetMinimumInterruptPriority() => InterruptPriority.Skill;

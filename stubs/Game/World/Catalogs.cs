@@ -11,11 +11,9 @@ namespace RoR2.ContentManagement { internal static class StandInNamespace { } }
 namespace RoR2
 {
     public enum BodyIndex { }
-    public enum SurvivorIndex { None = -1 }
     public enum ItemIndex { None = -1 }
     public enum EquipmentIndex { None = -1 }
     public enum ItemTier { Tier1, Tier2, Tier3, Lunar, Boss, NoTier, VoidTier1 }
-    public enum ItemTag { Any, Damage, Healing, Utility, OnKillEffect, EquipmentRelated, SprintRelated, AIBlacklist }
     public enum CostTypeIndex { None, PercentHealth, WhiteItem, GreenItem, RedItem, Equipment, Count }
 
     public static class Language
@@ -42,17 +40,16 @@ namespace RoR2
             foreach (EquipmentDef e in new[] { RoR2Content.Equipment.Fruit, RoR2Content.Equipment.CommandMissile }) EquipmentCatalog.Register(e);
         }
 
-        internal static BuffDef Buff(string name, bool debuff, bool stack, bool hidden = false)
+        internal static BuffDef Buff(string name, bool debuff, bool stack)
         {
             BuffDef def = ScriptableObject.CreateInstance<BuffDef>();
             def.name = name;
             def.isDebuff = debuff;
             def.canStack = stack;
-            def.isHidden = hidden;
             return def;
         }
 
-        internal static ItemDef Item(string name, string display, ItemTier tier, params ItemTag[] tags)
+        internal static ItemDef Item(string name, string display, ItemTier tier)
         {
             ItemDef def = ScriptableObject.CreateInstance<ItemDef>();
             def.name = name;
@@ -62,7 +59,6 @@ namespace RoR2
             def.descriptionToken = token + "_DESC";
             def.loreToken = token + "_LORE";
             def.deprecatedTier = tier;
-            def.tags = tags;
             Language.SetString(def.nameToken, display);
             return def;
         }
@@ -73,7 +69,6 @@ namespace RoR2
             def.name = name;
             string token = "EQUIPMENT_" + name.ToUpperInvariant();
             def.nameToken = token + "_NAME";
-            def.pickupToken = token + "_PICKUP";
             def.descriptionToken = token + "_DESC";
             def.cooldown = cooldown;
             // A blank placeholder icon (no art), named after the equipment; Sprite has no public constructor.
@@ -90,7 +85,7 @@ namespace RoR2
         {
             public static BuffDef Blight = StandInBaseContent.Buff("bdBlight", true, true);
             public static BuffDef Entangle = StandInBaseContent.Buff("bdEntangle", true, false);
-            public static BuffDef HiddenInvincibility = StandInBaseContent.Buff("bdHiddenInvincibility", false, false, true);
+            public static BuffDef HiddenInvincibility = StandInBaseContent.Buff("bdHiddenInvincibility", false, false);
             public static BuffDef Poisoned = StandInBaseContent.Buff("bdPoisoned", true, false);
             public static BuffDef Slow50 = StandInBaseContent.Buff("bdSlow50", true, false);
             public static BuffDef Weak = StandInBaseContent.Buff("bdWeak", true, false);
@@ -101,10 +96,10 @@ namespace RoR2
 
         public static class Items
         {
-            public static ItemDef Crowbar = StandInBaseContent.Item("Crowbar", "Crowbar", ItemTier.Tier1, ItemTag.Damage);
-            public static ItemDef Syringe = StandInBaseContent.Item("Syringe", "Soldier's Syringe", ItemTier.Tier1, ItemTag.Damage);
-            public static ItemDef Hoof = StandInBaseContent.Item("Hoof", "Paul's Goat Hoof", ItemTier.Tier1, ItemTag.Utility);
-            public static ItemDef TreasureCache = StandInBaseContent.Item("TreasureCache", "Rusted Key", ItemTier.Tier1, ItemTag.Utility, ItemTag.AIBlacklist);
+            public static ItemDef Crowbar = StandInBaseContent.Item("Crowbar", "Crowbar", ItemTier.Tier1);
+            public static ItemDef Syringe = StandInBaseContent.Item("Syringe", "Soldier's Syringe", ItemTier.Tier1);
+            public static ItemDef Hoof = StandInBaseContent.Item("Hoof", "Paul's Goat Hoof", ItemTier.Tier1);
+            public static ItemDef TreasureCache = StandInBaseContent.Item("TreasureCache", "Rusted Key", ItemTier.Tier1);
             static Items() => StandInBaseContent.Ensure();
         }
 
@@ -120,7 +115,7 @@ namespace RoR2
     {
         public static class Items
         {
-            public static ItemDef TreasureCacheVoid = StandInBaseContent.Item("TreasureCacheVoid", "Encrusted Key", ItemTier.VoidTier1, ItemTag.Utility, ItemTag.AIBlacklist);
+            public static ItemDef TreasureCacheVoid = StandInBaseContent.Item("TreasureCacheVoid", "Encrusted Key", ItemTier.VoidTier1);
             static Items() => StandInBaseContent.Ensure();
         }
     }
@@ -129,7 +124,6 @@ namespace RoR2
     {
         public string nameToken, pickupToken, descriptionToken, loreToken;
         public ItemTier deprecatedTier = ItemTier.NoTier;
-        public ItemTag[] tags = new ItemTag[0];
         public Sprite pickupIconSprite;
         public GameObject pickupModelPrefab;
         public bool canRemove = true, hidden;
@@ -138,7 +132,7 @@ namespace RoR2
 
     public class EquipmentDef : ScriptableObject
     {
-        public string nameToken, pickupToken, descriptionToken;
+        public string nameToken, descriptionToken;
         public Sprite pickupIconSprite;
         public GameObject pickupModelPrefab;
         public float cooldown = 45f;
@@ -150,14 +144,9 @@ namespace RoR2
         public GameObject bodyPrefab, displayPrefab;
         public string displayNameToken, descriptionToken, outroFlavorToken, mainEndingEscapeFailureFlavorToken, cachedName;
         public Color primaryColor;
-        public SurvivorIndex survivorIndex = SurvivorIndex.None;
     }
 
-    public class ArtifactDef : ScriptableObject
-    {
-        public string cachedName, nameToken;
-        public int artifactIndex = -1;
-    }
+    public class ArtifactDef : ScriptableObject { }
 
     // A catalog of defs: registration gives each a running index; look-ups by index and by name.
     internal sealed class StandInCatalog<T> where T : class
@@ -296,10 +285,7 @@ namespace RoR2
         {
             if (!survivorDef.bodyPrefab) throw new ArgumentException($"survivor '{survivorDef.cachedName ?? survivorDef.name}' has no bodyPrefab");
             if (string.IsNullOrEmpty(survivorDef.cachedName)) survivorDef.cachedName = survivorDef.name;
-            int index = catalog.Add(survivorDef);
-            if (index < 0) return false;
-            survivorDef.survivorIndex = (SurvivorIndex)index;
-            return true;
+            return catalog.Add(survivorDef) >= 0;
         }
     }
 
@@ -346,9 +332,7 @@ namespace RoR2
             for (int i = 0; i < names.Length; i++)
             {
                 defs[i] = ScriptableObject.CreateInstance<ArtifactDef>();
-                defs[i].name = defs[i].cachedName = names[i];
-                defs[i].nameToken = "ARTIFACT_" + names[i].ToUpperInvariant() + "_NAME";
-                defs[i].artifactIndex = i;
+                defs[i].name = names[i];
             }
             return defs;
         }
@@ -359,11 +343,7 @@ namespace RoR2
         public static ArtifactDef trialArtifact;
     }
 
-    public class PayCostResults
-    {
-        public List<ItemIndex> itemsTaken = new List<ItemIndex>();
-        public List<EquipmentIndex> equipmentTaken = new List<EquipmentIndex>();
-    }
+    public class PayCostResults { }
 
     // What a purchase costs: a share of health, items of one tier, or the held equipment.
     public class CostTypeDef
@@ -420,7 +400,6 @@ namespace RoR2
                 case CostTypeIndex.Equipment:
                     if (inventory && inventory.GetEquipmentIndex() != EquipmentIndex.None)
                     {
-                        results.equipmentTaken.Add(inventory.GetEquipmentIndex());
                         inventory.SetEquipmentIndex(EquipmentIndex.None);
                     }
                     break;
@@ -434,7 +413,6 @@ namespace RoR2
                         if (held.Count == 0) break;
                         ItemIndex taken = held[rng != null ? rng.RangeInt(0, held.Count) : 0];
                         inventory.RemoveItem(taken, 1);
-                        results.itemsTaken.Add(taken);
                     }
                     break;
             }

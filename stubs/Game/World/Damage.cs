@@ -39,27 +39,18 @@ namespace RoR2
     public class DamageReport
     {
         public readonly DamageInfo damageInfo;
-        public readonly HealthComponent victim;
         public readonly CharacterBody victimBody, attackerBody;
-        public readonly CharacterMaster victimMaster, attackerMaster;
         public readonly GameObject attacker;
-        public readonly TeamIndex victimTeamIndex, attackerTeamIndex;
-        public readonly float damageDealt, combinedHealthBeforeDamage;
-        public readonly DotController.DotIndex dotType;
+        public readonly TeamIndex attackerTeamIndex;
+        public readonly float damageDealt;
 
         public DamageReport(DamageInfo damageInfo, HealthComponent victim, float damageDealt, float combinedHealthBeforeDamage)
         {
             this.damageInfo = damageInfo;
-            this.victim = victim;
             this.damageDealt = damageDealt;
-            this.combinedHealthBeforeDamage = combinedHealthBeforeDamage;
             attacker = damageInfo?.attacker;
-            dotType = damageInfo != null ? damageInfo.dotIndex : DotController.DotIndex.None;
             victimBody = victim ? victim.body : null;
-            victimMaster = victimBody ? victimBody.master : null;
-            victimTeamIndex = victim ? TeamComponent.GetObjectTeam(victim.gameObject) : TeamIndex.None;
             attackerBody = attacker ? attacker.GetComponent<CharacterBody>() : null;
-            attackerMaster = attackerBody ? attackerBody.master : null;
             attackerTeamIndex = attacker ? TeamComponent.GetObjectTeam(attacker) : TeamIndex.None;
         }
     }
@@ -70,8 +61,6 @@ namespace RoR2
         public ModelLocator modelLocator;
         public float health, shield, barrier;
         public bool godMode;
-        public GameObject lastHitAttacker;
-        public float lastHitTime = float.NegativeInfinity;
         private bool filled, dead;
         private float knownFullHealth, frozenTimer;
 
@@ -134,8 +123,6 @@ namespace RoR2
             float fromShield = Mathf.Min(shield, rest); shield -= fromShield; rest -= fromShield;
             float floor = (info.damageType & DamageType.NonLethal) != 0 ? Mathf.Min(1f, health) : 0f;
             health = Mathf.Max(floor, health - rest);
-            lastHitAttacker = info.attacker;
-            lastHitTime = Time.time;
             if (info.force != Vector3.zero && body && body.characterMotor) body.characterMotor.ApplyForce(info.force);
             CharacterBody attackerBody = info.attacker ? info.attacker.GetComponent<CharacterBody>() : null;
             if (body) { body.outOfDangerStopwatch = 0f; body.outOfCombatStopwatch = 0f; }

@@ -16,14 +16,12 @@ public static class AkSoundEngine
 {
     private static uint nextPlayingId = 1;
     private static readonly Dictionary<uint, string> playing = new Dictionary<uint, string>();
-    private static readonly Dictionary<uint, string> namesById = new Dictionary<uint, string>();
 
     // FNV-1 32-bit over the lower-cased name.
     public static uint GetIDFromString(string s)
     {
         uint hash = 2166136261;
         foreach (char c in (s ?? "").ToLowerInvariant()) { hash *= 16777619; hash ^= (byte)c; }
-        namesById[hash] = s;
         return hash;
     }
 
@@ -58,7 +56,6 @@ namespace RoR2.Audio { internal static class StandInNamespace { } }
 namespace RoR2
 {
     public enum EffectIndex { Invalid = -1 }
-    public enum NetworkSoundEventIndex { Invalid = -1 }
 
     public class EffectDef
     {
@@ -107,7 +104,7 @@ namespace RoR2
     {
         public Vector3 origin, start;
         public Quaternion rotation = Quaternion.identity;
-        public float scale = 1f, genericFloat;
+        public float scale = 1f;
         public GameObject rootObject { get; set; }
 
         public void SetHurtBoxReference(HurtBox hurtBox) => rootObject = hurtBox ? hurtBox.gameObject : null;
@@ -208,7 +205,6 @@ namespace RoR2
     {
         public string eventName;
         public uint akId;
-        public NetworkSoundEventIndex index = NetworkSoundEventIndex.Invalid;
     }
 
     public static class NetworkSoundEventCatalog
@@ -218,7 +214,6 @@ namespace RoR2
         public static bool Register(NetworkSoundEventDef def)
         {
             if (!def || defs.Contains(def)) return false;
-            def.index = (NetworkSoundEventIndex)defs.Count;
             if (def.akId == 0) def.akId = AkSoundEngine.GetIDFromString(def.eventName);
             defs.Add(def);
             return true;

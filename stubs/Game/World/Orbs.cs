@@ -54,7 +54,6 @@ namespace RoR2.Orbs
     {
         public float speed = 60f, damageValue, procCoefficient = 0.2f, scale = 1f;
         public GameObject attacker, inflictor;
-        public TeamIndex teamIndex;
         public bool isCrit;
         public ProcChainMask procChainMask;
         public DamageColorIndex damageColorIndex;
@@ -63,7 +62,7 @@ namespace RoR2.Orbs
         public override void Begin()
         {
             duration = speed > 0f ? distanceToTarget / speed : 0f;
-            var data = new EffectData { origin = origin, genericFloat = duration, scale = scale };
+            var data = new EffectData { origin = origin, scale = scale };
             data.SetHurtBoxReference(target);
             GameObject effect = GetOrbEffect();
             if (effect) EffectManager.SpawnEffect(effect, data, true);
@@ -86,34 +85,9 @@ namespace RoR2.Orbs
         }
     }
 
-    // Marks the target, follows it until shortly before the strike, then strikes that spot as a blast.
-    public class LightningStrikeOrb : GenericDamageOrb, IOrbFixedUpdateBehavior
+    // Only the value the mod reads: how long before a strike its position stops following the target.
+    public class LightningStrikeOrb
     {
         public static float positionLockDuration = 0.3f;
-        public float strikeDelay = 0.5f, blastRadius = 3f;
-        private Vector3 lastKnownTargetPosition;
-
-        public override void Begin()
-        {
-            duration = strikeDelay;
-            lastKnownTargetPosition = target ? target.transform.position : origin;
-            StandIn.Log($"orb {GetType().Name} marks {lastKnownTargetPosition}");
-        }
-
-        public void FixedUpdate()
-        {
-            if (target && timeUntilArrival >= positionLockDuration) lastKnownTargetPosition = target.transform.position;
-        }
-
-        public override void OnArrival()
-        {
-            StandIn.Log($"lightning strike at {lastKnownTargetPosition}");
-            new BlastAttack
-            {
-                attacker = attacker, inflictor = inflictor, teamIndex = teamIndex, position = lastKnownTargetPosition, radius = blastRadius,
-                baseDamage = damageValue, crit = isCrit, procCoefficient = procCoefficient, procChainMask = procChainMask,
-                damageColorIndex = damageColorIndex, damageType = damageType, falloffModel = BlastAttack.FalloffModel.None,
-            }.Fire();
-        }
     }
 }

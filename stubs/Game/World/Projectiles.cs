@@ -66,7 +66,6 @@ namespace RoR2.Projectile
         public float procCoefficient = 1f;
         public string startSound;
         public bool shouldPlaySounds = true;
-        public int catalogIndex = -1;
 
         public GameObject Networkowner { get => owner; set => owner = value; }
 
@@ -250,9 +249,7 @@ namespace RoR2.Projectile
         public static bool Register(GameObject projectilePrefab)
         {
             if (!projectilePrefab || prefabs.Contains(projectilePrefab)) return false;
-            ProjectileController controller = projectilePrefab.GetComponent<ProjectileController>();
-            if (!controller) throw new ArgumentException($"projectile prefab '{projectilePrefab.name}' has no ProjectileController");
-            controller.catalogIndex = prefabs.Count;
+            if (!projectilePrefab.GetComponent<ProjectileController>()) throw new ArgumentException($"projectile prefab '{projectilePrefab.name}' has no ProjectileController");
             prefabs.Add(projectilePrefab);
             return true;
         }

@@ -72,18 +72,14 @@ namespace Rewired
         private static int frame;
         static Player() => StandIn.FixedStep += () => frame++;
 
-        public readonly int id;
-        public readonly string name;
         private readonly HashSet<int> held = new HashSet<int>();
-        private readonly Dictionary<int, int> pressedAt = new Dictionary<int, int>(), releasedAt = new Dictionary<int, int>();
-
-        public Player(int id, string name) { this.id = id; this.name = name; }
+        private readonly Dictionary<int, int> pressedAt = new Dictionary<int, int>();
 
         public void SetButton(int actionId, bool isHeld)
         {
             if (isHeld == held.Contains(actionId)) return;
             if (isHeld) { held.Add(actionId); pressedAt[actionId] = frame; }
-            else { held.Remove(actionId); releasedAt[actionId] = frame; }
+            else held.Remove(actionId);
         }
 
         public bool GetButton(int actionId) => held.Contains(actionId);
@@ -98,7 +94,7 @@ namespace Rewired
 
             public Player GetPlayer(int playerId)
             {
-                while (players.Count <= playerId) players.Add(new Player(players.Count, "Player" + players.Count));
+                while (players.Count <= playerId) players.Add(new Player());
                 return players[playerId];
             }
         }
@@ -107,5 +103,4 @@ namespace Rewired
     }
 }
 
-namespace Rewired.UI { internal static class StandInNamespace { } }
 namespace Rewired.UI.ControlMapper { internal static class StandInNamespace { } }

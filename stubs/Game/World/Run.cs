@@ -7,10 +7,7 @@ using UnityEngine.Networking;
 
 namespace RoR2.ExpansionManagement
 {
-    public class ExpansionDef : ScriptableObject
-    {
-        public string nameToken;
-    }
+    public class ExpansionDef : ScriptableObject { }
 }
 
 namespace RoR2
@@ -58,7 +55,7 @@ namespace RoR2
 
     public class SceneDef : ScriptableObject
     {
-        public string cachedName, nameToken;
+        public string cachedName;
         public SceneType sceneType;
         public int stageOrder;
         public ExpansionDef requiredExpansion;
@@ -80,7 +77,6 @@ namespace RoR2
         {
             ExpansionDef e = ScriptableObject.CreateInstance<ExpansionDef>();
             e.name = n;
-            e.nameToken = n.ToUpperInvariant() + "_NAME";
             return e;
         }
 
@@ -88,7 +84,6 @@ namespace RoR2
         {
             SceneDef s = ScriptableObject.CreateInstance<SceneDef>();
             s.name = s.cachedName = n;
-            s.nameToken = "MAP_" + n.ToUpperInvariant() + "_NAME";
             s.sceneType = type;
             s.stageOrder = order;
             s.requiredExpansion = expansion;
@@ -112,10 +107,8 @@ namespace RoR2
     public class Run : NetworkBehaviour
     {
         public static Run instance;
-        public ulong seed;
-        public Xoroshiro128Plus runRNG, nextStageRng, stageRng, treasureRng, spawnRng;
+        public Xoroshiro128Plus runRNG, nextStageRng, treasureRng;
         public int stageClearCount;
-        public float fixedTime;
         public SceneDef nextStageScene;
         private float runStopwatch;
         private bool runStopwatchPaused;
@@ -133,12 +126,9 @@ namespace RoR2
             var go = new GameObject("Run");
             go.AddComponent<NetworkIdentity>();
             Run run = go.AddComponent<Run>();
-            run.seed = seed;
             run.runRNG = new Xoroshiro128Plus(seed);
             run.nextStageRng = new Xoroshiro128Plus(run.runRNG.nextUlong);
-            run.stageRng = new Xoroshiro128Plus(run.runRNG.nextUlong);
             run.treasureRng = new Xoroshiro128Plus(run.runRNG.nextUlong);
-            run.spawnRng = new Xoroshiro128Plus(run.runRNG.nextUlong);
             run.enabledExpansions.Add(SceneCatalog.dlc1);
             StandIn.Log($"run start (seed {seed})");
             run.EnterStage(SceneCatalog.GetSceneDefFromSceneName(firstSceneName) ?? throw new ArgumentException($"no scene '{firstSceneName}'"));
@@ -160,7 +150,6 @@ namespace RoR2
 
         private void FixedUpdate()
         {
-            fixedTime += Time.fixedDeltaTime;
             // The game works the pause out again every tick, so a pause holds only while something asks for it each tick.
             if (runStopwatchPaused && pauseAskedFrame < Time.frameCount - 1) SetRunStopwatchPaused(false);
             if (!runStopwatchPaused) runStopwatch += Time.fixedDeltaTime;
@@ -183,7 +172,6 @@ namespace RoR2
             if (Stage.instance) Destroy(Stage.instance.gameObject);
             Stage stage = new GameObject("Stage").AddComponent<Stage>();
             stage.sceneDef = sceneDef;
-            stage.entryTime = fixedTime;
             nextStageScene = SceneCatalog.NextStage(sceneDef, nextStageRng, this);
             StandIn.Log($"stage {sceneDef.cachedName} (cleared {stageClearCount}, next {nextStageScene.cachedName})");
         }
@@ -200,7 +188,6 @@ namespace RoR2
     {
         public static Stage instance;
         public SceneDef sceneDef;
-        public float entryTime;
 
         private void Awake() => instance = this;
         private void OnDestroy() { if (instance == this) instance = null; }

@@ -14,10 +14,8 @@ namespace RoR2.UI
         public static readonly string[] StandInClusters = { "BottomLeftCluster", "BottomCenterCluster", "BottomRightCluster", "TopCenterCluster", "UpperLeftCluster", "UpperRightCluster" };
 
         public GameObject mainContainer, mainUIPanel;
-        public LocalUser localUserViewer;
-        public CharacterMaster targetMaster;
 
-        public static HUD StandInCreate(LocalUser localUser, CharacterMaster master)
+        public static HUD StandInCreate()
         {
             var root = new GameObject("HUDSimple(Clone)", typeof(RectTransform), typeof(Canvas));
             Transform container = Child(root.transform, "MainContainer");
@@ -25,8 +23,6 @@ namespace RoR2.UI
             Transform spring = Child(area, "SpringCanvas");
             foreach (string cluster in StandInClusters) Child(spring, cluster);
             HUD hud = root.AddComponent<HUD>();
-            hud.localUserViewer = localUser;
-            hud.targetMaster = master;
             // The game's camera comes up with the HUD.
             new GameObject("Scene Camera").AddComponent<SceneCamera>();
             StandIn.Log("hud up");
@@ -82,8 +78,7 @@ namespace RoR2.UI
 
         public void GetCursorPosition(out Vector2 position)
         {
-            Vector3 p = StandIn.MousePosition;
-            position = new Vector2(p.x, p.y);
+            position = StandInPointer.Data.position;
         }
     }
 

@@ -42,7 +42,6 @@ namespace UnityEngine
         }
 
         public static void SetKey(KeyCode k, bool held) => Input.Set(k, held);
-        public static Vector3 MousePosition { get; set; }
         public static Func<string, Type, object> AddressableResolver { get; set; }
     }
 
@@ -50,7 +49,6 @@ namespace UnityEngine
     {
         static double now;
         static float fixedStep = 1f / 60f;
-        public static float time => (float)now;
         public static float deltaTime => fixedStep;
         public static float fixedDeltaTime { get => fixedStep; set => fixedStep = value > 0f ? value : fixedStep; }
         public static int frameCount { get; private set; }
@@ -60,13 +58,13 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
         internal static void Set(KeyCode k, bool h)
         {
             if (h) { if (held.Add(k)) down.Add(k); }
-            else if (held.Remove(k)) up.Add(k);
+            else held.Remove(k);
         }
-        internal static void EndFrame() { down.Clear(); up.Clear(); }
+        internal static void EndFrame() => down.Clear();
         public static bool GetKey(KeyCode k) => held.Contains(k);
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
     }

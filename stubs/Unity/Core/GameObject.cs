@@ -11,7 +11,6 @@ namespace UnityEngine
         internal Transform m_transform;
         internal bool m_active = true, inScene;
         internal int m_layer;
-        internal string m_tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }

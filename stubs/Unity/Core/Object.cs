@@ -286,7 +286,7 @@ namespace UnityEngine
 
         static GameObject CloneNode(GameObject src, Dictionary<object, object> map, List<(Component, Component)> pairs)
         {
-            var go = new GameObject(src.m_name, false, src.m_transform.GetType()) { m_active = src.m_active, m_layer = src.m_layer, m_tag = src.m_tag };
+            var go = new GameObject(src.m_name, false, src.m_transform.GetType()) { m_active = src.m_active, m_layer = src.m_layer };
             map[src] = go;
             map[src.m_transform] = go.m_transform;
             pairs.Add((src.m_transform, go.m_transform));

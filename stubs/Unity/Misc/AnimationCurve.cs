@@ -13,12 +13,10 @@ namespace UnityEngine
     {
         private Keyframe[] sorted = new Keyframe[0];
 
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
+        public AnimationCurve(params Keyframe[] keys)
         {
-            get => (Keyframe[])sorted.Clone();
-            set { sorted = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(sorted, (a, b) => a.time.CompareTo(b.time)); }
+            sorted = (Keyframe[])(keys ?? new Keyframe[0]).Clone();
+            Array.Sort(sorted, (a, b) => a.time.CompareTo(b.time));
         }
 
         // Straight lines between keys; before the first / after the last key the end value holds.

@@ -20,9 +20,7 @@ namespace UnityEngine
 
         public struct MinMaxCurve
         {
-            public float constant;
-            public MinMaxCurve(float constant) { this.constant = constant; }
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve();
         }
     }
 }

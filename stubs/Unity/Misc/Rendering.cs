@@ -92,10 +92,7 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh { get; set; }
-    }
+    public class SkinnedMeshRenderer : Renderer { }
 
     public sealed class SpriteRenderer : Renderer { }
 }

@@ -26,7 +26,6 @@ namespace UnityEngine.Networking
         static readonly Dictionary<uint, NetworkIdentity> live = new Dictionary<uint, NetworkIdentity>();
         NetworkInstanceId m_NetId;
         public bool hasAuthority { get; set; } = true;
-        public bool isLocalPlayer { get; set; }
         public NetworkInstanceId netId => m_NetId;
         public bool isServer => NetworkServer.active && !m_NetId.IsEmpty();
 

@@ -19,12 +19,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour { }
     public abstract class BaseRaycaster : UIBehaviour { }
 
-    public struct RaycastResult
-    {
-        public GameObject gameObject;
-        public Vector2 screenPosition;
-    }
-
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
@@ -34,12 +28,9 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton { Left }
         public InputButton button;
-        public Vector2 position, delta, pressPosition;
-        public GameObject pointerEnter, pointerPress, rawPointerPress, pointerDrag;
-        public RaycastResult pointerCurrentRaycast, pointerPressRaycast;
-        public List<GameObject> hovered = new List<GameObject>();
+        public Vector2 position;
+        public GameObject pointerEnter, pointerPress, pointerDrag;
         public bool eligibleForClick, dragging;
-        public int clickCount;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 
@@ -87,7 +78,6 @@ namespace UnityEngine.EventSystems
         static void MoveTo(GameObject go)
         {
             GameObject old = Data.pointerEnter;
-            Data.pointerCurrentRaycast = new RaycastResult { gameObject = go, screenPosition = Data.position };
             if (old == go) return;
             Transform common = null;
             if (old && go) for (Transform t = old.transform; t; t = t.parent) if (IsUnder(go.transform, t)) { common = t; break; }
@@ -95,22 +85,18 @@ namespace UnityEngine.EventSystems
                 for (Transform t = old.transform; t && t != common; t = t.parent)
                 {
                     Send<IPointerExitHandler>(t.gameObject, h => h.OnPointerExit(Data));
-                    Data.hovered.Remove(t.gameObject);
                 }
-            Data.hovered.RemoveAll(g => !g);
             Data.pointerEnter = go;
             if (go)
                 for (Transform t = go.transform; t && t != common; t = t.parent)
                 {
                     Send<IPointerEnterHandler>(t.gameObject, h => h.OnPointerEnter(Data));
-                    Data.hovered.Add(t.gameObject);
                 }
         }
 
         static void Place(GameObject go)
         {
             Vector3 p = go.transform.position;
-            Data.delta = new Vector2(p.x - Data.position.x, p.y - Data.position.y);
             Data.position = new Vector2(p.x, p.y);
         }
 
@@ -133,11 +119,8 @@ namespace UnityEngine.EventSystems
             Data.button = PointerEventData.InputButton.Left;
             Data.eligibleForClick = true;
             Data.dragging = false;
-            Data.pressPosition = Data.position;
-            Data.pointerPressRaycast = Data.pointerCurrentRaycast;
             GameObject pressed = SendUp<IPointerDownHandler>(go, h => h.OnPointerDown(Data));
             Data.pointerPress = pressed ? pressed : HandlerOf<IPointerClickHandler>(go);
-            Data.rawPointerPress = go;
             Data.pointerDrag = HandlerOf<IDragHandler>(go);
             if (Data.pointerDrag) Send<IInitializePotentialDragHandler>(Data.pointerDrag, h => h.OnInitializePotentialDrag(Data));
         }
@@ -145,7 +128,6 @@ namespace UnityEngine.EventSystems
         public static void Drag(GameObject go, Vector2 position)
         {
             if (!Data.pointerPress && !Data.pointerDrag) Down(go);
-            Data.delta = new Vector2(position.x - Data.position.x, position.y - Data.position.y);
             Data.position = position;
             MoveTo(go);
             GameObject dragged = Data.pointerDrag;
@@ -158,7 +140,6 @@ namespace UnityEngine.EventSystems
                 {
                     Send<IPointerUpHandler>(Data.pointerPress, h => h.OnPointerUp(Data));
                     Data.pointerPress = null;
-                    Data.rawPointerPress = null;
                 }
                 Data.eligibleForClick = false;
             }
@@ -173,11 +154,10 @@ namespace UnityEngine.EventSystems
             else if (!Data.pointerDrag) SendUp<IPointerUpHandler>(go, h => h.OnPointerUp(Data));
             if (pressed && Data.eligibleForClick && pressed == HandlerOf<IPointerClickHandler>(go))
             {
-                Data.clickCount++;
                 Send<IPointerClickHandler>(pressed, h => h.OnPointerClick(Data));
             }
             if (Data.dragging && Data.pointerDrag) Send<IEndDragHandler>(Data.pointerDrag, h => h.OnEndDrag(Data));
-            Data.pointerPress = Data.rawPointerPress = Data.pointerDrag = null;
+            Data.pointerPress = Data.pointerDrag = null;
             Data.eligibleForClick = Data.dragging = false;
         }
 
