@@ -8,8 +8,8 @@ namespace MystMod.Modules
 {
     /// <summary>
     /// The game hooks and events: damage taken while blocking, parrying or reflecting, limit from
-    /// combat, magicite EXP from kills, the buff stats, the time lock on skills, the extra slots, the stasis and the extra
-    /// button. Subscribed once, after the content is registered.
+    /// combat, magicite EXP from kills, the buff stats, the time lock on skills, the extra slots,
+    /// the stasis and the extra button. Subscribed once, after the content is registered.
     /// </summary>
     internal static class Hooks
     {
