@@ -205,6 +205,14 @@ namespace MystMod.Tests
             s.Tick(40);
             Assert.True(myst.HasBuff(Buffs.MystFortify) && ally.HasBuff(Buffs.MystFortify));
             Assert.True(pm.magicRecharge);
+            // A Myst run by the AI, with no player controller, channels it through too.
+            CharacterBody aiMyst = s.Spawn("ally", 5, "MystMonsterMaster");
+            s.spawned.Last().GetComponent<BaseAI>().enabled = false;
+            StandIn.TakeLog();
+            EntityStateMachine.FindByCustomName(aiMyst.gameObject, "Weapon").SetNextState(new Fortify());
+            s.Tick(140);
+            Assert.DoesNotContain(StandIn.TakeLog(), line => line.StartsWith("Exception"));
+            Assert.True(aiMyst.HasBuff(Buffs.MystFortify));
         }
 
         [Fact]
@@ -248,6 +256,7 @@ namespace MystMod.Tests
             Assert.Empty(c.On(enemy));
             Follow(c, 40);
             Assert.InRange(c.Hit(enemy), dmg * 30f * 0.9f, dmg * 30f);
+            Assert.Equal(Ultima.procCoefficient, c.On(enemy).Single().damageInfo.procCoefficient);
         }
 
         [Fact]

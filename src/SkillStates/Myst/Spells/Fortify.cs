@@ -167,7 +167,7 @@ namespace MystMod.SkillStates.Myst.Spells
             {
                 // Pressing input 18 during the channel aborts to the main state without paying.
                 // OnExit then clears the root and the effects.
-                if (characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
+                if (characterBody.isPlayerControlled && characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
                 {
                     outer.SetNextStateToMain();
                     // Returns so the end-of-duration branch cannot queue a combo state on the same

@@ -153,7 +153,7 @@ namespace MystMod.SkillStates.Myst.Spells
             }
             else if (isAuthority)
             {
-                if (characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
+                if (characterBody.isPlayerControlled && characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
                 {
                     outer.SetNextStateToMain();
                     // Returns so a cancelled channel cannot reach the combo branch on the same

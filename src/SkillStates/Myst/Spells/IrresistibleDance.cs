@@ -216,7 +216,7 @@ namespace MystMod.SkillStates.Myst.Spells
                         };
 
                         blastAttack.procChainMask = default(ProcChainMask);
-                        blastAttack.procCoefficient = 1f;
+                        blastAttack.procCoefficient = procCoefficient;
                         blastAttack.radius = radius;
                         blastAttack.teamIndex = TeamComponent.GetObjectTeam(gameObject);
 

@@ -184,7 +184,7 @@ namespace MystMod.SkillStates.Myst.Spells
                             fireProjectileInfo = new FireProjectileInfo
                             {
                                 position = target ? target.transform.position + new Vector3(0f, 5f, 0f) : characterBody.transform.position + new Vector3(0f, 5f, 0f),
-                                rotation = new Quaternion(0, 0, 0, 0),
+                                rotation = Quaternion.identity,
                                 crit = characterBody.RollCrit(),
                                 damage = characterBody.damage * currentDamageCoefficient / 100,
                                 damageColorIndex = DamageColorIndex.Default,

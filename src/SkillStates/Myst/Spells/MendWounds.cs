@@ -169,7 +169,7 @@ namespace MystMod.SkillStates.Myst.Spells
             else
             {
                 //Exit command
-                if (base.isAuthority && base.characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
+                if (base.isAuthority && base.characterBody.isPlayerControlled && base.characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
                 {
                     this.outer.SetNextStateToMain();
                     return;

@@ -69,7 +69,7 @@ namespace MystMod.SkillStates.Myst.Spells
                     damageValue = base.characterBody.damage * statMult,
                     isCrit = Util.CheckRoll(base.characterBody.crit, base.characterBody.master),
                     procChainMask = default(ProcChainMask),
-                    procCoefficient = 1f,
+                    procCoefficient = Reflect.baseProcCoefficient,
                     radius = 10f,
                     position = base.characterBody.transform.position,
                     blastDelay = 0.1f

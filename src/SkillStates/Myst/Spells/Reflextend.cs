@@ -69,9 +69,8 @@ namespace MystMod.SkillStates.Myst.Spells
             }
             else
             {
-                // This check runs on every peer, not just the authority, so the switch at the cap
-                // does not wait for the timeout.
-                if (base.characterBody.GetBuffCount(Buffs.MystReflect) >= buffstacks)
+                // On the authority the switch at the cap does not wait for the timeout.
+                if (base.isAuthority && base.characterBody.GetBuffCount(Buffs.MystReflect) >= buffstacks)
                 {
                     passiveManager.isReflecting = false;
                     outer.SetNextState(new ReflExplosion());
@@ -79,7 +78,7 @@ namespace MystMod.SkillStates.Myst.Spells
                 else
                 {
                     //Exit command
-                    if (base.isAuthority && base.characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
+                    if (base.isAuthority && base.characterBody.isPlayerControlled && base.characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
                     {
                         passiveManager.isReflecting = false;
                         outer.SetNextState(new ReflExplosion());

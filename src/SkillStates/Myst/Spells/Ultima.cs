@@ -172,7 +172,7 @@ namespace MystMod.SkillStates.Myst.Spells
             {
                 this.Fire();
             }
-            else if (base.isAuthority && base.characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18) == true)
+            else if (base.isAuthority && base.characterBody.isPlayerControlled && base.characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18) == true)
             {
                 // OnExit then lifts the root and fades the channel effects.
                 this.outer.SetNextStateToMain();

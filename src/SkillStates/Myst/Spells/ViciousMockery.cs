@@ -221,7 +221,7 @@ namespace MystMod.SkillStates.Myst.Spells
                             isCrit = characterBody.RollCrit(),
                             status = RoR2Content.Buffs.Weak,
                             statusDuration = debuffDuration,
-                            ProcCoeficient = 1f
+                            ProcCoeficient = procCoefficient
                         }.Send(R2API.Networking.NetworkDestination.Server);
 
                         // All Types!
@@ -253,7 +253,7 @@ namespace MystMod.SkillStates.Myst.Spells
                                         isCrit = characterBody.RollCrit(),
                                         status = RoR2Content.Buffs.Weak,
                                         statusDuration = debuffDuration,
-                                        ProcCoeficient = 1f
+                                        ProcCoeficient = procCoefficient
                                     }.Send(R2API.Networking.NetworkDestination.Server);
 
                                 }

@@ -70,7 +70,7 @@ namespace MystMod.SkillStates.Myst.Spells.Orbs
                     // Optionally add this to the target's position to simulate bullseye targeting or something similar
                     position = parent != null ? (this.parent.position + this.position) : this.position,
                     procChainMask = this.procChainMask,
-                    procCoefficient = 1f,
+                    procCoefficient = this.procCoefficient,
                     radius = this.radius,
                     impactEffect = EffectCatalog.FindEffectIndexFromPrefab(this.impactEffect),
                     teamIndex = TeamComponent.GetObjectTeam(this.attacker),

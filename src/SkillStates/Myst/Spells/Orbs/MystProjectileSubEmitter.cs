@@ -21,6 +21,8 @@ namespace MystMod.SkillStates.Myst.Spells.Orbs
         public GameObject subProjectilePrefab;
 
         private float firetimer = 1f;
+        // One generator for every emitter, so emitters firing on the same tick spread apart.
+        private static readonly System.Random random = new System.Random();
 
 
 
@@ -43,8 +45,6 @@ namespace MystMod.SkillStates.Myst.Spells.Orbs
                     // The timer is reset rather than carried over, so leftover time is dropped and
                     // shots snap to physics ticks. A fireDelay of 0 fires every tick.
                     this.firetimer = this.fireDelay;
-
-                    System.Random random = new System.Random();
 
                     // Each rotation axis is a whole number from −180 to 179, so directions lean
                     // toward the cube corners rather than spreading evenly. Damage = parent damage
