@@ -36,8 +36,9 @@ namespace MystMod.SkillStates
             animator = GetModelAnimator();
             mystController = GetComponent<MystController>();
             passiveManager = GetComponent<MystPassiveManager>();
-            // Always takes the first local user, so the menu keys follow that user's UI focus.
-            localUser = LocalUserManager.readOnlyLocalUsersList[0];
+            // Always takes the first local user, so the menu keys follow that user's UI focus; a
+            // headless server has none.
+            localUser = LocalUserManager.GetFirstLocalUser();
             foreach (EntityStateMachine entityStateMachine in gameObject.GetComponents<EntityStateMachine>())
             {
                 if (entityStateMachine)

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using MystMod.Modules;
 using MystMod.Modules.Survivors;
 using MystMod.SkillStates;
@@ -98,8 +100,16 @@ namespace MystMod.Tests
         public void MonsterMasterHasItsSixDriversAndClosesIn()
         {
             Assert.Equal(6, MasterCatalog.FindMasterPrefab("MystMonsterMaster").GetComponents<AISkillDriver>().Length);
+            // Spawned as on a headless server, with no local users.
+            var users = (List<LocalUser>)typeof(LocalUserManager).GetField("users", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            LocalUser[] localUsers = users.ToArray();
+            users.Clear();
             CharacterBody monster = host.session.Spawn("enemy", 50f, "MystMonsterMaster");
-            host.session.Tick(50);
+            host.session.Tick(1);
+            users.AddRange(localUsers);
+            // The main state's entry runs to its end: it finds the Weapon machine.
+            object weapon = typeof(MystMain).GetField("weaponStateMachine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(monster.GetComponent<EntityStateMachine>().state);
+            host.session.Tick(49);
             float distance = Vector3.Distance(monster.transform.position, host.session.body.transform.position);
             CharacterMaster master = host.session.spawned[^1];
             host.session.spawned.Remove(master);
@@ -107,6 +117,7 @@ namespace MystMod.Tests
             Object.Destroy(master.gameObject);
             host.session.Tick(1);
             Assert.InRange(distance, 0f, 45f);
+            Assert.NotNull(weapon);
         }
     }
 }
