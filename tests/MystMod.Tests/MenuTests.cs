@@ -151,6 +151,10 @@ namespace MystMod.Tests
             Assert.Null(Run.equipmentImage.sprite);
             Assert.Equal(" ", Run.equipmentStock.text);
             Assert.Equal(" ", Run.secondaryCooldown.text);
+            // The same equipment picked up again shows its icon again.
+            S.Command("give CommandMissile");
+            S.Tick(1);
+            Assert.Same(EquipmentCatalog.GetEquipmentDef(S.master.inventory.GetEquipmentIndex()).pickupIconSprite, Run.equipmentImage.sprite);
         }
 
         [Fact]

@@ -1013,6 +1013,7 @@ namespace MystMod.SkillStates.Myst
                     equipmentTooltip.tooltipName = "";
                     equipmentTooltip.tooltipDescription = "";
                     this.equipmentTooltip.UpdateTooltip();
+                    this.equipIndex = null;
                     this.equipSlotRemoveCheck = false;
                 }
 
