@@ -683,7 +683,7 @@ namespace MystMod
         /// </summary>
         public static int[] SpellMagicites = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 42 };
         public static int[] LimitMagicites = { 28, 29, 32, 33, 34, 35, 41 };
-        public static int[] FinisherMagicites = { 26, 27, 30, 31, 36, 37, 38, 39, 43 };
+        public static int[] FinisherMagicites = { 26, 27, 30, 31, 36, 37, 38, 39, 40, 43 };
         public static int[] SupportMagicites = { 18, 19, 20, 21, 22, 23, 24, 25, 44 };
         /// <summary>
         /// Renumbers every typed entry from 1. Categories come in enum order (Spell, Finisher,

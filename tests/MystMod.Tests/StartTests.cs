@@ -93,6 +93,7 @@ namespace MystMod.Tests
         {
             Assert.Equal(45, MagiciteDefs.magicites.Length);
             Assert.DoesNotContain(MagiciteDefs.magicites.Skip(1), m => m.ID == 99999999);
+            Assert.Equal(Enumerable.Range(0, 45).Where(i => MagiciteDefs.magicites[i].type == Magicite.MagiciteType.Finisher), MagiciteDefs.FinisherMagicites);
             Assert.Same(MagiciteDust.itemDef, ItemCatalog.GetItemDef(MagiciteDust.itemDef.itemIndex));
         }
 
