@@ -108,7 +108,7 @@ namespace MystMod.SkillStates.Myst.Networking
 
         public void OnReceived() // Method called when message is recieved
         {
-            targetBody = target.GetComponent<CharacterBody>();
+            targetBody = target ? target.GetComponent<CharacterBody>() : null;
             if (attacker && targetBody)
             {
                 if (potencyFlat > 0){
@@ -201,11 +201,11 @@ namespace MystMod.SkillStates.Myst.Networking
             writer.Write(potencyPercentile);
             writer.Write(ProcCoeficient);
             writer.Write(isCrit);
-            writer.Write((byte)statusDuration); //will never be over 255s
+            writer.Write(statusDuration);
             writer.Write(statusStacks);
-            if((byte)statusDuration > 0)
+            if(statusDuration > 0)
             {
-                writer.WriteBuffIndex(status.buffIndex);
+                writer.WriteBuffIndex(status ? status.buffIndex : BuffIndex.None);
             }
             writer.Write(dispel);
             writer.Write(purge);
@@ -220,7 +220,7 @@ namespace MystMod.SkillStates.Myst.Networking
             potencyPercentile = reader.ReadSingle();
             ProcCoeficient = reader.ReadSingle();
             isCrit = reader.ReadBoolean();
-            statusDuration = reader.ReadByte();
+            statusDuration = reader.ReadSingle();
             statusStacks = reader.ReadInt32();
             if (statusDuration > 0f)
             {
@@ -239,8 +239,8 @@ namespace MystMod.SkillStates.Myst.Networking
 
         public void OnReceived() // Method called when message is recieved
         {
-            MystPassiveManager mystPassiveManager = characterBody.GetComponent<MystPassiveManager>();
-            MystTextBoxHandler mystTextBoxHandler = mystPassiveManager.textBoxHandler;
+            MystPassiveManager mystPassiveManager = characterBody ? characterBody.GetComponent<MystPassiveManager>() : null;
+            MystTextBoxHandler mystTextBoxHandler = mystPassiveManager ? mystPassiveManager.textBoxHandler : null;
             if (mystTextBoxHandler)
             {
                 mystTextBoxHandler.SetTextNetworked(text, textDuration);
@@ -254,13 +254,13 @@ namespace MystMod.SkillStates.Myst.Networking
         {
             writer.Write(characterBody);
             writer.Write(text);
-            writer.Write((byte)textDuration);
+            writer.Write(textDuration);
         }
         public void Deserialize(NetworkReader reader) //Deserialize
         {
             characterBody = reader.ReadGameObject();
             text = reader.ReadString();
-            textDuration = reader.ReadByte();
+            textDuration = reader.ReadSingle();
         }
     }
 }
