@@ -436,10 +436,9 @@ namespace MystMod.Modules
             if (!commandoMat) commandoMat = LegacyResourcesAPI.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial;
             Material newMat = UnityEngine.Object.Instantiate<Material>(commandoMat);
             Material tempMat = mainAssetBundle.LoadAsset<Material>(materialName);
-            // When the bundle has no material with this name, the shared base material itself is
-            // returned, not a copy. Changes made to it then reach every later CreateMaterial
-            // result.
-            if (!tempMat) return commandoMat;
+            // When the bundle has no material with this name, the plain copy of the base material
+            // is returned.
+            if (!tempMat) return newMat;
 
             newMat.name = materialName;
             newMat.SetColor("_Color", tempMat.GetColor("_Color"));

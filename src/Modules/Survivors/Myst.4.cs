@@ -85,14 +85,15 @@ namespace MystMod.Modules.Survivors
             meleeComboDriver.maxDistance = 5.0f;
             meleeComboDriver.ignoreNodeGraph = true;
 
-            // Has no skill and no health or distance limits, so it moves only and matches in any
-            // state.
+            // Has no skill and no distance limits, so it moves only and matches in any state from
+            // 30% health up; below that the flee driver after it takes over.
             RoR2.CharacterAI.AISkillDriver chaseDriver = aiMasterObject.AddComponent<RoR2.CharacterAI.AISkillDriver>();
             chaseDriver.customName = "MystChaseDriver";
             chaseDriver.skillSlot = SkillSlot.None;
             chaseDriver.moveTargetType = TargetType.CurrentEnemy;
             chaseDriver.movementType = MovementType.ChaseMoveTarget;
             chaseDriver.aimType = AimType.AtMoveTarget;
+            chaseDriver.minUserHealthFraction = 0.3f;
             chaseDriver.shouldSprint = true;
             chaseDriver.ignoreNodeGraph = false;
 

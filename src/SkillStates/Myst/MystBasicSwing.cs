@@ -48,7 +48,7 @@ namespace MystMod.SkillStates.Myst
             attackRecoil = 0.5f;
             hitHopVelocity = Config.vorpalSliceHopVelocity.Value;
 
-            swingSoundString = swingIndex == 0 ? "Attack_BasicLight2" : "Attack_BasicLight";
+            swingSoundString = swingIndex % 3 == 0 ? "Attack_BasicLight2" : "Attack_BasicLight";
             hitSoundString = "";
             PlayAnimation("FullBody, Override", "BufferEmpty", "", 1f);
 

@@ -112,6 +112,7 @@ namespace MystMod.SkillStates.Myst
                     else
                     {
                         UnityEngine.Debug.LogError("PassiveNotFound");
+                        LODebug(3);
                     }
                     // Equipped entries are set up only after a loadout method has replaced the
                     // array, so setup runs on the new objects.

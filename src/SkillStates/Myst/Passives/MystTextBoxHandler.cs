@@ -40,7 +40,9 @@ namespace MystMod.SkillStates.Myst.Passives
             }
             else
             {
-                cam = FindObjectOfType<SceneCamera>().transform;
+                // No scene camera while a scene loads or on a headless host.
+                SceneCamera sceneCamera = FindObjectOfType<SceneCamera>();
+                if (sceneCamera) cam = sceneCamera.transform;
             }
         }
         private bool hasText = false;
