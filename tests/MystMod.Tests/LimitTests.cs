@@ -10,6 +10,7 @@ using MystMod.SkillStates.Myst.Formchanges.Berserk;
 using MystMod.SkillStates.Myst.Limits;
 using OrographicGambitBaseMod.Modules.Components;
 using RoR2;
+using RoR2.CharacterAI;
 using UnityEngine;
 using Xunit;
 
@@ -154,7 +155,14 @@ namespace MystMod.Tests
             Assert.NotEmpty(s.passiveManager.textBoxHandler.childLocator.FindChild("MainText").GetComponent<UnityEngine.UI.Text>().text);
 
             CharacterBody enemy = Tough(s.Spawn("enemy", 10));
-            s.Tick(5);
+            // An AI Myst (no player controller) behind her channels it at the same target.
+            EntityStateMachine aiWeapon = EntityStateMachine.FindByCustomName(s.Spawn("ally", -5, "MystMonsterMaster").gameObject, "Weapon");
+            s.spawned.Last().GetComponent<BaseAI>().enabled = false;
+            s.Command("tick 7");
+            aiWeapon.SetNextState(new PowerWordKill { WildMagicCast = true });
+            Assert.DoesNotContain("Exception", s.Command("tick 5"));
+            Assert.IsType<PowerWordKill>(aiWeapon.state);
+            aiWeapon.SetNextStateToMain();
             Assert.IsType<PowerWordKill>(Cast(32));
             Assert.Equal(200f, s.limit);
             Assert.True(s.body.HasBuff(RoR2Content.Buffs.Entangle));

@@ -223,10 +223,9 @@ namespace MystMod.SkillStates.Myst.Limits
             }
             else
             {
-                // Cancelling is possible only before fireTime and only on the authority. The code
-                // reads the owner's Rewired action 18 directly, which assumes a player master;
-                // this holds for AI only if they never pass the target check.
-                if (isAuthority && characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
+                // Cancelling is possible only before fireTime and only on the authority of a
+                // player-controlled body, since it reads the owner's Rewired action 18 directly.
+                if (isAuthority && characterBody.isPlayerControlled && characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
                 {
                     outer.SetNextStateToMain();
                     return;
