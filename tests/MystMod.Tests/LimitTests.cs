@@ -212,14 +212,15 @@ namespace MystMod.Tests
                 Assert.False(s.body.HasBuff(Modules.Buffs.LimitLock) || s.body.HasBuff(RoR2Content.Buffs.HiddenInvincibility) || s.passiveManager.isInFormchange);
             }
             // A limit that Wild Magic casts pays nothing, so it runs with the bars short.
-            foreach (BaseMagiciteSkill wild in new BaseMagiciteSkill[] { new Zoom { WildMagicCast = true }, new WildMagicSurge { WildMagicCast = true } })
+            // Power Word Kill, cancelled before it fires, gives back nothing.
+            foreach (BaseMagiciteSkill wild in new BaseMagiciteSkill[] { new Zoom { WildMagicCast = true }, new WildMagicSurge { WildMagicCast = true }, new PowerWordKill { WildMagicCast = true } })
             {
                 weapon.SetNextState(wild);
                 s.Tick(1);
                 Assert.Same(wild, weapon.state);
-                Assert.Equal(50f, s.limit);
                 weapon.SetNextStateToMain();
                 s.Tick(1);
+                Assert.Equal(50f, s.limit);
             }
             Assert.Equal(stage, Run.instance.stageClearCount);
         }

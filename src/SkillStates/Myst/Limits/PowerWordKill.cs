@@ -176,7 +176,7 @@ namespace MystMod.SkillStates.Myst.Limits
                 if (succeed)
                 {
                     // Only a paid cast that never fired gets the 80 limit back.
-                    passiveManager.GrantNetworkedLimit(80, true);
+                    if (!WildMagicCast) passiveManager.GrantNetworkedLimit(80, true);
 
                     if (volumeController)
                     {
