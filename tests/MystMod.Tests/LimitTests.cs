@@ -137,6 +137,8 @@ namespace MystMod.Tests
         [Fact]
         public void WildMagicSurgeSpendsABarAndCastsARandomSpellFree()
         {
+            // A spell that needs a target (Vicious Mockery, Power Word Kill) has one, so it does not end on entry.
+            s.Spawn("enemy", 30);
             Assert.IsType<WildMagicSurge>(Cast(29));
             Assert.Equal(200f, s.limit);
             for (int i = 0; i < 120 && !(weapon.state is BaseMagiciteSkill { WildMagicCast: true }); i++)
@@ -145,6 +147,7 @@ namespace MystMod.Tests
             }
             Assert.True(weapon.state is BaseMagiciteSkill { WildMagicCast: true, MagThrift: 150 }, weapon.state?.GetType().Name);
             Assert.Contains(weapon.state.GetType(), MagiciteDefs.magicites.Where(m => m.Skillstate != null).Select(m => m.Skillstate.GetType()));
+            Assert.DoesNotContain(MagiciteDefs.magicites, m => m.Skillstate == weapon.state || m.Skillstate is { WildMagicCast: true });
         }
 
         [Fact]

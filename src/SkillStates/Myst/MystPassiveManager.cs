@@ -1424,9 +1424,9 @@ namespace MystMod.SkillStates.Myst
         {
             System.Random r = new System.Random();
             int[] nums = new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 42, 28, 29, 32, 33, 34, 35, 41 };
-            // The pool of catalog indices is fixed. The spell instance comes straight from
-            // MagiciteDefs.magicites.
-            BaseMagiciteSkill spell = MagiciteDefs.magicites[nums[r.Next(nums.Length)]].Skillstate;
+            // The pool of catalog indices is fixed. Each cast gets a new instance of the picked
+            // entry's type; the catalog's own instance is neither changed nor run.
+            BaseMagiciteSkill spell = (BaseMagiciteSkill)Activator.CreateInstance(MagiciteDefs.magicites[nums[r.Next(nums.Length)]].Skillstate.GetType());
 
             // Next(11) yields 0 to 10, so each random modifier level is at most 10.
             spell.MagAll = r.Next(11);
