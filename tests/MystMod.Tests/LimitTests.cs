@@ -60,7 +60,7 @@ namespace MystMod.Tests
             return enemy;
         }
 
-        /// <summary>Myst as found: out of the form, in main, limit 0, Blasting Zone in slot 6, full; nobody else.</summary>
+        /// <summary>Myst as found: out of the form, in main, limit 0, Blasting Zone in slot 6 and Berserk Form in 7, full; nobody else.</summary>
         public void Dispose()
         {
             GlobalEventManager.onServerDamageDealt -= hits.Add;
@@ -90,6 +90,7 @@ namespace MystMod.Tests
             body.modelLocator.modelTransform.gameObject.SetActive(true);
             body.transform.position = body.characterMotor.velocity = Vector3.zero;
             s.Command("equip 6 28");
+            s.Command("equip 7 35");
             pm.GrantLimit(0f);
             pm.GrantMagic(pm.magicMAX, false);
             body.healthComponent.Heal(body.healthComponent.fullHealth, default(ProcChainMask), false);
@@ -139,8 +140,11 @@ namespace MystMod.Tests
         {
             // A spell that needs a target (Vicious Mockery, Power Word Kill) has one, so it does not end on entry.
             s.Spawn("enemy", 30);
+            // Use On Cast Lv1 beside it adds 11 - 1 magic to the cost.
+            s.Command("equip 7 22");
             Assert.IsType<WildMagicSurge>(Cast(29));
             Assert.Equal(200f, s.limit);
+            Assert.Equal(s.passiveManager.magicMAX - 10f, s.passiveManager.magicRN);
             for (int i = 0; i < 120 && !(weapon.state is BaseMagiciteSkill { WildMagicCast: true }); i++)
             {
                 s.Tick(1);
@@ -334,7 +338,9 @@ namespace MystMod.Tests
             CharacterBody ally = s.Spawn("ally", 5);
             Stage stage = Stage.instance;
             SceneDef next = Run.instance.nextStageScene;
+            s.Command("equip 7 22");
             Assert.IsType<Zoom>(Cast(34));
+            Assert.Equal(s.passiveManager.magicMAX - 10f, s.passiveManager.magicRN);
             s.Tick(30);
             Assert.True(s.body.HasBuff(RoR2Content.Buffs.HiddenInvincibility) && ally.HasBuff(RoR2Content.Buffs.HiddenInvincibility));
             Assert.False(s.body.modelLocator.modelTransform.gameObject.activeSelf);

@@ -32,9 +32,10 @@ namespace MystMod.SkillStates.Myst.Limits
         public override void OnEnter()
         {
             base.OnEnter();
-            // The cost is paid before anything else (a wild magic cast pays none); if it cannot be
-            // paid the state returns to main at once and FixedUpdate repeats that check, since
-            // nothing below it was set up.
+            // The cost, with the supports' share, is paid before anything else (a wild magic cast
+            // pays none); if it cannot be paid the state returns to main at once and FixedUpdate
+            // repeats that check, since nothing below it was set up.
+            MagicSupportMethod();
             succeedCost = WildMagicCast || passiveManager.ResourceCost(currentMagicCost, baseLimitCost);
             if (!succeedCost)
             {
@@ -55,7 +56,6 @@ namespace MystMod.SkillStates.Myst.Limits
             animator = GetModelAnimator();
             muzzle = animator.gameObject.GetComponent<ChildLocator>().FindChild("SwordTipLeft");
             passiveManager = GetComponent<MystPassiveManager>();
-            MagicSupportMethod();
 
             PlayAnimation("Gesture, Override", "SwordCastU", "SpellCast.playbackRate", 1f * abilitySpeed);
             StartAimMode(0.5f + duration, false);

@@ -41,6 +41,7 @@ namespace MystMod.SkillStates.Myst.Limits
         public override void OnEnter()
         {
             base.OnEnter();
+            MagicSupportMethod();
             succeedCost = WildMagicCast || passiveManager.ResourceCost(currentMagicCost, baseLimitCost);
             if (!succeedCost)
             {
@@ -62,7 +63,6 @@ namespace MystMod.SkillStates.Myst.Limits
             animator = GetModelAnimator();
             muzzle = animator.gameObject.GetComponent<ChildLocator>().FindChild("SwordTipLeft");
             passiveManager = GetComponent<MystPassiveManager>();
-            MagicSupportMethod();
 
             PlayAnimation("Gesture, Override", "SwordCastU", "SpellCast.playbackRate", 1f * abilitySpeed);
             StartAimMode(0.5f + duration, false);
