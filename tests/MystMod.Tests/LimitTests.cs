@@ -352,6 +352,15 @@ namespace MystMod.Tests
             s.Tick(60);
             Assert.Same(reached, Stage.instance);
             Assert.IsType<Idle>(weapon.state);
+
+            // The stage is rolled once: a trial artifact is picked only on the way to the artifact world.
+            for (int i = 0; i < 6; i++)
+            {
+                ArtifactTrialMissionController.trialArtifact = null;
+                Cast(34);
+                s.Tick(120);
+                Assert.Equal(Stage.instance.sceneDef.cachedName == "artifactworld", ArtifactTrialMissionController.trialArtifact != null);
+            }
         }
     }
 }

@@ -126,7 +126,8 @@ namespace MystMod.SkillStates.Myst.Limits
 
             if (base.fixedAge >= this.transitionTime)
             {
-                // StageTransition is called on every tick after 0.8 s, not once.
+                // Disabled again at once, so the stage is rolled and requested only once.
+                transitionTime = 9999;
                 StageTransition();
             }
 
