@@ -6,6 +6,7 @@ using MystHost;
 using MystMod.Modules.Components;
 using MystMod.SkillStates;
 using MystMod.SkillStates.Myst;
+using MystMod.SkillStates.Myst.Finishers;
 using R2API;
 using RoR2;
 using RoR2.CharacterAI;
@@ -58,6 +59,7 @@ namespace MystMod.Tests
             Manager.EquipMagicite();
             S.Tick(200);
             GlobalEventManager.onServerDamageDealt -= Record;
+            BladeDance.procCoefficient = Modules.Config.bladeDanceProc.Value;
             Myst.transform.position = Vector3.zero;
             Myst.characterDirection.forward = Vector3.forward;
             Myst.characterMotor.velocity = Vector3.zero;
@@ -232,6 +234,7 @@ namespace MystMod.Tests
         public void EachFinisherEquippedAloneDoesWhatItsTextSays(string name, double coefficient, DamageType status, int minHits, int maxHits)
         {
             CharacterBody enemy = Spawn("enemy", 2, 10000f);
+            BladeDance.procCoefficient = 0.5f; // as a balance file may set it
             BaseMagiciteSkill finisher = StartFinisher(name);
             Assert.Equal("VALRODOR_MYST_MAGICITE_" + name + "_NAME", MagiciteDefs.magicites.Single(m => m.Skillstate?.GetType() == finisher.GetType()).name);
             bool invincibleOnEveryHit = true, rooted = false;
@@ -255,7 +258,7 @@ namespace MystMod.Tests
                 case "RIPPLEDRIVE": Assert.True(last.y > 0f); break;
                 case "JUDGEMENTCUT": Assert.True(invincibleOnEveryHit); break;
                 case "CHALLENGINGSHOUT": Assert.True(enemy.HasBuff(RoR2Content.Buffs.Weak)); break;
-                case "BLADEDANCE": Assert.True(Myst.transform.position.z > 2f, "slid to " + Myst.transform.position); break;
+                case "BLADEDANCE": Assert.True(Myst.transform.position.z > 2f, "slid to " + Myst.transform.position); Assert.All(hits, h => Assert.Equal(0.5f, h.damageInfo.procCoefficient)); break;
                 case "FROSTFANGS": Assert.All(hits, h => Assert.Equal(DamageType.Freeze2s, h.damageInfo.damageType & DamageType.Freeze2s)); break;
             }
         }

@@ -190,7 +190,7 @@ namespace MystMod.SkillStates.Myst.Finishers
                         inflictor = null,
                         position = base.characterBody.transform.position,
                         procChainMask = default(ProcChainMask),
-                        procCoefficient = 1f,
+                        procCoefficient = BladeDance.procCoefficient,
                         radius = radius,
                         impactEffect = EffectCatalog.FindEffectIndexFromPrefab(Assets.FinisherBladeDanceHit),
                         teamIndex = TeamComponent.GetObjectTeam(gameObject),
