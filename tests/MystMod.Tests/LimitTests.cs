@@ -133,6 +133,7 @@ namespace MystMod.Tests
             Assert.Equal(0f, DamageFromMyst(ally));
             s.Tick(60 * 2 + 30);
             Assert.IsNotType<Pyroclasm>(weapon.state);
+            Assert.False(s.body.disablingHurtBoxes);
         }
 
         [Fact]
@@ -246,6 +247,7 @@ namespace MystMod.Tests
             float moveSpeed = s.body.moveSpeed, armor = s.body.armor, jumpPower = s.body.jumpPower;
             SkinnedMeshRenderer renderer = s.body.GetComponentInChildren<SkinnedMeshRenderer>();
             EnterBerserk();
+            Assert.False(s.body.disablingHurtBoxes);
             SkillLocator skills = s.body.skillLocator;
             Assert.True(s.body.HasBuff(Modules.Buffs.FormchangeBerserk));
             Assert.Equal(new[] { nameof(BerserkFang), "OmegaFinale", nameof(EmptySlot), nameof(ExitFormchange) },
