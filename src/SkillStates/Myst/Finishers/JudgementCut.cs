@@ -199,7 +199,7 @@ namespace MystMod.SkillStates.Myst.Finishers
                         inflictor = null,
                         position = base.characterBody.transform.position,
                         procChainMask = default(ProcChainMask),
-                        procCoefficient = 1f,
+                        procCoefficient = JudgementCut.procCoefficient,
                         radius = radius,
                         impactEffect = EffectCatalog.FindEffectIndexFromPrefab(Modules.Assets.FinisherJudgementHit),
                         teamIndex = TeamComponent.GetObjectTeam(base.gameObject)

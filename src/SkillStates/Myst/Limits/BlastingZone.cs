@@ -144,7 +144,7 @@ namespace MystMod.SkillStates.Myst.Limits
             base.characterBody.outOfCombatStopwatch = 0f;
             if (this.animator)
             {
-                this.animator.SetBool("attacking", true);
+                this.animator.SetBool("attacking", false);
             }
 
             this.characterMotor.enabled = true;

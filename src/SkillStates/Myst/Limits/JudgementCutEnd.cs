@@ -190,7 +190,7 @@ namespace MystMod.SkillStates.Myst.Limits
             this.passiveManager.isLimitBreaking = false;
             base.characterBody.outOfCombatStopwatch = 0f;
             if (this.animator) {
-                this.animator.SetBool("attacking", true);
+                this.animator.SetBool("attacking", false);
             }
             // Clearing the array drops the collider references, so a later Fire cannot reuse them.
             targets = null;
@@ -326,7 +326,7 @@ namespace MystMod.SkillStates.Myst.Limits
                                 inflictor = null,
                                 position = base.characterBody.transform.position,
                                 procChainMask = default(ProcChainMask),
-                                procCoefficient = 1f,
+                                procCoefficient = JudgementCutEnd.procCoefficient,
                                 radius = safeRadius,
                                 teamIndex = TeamComponent.GetObjectTeam(base.gameObject),
                             };

@@ -141,7 +141,7 @@ namespace MystMod.SkillStates.Myst.Limits
             characterBody.outOfCombatStopwatch = 0f;
             if (animator)
             {
-                animator.SetBool("attacking", true);
+                animator.SetBool("attacking", false);
             }
             characterMotor.enabled = true;
             characterDirection.enabled = true;

@@ -209,9 +209,8 @@ namespace MystMod.SkillStates.Myst.Limits
             {
                 if (scene == SceneCatalog.GetSceneDefFromSceneName("artifactworld"))
                 {
-                    // Entering the artifact world needs a trial artifact. The last artifact def is
-                    // never picked.
-                    ArtifactTrialMissionController.trialArtifact = ArtifactCatalog.artifactDefs[random.Next(ArtifactCatalog.artifactDefs.Length - 1)];
+                    // Entering the artifact world needs a trial artifact, any of the artifact defs.
+                    ArtifactTrialMissionController.trialArtifact = ArtifactCatalog.artifactDefs[random.Next(ArtifactCatalog.artifactDefs.Length)];
                 }
                 Stage.instance.BeginAdvanceStage(scene);
             }
