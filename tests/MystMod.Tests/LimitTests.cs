@@ -10,6 +10,7 @@ using MystMod.SkillStates.Myst.Formchanges.Berserk;
 using MystMod.SkillStates.Myst.Limits;
 using OrographicGambitBaseMod.Modules.Components;
 using RoR2;
+using RoR2.CharacterAI;
 using UnityEngine;
 using Xunit;
 
@@ -59,7 +60,7 @@ namespace MystMod.Tests
             return enemy;
         }
 
-        /// <summary>Myst as found: out of the form, in main, limit 0, Blasting Zone in slot 6, full; nobody else.</summary>
+        /// <summary>Myst as found: out of the form, in main, limit 0, Blasting Zone in slot 6 and Berserk Form in 7, full; nobody else.</summary>
         public void Dispose()
         {
             GlobalEventManager.onServerDamageDealt -= hits.Add;
@@ -89,6 +90,7 @@ namespace MystMod.Tests
             body.modelLocator.modelTransform.gameObject.SetActive(true);
             body.transform.position = body.characterMotor.velocity = Vector3.zero;
             s.Command("equip 6 28");
+            s.Command("equip 7 35");
             pm.GrantLimit(0f);
             pm.GrantMagic(pm.magicMAX, false);
             body.healthComponent.Heal(body.healthComponent.fullHealth, default(ProcChainMask), false);
@@ -131,19 +133,26 @@ namespace MystMod.Tests
             Assert.Equal(0f, DamageFromMyst(ally));
             s.Tick(60 * 2 + 30);
             Assert.IsNotType<Pyroclasm>(weapon.state);
+            Assert.False(s.body.disablingHurtBoxes);
         }
 
         [Fact]
         public void WildMagicSurgeSpendsABarAndCastsARandomSpellFree()
         {
+            // A spell that needs a target (Vicious Mockery, Power Word Kill) has one, so it does not end on entry.
+            s.Spawn("enemy", 30);
+            // Use On Cast Lv1 beside it adds 11 - 1 magic to the cost.
+            s.Command("equip 7 22");
             Assert.IsType<WildMagicSurge>(Cast(29));
             Assert.Equal(200f, s.limit);
+            Assert.Equal(s.passiveManager.magicMAX - 10f, s.passiveManager.magicRN);
             for (int i = 0; i < 120 && !(weapon.state is BaseMagiciteSkill { WildMagicCast: true }); i++)
             {
                 s.Tick(1);
             }
             Assert.True(weapon.state is BaseMagiciteSkill { WildMagicCast: true, MagThrift: 150 }, weapon.state?.GetType().Name);
             Assert.Contains(weapon.state.GetType(), MagiciteDefs.magicites.Where(m => m.Skillstate != null).Select(m => m.Skillstate.GetType()));
+            Assert.DoesNotContain(MagiciteDefs.magicites, m => m.Skillstate == weapon.state || m.Skillstate is { WildMagicCast: true });
         }
 
         [Fact]
@@ -154,7 +163,14 @@ namespace MystMod.Tests
             Assert.NotEmpty(s.passiveManager.textBoxHandler.childLocator.FindChild("MainText").GetComponent<UnityEngine.UI.Text>().text);
 
             CharacterBody enemy = Tough(s.Spawn("enemy", 10));
-            s.Tick(5);
+            // An AI Myst (no player controller) behind her channels it at the same target.
+            EntityStateMachine aiWeapon = EntityStateMachine.FindByCustomName(s.Spawn("ally", -5, "MystMonsterMaster").gameObject, "Weapon");
+            s.spawned.Last().GetComponent<BaseAI>().enabled = false;
+            s.Command("tick 7");
+            aiWeapon.SetNextState(new PowerWordKill { WildMagicCast = true });
+            Assert.DoesNotContain("Exception", s.Command("tick 5"));
+            Assert.IsType<PowerWordKill>(aiWeapon.state);
+            aiWeapon.SetNextStateToMain();
             Assert.IsType<PowerWordKill>(Cast(32));
             Assert.Equal(200f, s.limit);
             Assert.True(s.body.HasBuff(RoR2Content.Buffs.Entangle));
@@ -204,14 +220,15 @@ namespace MystMod.Tests
                 Assert.False(s.body.HasBuff(Modules.Buffs.LimitLock) || s.body.HasBuff(RoR2Content.Buffs.HiddenInvincibility) || s.passiveManager.isInFormchange);
             }
             // A limit that Wild Magic casts pays nothing, so it runs with the bars short.
-            foreach (BaseMagiciteSkill wild in new BaseMagiciteSkill[] { new Zoom { WildMagicCast = true }, new WildMagicSurge { WildMagicCast = true } })
+            // Power Word Kill, cancelled before it fires, gives back nothing.
+            foreach (BaseMagiciteSkill wild in new BaseMagiciteSkill[] { new Zoom { WildMagicCast = true }, new WildMagicSurge { WildMagicCast = true }, new PowerWordKill { WildMagicCast = true } })
             {
                 weapon.SetNextState(wild);
                 s.Tick(1);
                 Assert.Same(wild, weapon.state);
-                Assert.Equal(50f, s.limit);
                 weapon.SetNextStateToMain();
                 s.Tick(1);
+                Assert.Equal(50f, s.limit);
             }
             Assert.Equal(stage, Run.instance.stageClearCount);
         }
@@ -230,6 +247,7 @@ namespace MystMod.Tests
             float moveSpeed = s.body.moveSpeed, armor = s.body.armor, jumpPower = s.body.jumpPower;
             SkinnedMeshRenderer renderer = s.body.GetComponentInChildren<SkinnedMeshRenderer>();
             EnterBerserk();
+            Assert.False(s.body.disablingHurtBoxes);
             SkillLocator skills = s.body.skillLocator;
             Assert.True(s.body.HasBuff(Modules.Buffs.FormchangeBerserk));
             Assert.Equal(new[] { nameof(BerserkFang), "OmegaFinale", nameof(EmptySlot), nameof(ExitFormchange) },
@@ -322,7 +340,9 @@ namespace MystMod.Tests
             CharacterBody ally = s.Spawn("ally", 5);
             Stage stage = Stage.instance;
             SceneDef next = Run.instance.nextStageScene;
+            s.Command("equip 7 22");
             Assert.IsType<Zoom>(Cast(34));
+            Assert.Equal(s.passiveManager.magicMAX - 10f, s.passiveManager.magicRN);
             s.Tick(30);
             Assert.True(s.body.HasBuff(RoR2Content.Buffs.HiddenInvincibility) && ally.HasBuff(RoR2Content.Buffs.HiddenInvincibility));
             Assert.False(s.body.modelLocator.modelTransform.gameObject.activeSelf);
@@ -334,6 +354,15 @@ namespace MystMod.Tests
             s.Tick(60);
             Assert.Same(reached, Stage.instance);
             Assert.IsType<Idle>(weapon.state);
+
+            // The stage is rolled once: a trial artifact is picked only on the way to the artifact world.
+            for (int i = 0; i < 6; i++)
+            {
+                ArtifactTrialMissionController.trialArtifact = null;
+                Cast(34);
+                s.Tick(120);
+                Assert.Equal(Stage.instance.sceneDef.cachedName == "artifactworld", ArtifactTrialMissionController.trialArtifact != null);
+            }
         }
     }
 }

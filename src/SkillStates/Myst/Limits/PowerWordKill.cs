@@ -176,7 +176,7 @@ namespace MystMod.SkillStates.Myst.Limits
                 if (succeed)
                 {
                     // Only a paid cast that never fired gets the 80 limit back.
-                    passiveManager.GrantNetworkedLimit(80, true);
+                    if (!WildMagicCast) passiveManager.GrantNetworkedLimit(80, true);
 
                     if (volumeController)
                     {
@@ -223,10 +223,9 @@ namespace MystMod.SkillStates.Myst.Limits
             }
             else
             {
-                // Cancelling is possible only before fireTime and only on the authority. The code
-                // reads the owner's Rewired action 18 directly, which assumes a player master;
-                // this holds for AI only if they never pass the target check.
-                if (isAuthority && characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
+                // Cancelling is possible only before fireTime and only on the authority of a
+                // player-controlled body, since it reads the owner's Rewired action 18 directly.
+                if (isAuthority && characterBody.isPlayerControlled && characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
                 {
                     outer.SetNextStateToMain();
                     return;

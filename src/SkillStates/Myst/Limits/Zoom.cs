@@ -41,6 +41,7 @@ namespace MystMod.SkillStates.Myst.Limits
         public override void OnEnter()
         {
             base.OnEnter();
+            MagicSupportMethod();
             succeedCost = WildMagicCast || passiveManager.ResourceCost(currentMagicCost, baseLimitCost);
             if (!succeedCost)
             {
@@ -62,7 +63,6 @@ namespace MystMod.SkillStates.Myst.Limits
             animator = GetModelAnimator();
             muzzle = animator.gameObject.GetComponent<ChildLocator>().FindChild("SwordTipLeft");
             passiveManager = GetComponent<MystPassiveManager>();
-            MagicSupportMethod();
 
             PlayAnimation("Gesture, Override", "SwordCastU", "SpellCast.playbackRate", 1f * abilitySpeed);
             StartAimMode(0.5f + duration, false);
@@ -126,7 +126,8 @@ namespace MystMod.SkillStates.Myst.Limits
 
             if (base.fixedAge >= this.transitionTime)
             {
-                // StageTransition is called on every tick after 0.8 s, not once.
+                // Disabled again at once, so the stage is rolled and requested only once.
+                transitionTime = 9999;
                 StageTransition();
             }
 
@@ -208,9 +209,8 @@ namespace MystMod.SkillStates.Myst.Limits
             {
                 if (scene == SceneCatalog.GetSceneDefFromSceneName("artifactworld"))
                 {
-                    // Entering the artifact world needs a trial artifact. The last artifact def is
-                    // never picked.
-                    ArtifactTrialMissionController.trialArtifact = ArtifactCatalog.artifactDefs[random.Next(ArtifactCatalog.artifactDefs.Length - 1)];
+                    // Entering the artifact world needs a trial artifact, any of the artifact defs.
+                    ArtifactTrialMissionController.trialArtifact = ArtifactCatalog.artifactDefs[random.Next(ArtifactCatalog.artifactDefs.Length)];
                 }
                 Stage.instance.BeginAdvanceStage(scene);
             }
