@@ -266,9 +266,8 @@ namespace MystMod.SkillStates.Myst.Limits
                 int buffCount = random.Next(5) + 1;
                 for (int i = 0; i < buffCount; i++)
                 {
-                    // The index stops one short of the array length, so the last buff in the
-                    // catalog is never picked. Duplicates are allowed and stack.
-                    buffDefs.Add(BuffCatalog.buffDefs[random.Next(BuffCatalog.buffDefs.Length - 1)]);
+                    // Any buff in the catalog. Duplicates are allowed and stack.
+                    buffDefs.Add(BuffCatalog.buffDefs[random.Next(BuffCatalog.buffDefs.Length)]);
                 }
             }
 
@@ -393,15 +392,14 @@ namespace MystMod.SkillStates.Myst.Limits
 
         private void RandomSummonEffect(System.Random random)
         {
-            // The last master prefab and the last equipment def are never picked, because the
-            // index range stops one short. Items use the full range.
-            GameObject gameObject = MasterCatalog.aiMasterPrefabs[random.Next(MasterCatalog.aiMasterPrefabs.Length - 1)].gameObject;
+            // Any master prefab, equipment def and item can be picked.
+            GameObject gameObject = MasterCatalog.aiMasterPrefabs[random.Next(MasterCatalog.aiMasterPrefabs.Length)].gameObject;
             GameObject equipmentMaster = Object.Instantiate<GameObject>(gameObject, transform.position, Quaternion.identity);
             CharacterMaster characterMaster = equipmentMaster.GetComponent<CharacterMaster>();
             // The summon joins the caster's team before it spawns, so the spawned body fights on
             // the caster's side.
             characterMaster.teamIndex = base.teamComponent.teamIndex;
-            characterMaster.inventory.SetEquipmentIndex(EquipmentCatalog.equipmentDefs[random.Next(EquipmentCatalog.equipmentDefs.Length - 1)].equipmentIndex);
+            characterMaster.inventory.SetEquipmentIndex(EquipmentCatalog.equipmentDefs[random.Next(EquipmentCatalog.equipmentDefs.Length)].equipmentIndex);
             if (random.Next(2) == 0)
             {
                 int itemCount = random.Next(10) + 1;
