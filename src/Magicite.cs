@@ -23,29 +23,29 @@ namespace MystMod
         public enum MagiciteIndex
         {
             none = 0,
-            terror = 1,     // Fireball
-            recluse = 2,    // Cone of Frost
-            cactus = 3,     // Call Lightning
-            pandemic = 4,   // Magnet
-            fire3 = 6,      // Fortify
-            fire2 = 7,      // Haste
-            twilight = 8,   // Mend Wounds
-            water2 = 10,    // Ultima
-            water = 14,     // Magic Missile
-            rainbow = 20,   // MP Turbo
-            ice = 21,       // MP Thrift
-            moss2 = 25,     // Limit Syphon
-            fire1 = 26,     // Fated Circle
-            water1 = 27,    // Explosion
-            earth1 = 28,    // Blasting Zone
-            mercury = 32,   // Power-Word Kill
-            dust1 = 35,     // Berserk Form
-            lightbulb = 36, // Judgement Cut
-            burn = 37,      // Challenging Shout
-            hellfire = 38,  // Blade Dance
-            sand2 = 41,     // Judgement Cut End
-            steam = 42,     // Eclipse Gate
-            earth3 = 43     // Shillelagh
+            fireball = 1,
+            coneOfFrost = 2,
+            callLightning = 3,
+            magnet = 4,
+            fortify = 6,
+            haste = 7,
+            mendWounds = 8,
+            ultima = 10,
+            magicMissile = 14,
+            mpTurbo = 20,
+            mpThrift = 21,
+            limitSyphon = 25,
+            fatedCircle = 26,
+            explosion = 27,
+            blastingZone = 28,
+            powerWordKill = 32,
+            berserkForm = 35,
+            judgementCut = 36,
+            challengingShout = 37,
+            bladeDance = 38,
+            judgementCutEnd = 41,
+            eclipseGate = 42,
+            shillelagh = 43
         }
         /// <summary>
         /// Each entry's position in this array is its identity: the category lists below and the

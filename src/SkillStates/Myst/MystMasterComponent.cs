@@ -145,15 +145,15 @@ namespace MystMod.SkillStates.Myst
             Chat.AddMessage("MystMasterComponent failed to find Loadout, Defaulting to Jobclass:Mystic");
             Chat.AddMessage("Please report this to ValroDor: error# " + num);
             equippedMagicites = new ObtainedMagicite[] {
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.terror] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.cactus] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.pandemic] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.recluse] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fireball] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.callLightning] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.magnet] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.coneOfFrost] },
 
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fire1] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.water1] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.earth1] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.dust1] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fatedCircle] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.explosion] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.blastingZone] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.berserkForm] },
 
                         new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.none] },
                         new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.none] },
@@ -168,22 +168,22 @@ namespace MystMod.SkillStates.Myst
 
         private void LOMystic()
         {
-            // A config switch selects the legacy order. It swaps recluse with cactus/pandemic and
-            // fire1 with water1, and uses the same set of stones.
+            // A config switch selects the legacy order. It swaps Cone of Frost with Call
+            // Lightning/Magnet and Fated Circle with Explosion, and uses the same set of stones.
             if (Config.LegacyMysticLO.Value) { LOMysticLegacy(); return; }
             // Every loadout is exactly sixteen entries, in groups of four, with unused slots
             // filled by the none definition rather than null, so code that walks the array can
             // rely on each entry having a definition.
             equippedMagicites = new ObtainedMagicite[] {
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.terror] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.cactus] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.pandemic] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.recluse] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fireball] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.callLightning] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.magnet] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.coneOfFrost] },
 
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fire1] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.water1] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.earth1] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.dust1] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fatedCircle] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.explosion] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.blastingZone] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.berserkForm] },
 
                         new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.none] },
                         new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.none] },
@@ -198,15 +198,15 @@ namespace MystMod.SkillStates.Myst
         private void LOMysticLegacy()
         {
             equippedMagicites = new ObtainedMagicite[] {
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.terror] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.recluse] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.cactus] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.pandemic] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fireball] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.coneOfFrost] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.callLightning] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.magnet] },
 
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.water1] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fire1] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.earth1] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.dust1] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.explosion] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fatedCircle] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.blastingZone] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.berserkForm] },
 
                         new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.none] },
                         new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.none] },
@@ -222,15 +222,15 @@ namespace MystMod.SkillStates.Myst
         private void LOWarrior()
         {
             equippedMagicites = new ObtainedMagicite[] {
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.burn] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.hellfire] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.lightbulb] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fire2] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.challengingShout] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.bladeDance] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.judgementCut] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.haste] },
 
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fire3] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.moss2] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.sand2] },
-                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.dust1] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fortify] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.limitSyphon] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.judgementCutEnd] },
+                        new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.berserkForm] },
 
                         new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.none] },
                         new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.none] },
@@ -249,15 +249,15 @@ namespace MystMod.SkillStates.Myst
         private void LOSorcerer()
         {
             equippedMagicites = new ObtainedMagicite[] {
-            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.water] },  //water
-            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.ice] },  //ice
-            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.steam] },  //steam
-            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.twilight] },
+            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.magicMissile] },
+            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.mpThrift] },
+            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.eclipseGate] },
+            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.mendWounds] },
 
-            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.water2] },  //water2
-            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.rainbow] },
-            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.earth3] },  //earth3
-            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.mercury] }, //merc
+            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.ultima] },
+            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.mpTurbo] },
+            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.shillelagh] },
+            new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.powerWordKill] },
 
             new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.none] },
             new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.none] },
