@@ -159,9 +159,9 @@ namespace MystMod.Modules
             using (Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("MystMod.ValroDorMystSoundBank.bnk"))
             {
                 // The whole bank is copied into memory, and SoundAPI receives the raw bytes.
-                byte[] array = new byte[manifestResourceStream.Length];
-                manifestResourceStream.Read(array, 0, array.Length);
-                SoundAPI.SoundBanks.Add(array);
+                byte[] soundBankBytes = new byte[manifestResourceStream.Length];
+                manifestResourceStream.Read(soundBankBytes, 0, soundBankBytes.Length);
+                SoundAPI.SoundBanks.Add(soundBankBytes);
             }
 
             // The interface objects below are plain assets. They get no timer, network identity or
@@ -310,28 +310,28 @@ namespace MystMod.Modules
         /// </summary>
         internal static void ConvertAllRenderersToHopooShader(GameObject objectToConvert)
         {
-            foreach (MeshRenderer i in objectToConvert.GetComponentsInChildren<MeshRenderer>())
+            foreach (MeshRenderer meshRenderer in objectToConvert.GetComponentsInChildren<MeshRenderer>())
             {
-                if (i)
+                if (meshRenderer)
                 {
-                    if (i.material)
+                    if (meshRenderer.material)
                     {
-                        i.material.shader = hotpoo;
+                        meshRenderer.material.shader = hotpoo;
                         // Reading Renderer.material in Unity makes a per-renderer copy. The
                         // assignment then replaces that copy with a new material from
                         // CreateMaterial.
-                        i.material = CreateMaterial("MystMat", 5f);
+                        meshRenderer.material = CreateMaterial("MystMat", 5f);
                     }
                 }
             }
-            foreach (SkinnedMeshRenderer i in objectToConvert.GetComponentsInChildren<SkinnedMeshRenderer>())
+            foreach (SkinnedMeshRenderer skinnedMeshRenderer in objectToConvert.GetComponentsInChildren<SkinnedMeshRenderer>())
             {
-                if (i)
+                if (skinnedMeshRenderer)
                 {
-                    if (i.material)
+                    if (skinnedMeshRenderer.material)
                     {
-                        i.material.shader = hotpoo;
-                        i.material = CreateMaterial("MystMat", 5f);
+                        skinnedMeshRenderer.material.shader = hotpoo;
+                        skinnedMeshRenderer.material = CreateMaterial("MystMat", 5f);
                     }
                 }
             }

@@ -55,7 +55,7 @@ namespace MystMod.Modules
 				LanguageAPI.Add(SUBTITLE, "Voidal Light");
 				//=========================================
 				string story = "What was the reason for my creation? What is it that I am supposed to do? Why was I built?" + System.Environment.NewLine + System.Environment.NewLine;
-				// The bracketed lines are part of the lore text and are kept exactly as written.
+				// The bracketed lines are part of the lore text.
 				story+= "『Bei?ng】「Cr?eat?ion?』【??Sou??l?」" + System.Environment.NewLine + System.Environment.NewLine;
 				story+= "Soul..? Why? What's the point of a soul?" + System.Environment.NewLine + System.Environment.NewLine;
 				story+= "【Qu?esti?on??』『??Va?lue」「?!!!??!】" + System.Environment.NewLine + System.Environment.NewLine;
@@ -73,8 +73,8 @@ namespace MystMod.Modules
 				string epilogueFail = "..and so he vanished, back to the depths whence he came...";
 				LanguageAPI.Add(OUTROFAILURE, epilogueFail);
                 //=========================================
-				LanguageAPI.Add(MYST_PREFIX + "DEFAULT_SKIN_NAME", "Default");
-				LanguageAPI.Add(MYST_PREFIX + "MASTERY_SKIN_NAME", "Alternate");
+				LanguageAPI.Add(DEFAULTSKIN, "Default");
+				LanguageAPI.Add(MASTERYSKIN, "Alternate");
 			}
 			//abilities:
 			//passive:

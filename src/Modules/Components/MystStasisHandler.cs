@@ -33,7 +33,7 @@ namespace MystMod.Modules.Components
 
         void OnDestroy()
         {
-            AkSoundEngine.StopPlayingID(this.SFX, 1, (AkCurveInterpolation)4);
+            AkSoundEngine.StopPlayingID(this.SFX, 1, AkCurveInterpolation.AkCurveInterpolation_Linear);
         }
 
         void FixedUpdate()
@@ -89,9 +89,9 @@ namespace MystMod.Modules.Components
                 // adding a second fader.
                 if (VFX && !VFX.GetComponent<CustomParticleEnd>())
                 {
-                    CustomParticleEnd temp = VFX.AddComponent<CustomParticleEnd>();
-                    temp.ParticleDuration = 0;
-                    temp.ParticleFadeTime = 10;
+                    CustomParticleEnd particleEnd = VFX.AddComponent<CustomParticleEnd>();
+                    particleEnd.ParticleDuration = 0;
+                    particleEnd.ParticleFadeTime = 10;
                 }
                 // Removes only this component, so the pause stops being reapplied. The GameObject
                 // and the fading visual remain.

@@ -34,23 +34,23 @@ namespace MystMod.Modules.Survivors
 
             // The AI checks drivers in the order they are added, so keep this order when inserting
             // new ones.
-            RoR2.CharacterAI.AISkillDriver fireballDriver = aiMasterObject.AddComponent<RoR2.CharacterAI.AISkillDriver>();
-            fireballDriver.customName = "MystMagicDriver";
-            fireballDriver.skillSlot = SkillSlot.Utility;
-            fireballDriver.moveTargetType = TargetType.CurrentEnemy;
-            fireballDriver.movementType = MovementType.FleeMoveTarget;
-            fireballDriver.aimType = AimType.AtCurrentEnemy;
-            fireballDriver.activationRequiresAimTargetLoS = true;
+            RoR2.CharacterAI.AISkillDriver magicDriver = aiMasterObject.AddComponent<RoR2.CharacterAI.AISkillDriver>();
+            magicDriver.customName = "MystMagicDriver";
+            magicDriver.skillSlot = SkillSlot.Utility;
+            magicDriver.moveTargetType = TargetType.CurrentEnemy;
+            magicDriver.movementType = MovementType.FleeMoveTarget;
+            magicDriver.aimType = AimType.AtCurrentEnemy;
+            magicDriver.activationRequiresAimTargetLoS = true;
             // Used only at 30% health or below, while backing away from an enemy 41 to 79 units
             // off.
-            fireballDriver.maxUserHealthFraction = 0.3f;
-            fireballDriver.minUserHealthFraction = 0.0f;
-            fireballDriver.shouldSprint = false;
-            fireballDriver.noRepeat = true;
-            fireballDriver.maxDistance = 79.0f;
-            fireballDriver.minDistance = 41.0f;
-            fireballDriver.buttonPressType = ButtonPressType.Hold;
-            fireballDriver.ignoreNodeGraph = false;
+            magicDriver.maxUserHealthFraction = 0.3f;
+            magicDriver.minUserHealthFraction = 0.0f;
+            magicDriver.shouldSprint = false;
+            magicDriver.noRepeat = true;
+            magicDriver.maxDistance = 79.0f;
+            magicDriver.minDistance = 41.0f;
+            magicDriver.buttonPressType = ButtonPressType.Hold;
+            magicDriver.ignoreNodeGraph = false;
 
             RoR2.CharacterAI.AISkillDriver dashDriver = aiMasterObject.AddComponent<RoR2.CharacterAI.AISkillDriver>();
             dashDriver.customName = "MystDashDriver";
@@ -110,17 +110,17 @@ namespace MystMod.Modules.Survivors
 
             // Has no distance or health limits of its own. It is reached through the override set
             // below, which runs it right after the utility driver.
-            RoR2.CharacterAI.AISkillDriver fireballDash = aiMasterObject.AddComponent<RoR2.CharacterAI.AISkillDriver>();
-            fireballDash.customName = "MystMagicFireballDriver";
-            fireballDash.skillSlot = SkillSlot.Primary;
-            fireballDash.moveTargetType = TargetType.CurrentEnemy;
-            fireballDash.movementType = MovementType.StrafeMovetarget;
-            fireballDash.aimType = AimType.AtCurrentEnemy;
-            fireballDash.activationRequiresAimTargetLoS = true;
-            fireballDash.shouldSprint = false;
-            fireballDash.buttonPressType = ButtonPressType.TapContinuous;
-            fireballDash.noRepeat = true;
-            fireballDriver.nextHighPriorityOverride = fireballDash;
+            RoR2.CharacterAI.AISkillDriver magicFireballDriver = aiMasterObject.AddComponent<RoR2.CharacterAI.AISkillDriver>();
+            magicFireballDriver.customName = "MystMagicFireballDriver";
+            magicFireballDriver.skillSlot = SkillSlot.Primary;
+            magicFireballDriver.moveTargetType = TargetType.CurrentEnemy;
+            magicFireballDriver.movementType = MovementType.StrafeMovetarget;
+            magicFireballDriver.aimType = AimType.AtCurrentEnemy;
+            magicFireballDriver.activationRequiresAimTargetLoS = true;
+            magicFireballDriver.shouldSprint = false;
+            magicFireballDriver.buttonPressType = ButtonPressType.TapContinuous;
+            magicFireballDriver.noRepeat = true;
+            magicDriver.nextHighPriorityOverride = magicFireballDriver;
 
             // Without this entry the master is not added to the content pack.
             Prefabs.masterPrefabs.Add(aiMasterObject);

@@ -272,8 +272,7 @@ namespace MystMod.Modules.Survivors
                 }
             });
 
-            // Needles attach to "RightFoot". Uppercase F suffixes are the same float literal
-            // suffix as lowercase f.
+            // Needles attach to "RightFoot".
             itemDisplayRules.Add(new ItemDisplayRuleSet.KeyAssetRuleGroup
             {
                 keyAsset = Moonstorm.Starstorm2.SS2Content.Items.Needles,

@@ -796,23 +796,23 @@ namespace MystMod.Modules.Survivors
         /// </summary>
         private static CharacterModel.RendererInfo[] SkinRendererInfos(CharacterModel.RendererInfo[] defaultRenderers, Material[] materials)
         {
-            // The new array has the same length and order as the defaults, so index i refers to
+            // The new rendererInfos has the same length and order as the defaults, so index i refers to
             // the same renderer in both.
-            CharacterModel.RendererInfo[] array = new CharacterModel.RendererInfo[defaultRenderers.Length];
+            CharacterModel.RendererInfo[] rendererInfos = new CharacterModel.RendererInfo[defaultRenderers.Length];
             // Copying first keeps every field other than defaultMaterial, such as the renderer
             // reference and shadow settings, the same as the defaults. The material writes below
-            // then go into this new array, not into defaultRenderers.
-            defaultRenderers.CopyTo(array, 0);
+            // then go into this new rendererInfos, not into defaultRenderers.
+            defaultRenderers.CopyTo(rendererInfos, 0);
 
             // Index 0 of materials pairs with renderer 0. Reordering the renderers on the model
             // means reordering this list to match.
-            array[0].defaultMaterial = materials[0];
+            rendererInfos[0].defaultMaterial = materials[0];
 
-            array[1].defaultMaterial = materials[1];
+            rendererInfos[1].defaultMaterial = materials[1];
 
-            array[2].defaultMaterial = materials[2];
+            rendererInfos[2].defaultMaterial = materials[2];
 
-            return array;
+            return rendererInfos;
         }
     }
 }

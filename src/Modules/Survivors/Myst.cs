@@ -33,8 +33,6 @@ namespace MystMod.Modules.Survivors
 
         internal static void CreateCharacter()
         {
-            bool scepterLoaded = true;
-
             CreateUnlockables();
 
             // The other stats come from config entries and are read when this method runs, so
@@ -175,17 +173,14 @@ namespace MystMod.Modules.Survivors
         /// </summary>
         private static void CreateHitboxes()
         {
-            ChildLocator component = characterPrefab.GetComponentInChildren<ChildLocator>();
-            GameObject gameObject = component.gameObject;
+            ChildLocator childLocator = characterPrefab.GetComponentInChildren<ChildLocator>();
+            GameObject model = childLocator.gameObject;
             // A missing child yields a null transform, which is passed straight to SetupHitbox.
-            Transform transform = component.FindChild("SwordHitbox");
-            Prefabs.SetupHitbox(gameObject, transform, "Sword");
+            Prefabs.SetupHitbox(model, childLocator.FindChild("SwordHitbox"), "Sword");
 
-            Transform transform2 = component.FindChild("SwordHitboxWide");
-            Prefabs.SetupHitbox(gameObject, transform2, "SwordWide");
+            Prefabs.SetupHitbox(model, childLocator.FindChild("SwordHitboxWide"), "SwordWide");
 
-            Transform transform3 = component.FindChild("SwordHitboxLarge");
-            Prefabs.SetupHitbox(gameObject, transform3, "SwordLarge");
+            Prefabs.SetupHitbox(model, childLocator.FindChild("SwordHitboxLarge"), "SwordLarge");
         }
 
         private static void CreateSkills()
@@ -205,12 +200,9 @@ namespace MystMod.Modules.Survivors
             MystPassiveSkill = characterPrefab.AddComponent<GenericSkill>();
             // The family starts with an empty variants array and gets its four class variants from
             // AddExtraSkills further down.
-            RoR2.Skills.SkillFamily baseForm = ScriptableObject.CreateInstance<RoR2.Skills.SkillFamily>();
-            baseForm.variants = new RoR2.Skills.SkillFamily.Variant[0];
-            MystPassiveSkill._skillFamily = baseForm;
-            // This keeps a handle on the passive family so the class variants can be attached to
-            // it after the other families exist.
-            SkillFamily baseSkillFamily = MystPassiveSkill.skillFamily;
+            RoR2.Skills.SkillFamily passiveFamily = ScriptableObject.CreateInstance<RoR2.Skills.SkillFamily>();
+            passiveFamily.variants = new RoR2.Skills.SkillFamily.Variant[0];
+            MystPassiveSkill._skillFamily = passiveFamily;
 
             Skills.CreateSkillFamilies(characterPrefab);
             string prefix = "VALRODOR_MYST_BODY_";
@@ -221,7 +213,7 @@ namespace MystMod.Modules.Survivors
             // The class passives set no activationState, so picking one only puts it in the
             // passive slot. baseRechargeInterval 0 together with fullRestockOnAssign means the
             // slot is never left empty.
-            SkillDefInfo mysticSkillDefInfo = new SkillDefInfo
+            SkillDefInfo skillDefInfo = new SkillDefInfo
             {
                 skillName = prefix + "JOBCLASS_MYSTIC_NAME",
                 skillNameToken = prefix + "JOBCLASS_MYSTIC_NAME",
@@ -244,13 +236,13 @@ namespace MystMod.Modules.Survivors
                 stockToConsume = Mathf.CeilToInt(float.PositiveInfinity),
             };
 
-            RoR2.Skills.SkillDef mysticSkillDef1 = Skills.CreateSkillDef(mysticSkillDefInfo);
+            RoR2.Skills.SkillDef mysticSkillDef = Skills.CreateSkillDef(skillDefInfo);
 
             #endregion class 1
 
             #region class 2
 
-            mysticSkillDefInfo = new SkillDefInfo
+            skillDefInfo = new SkillDefInfo
             {
                 skillName = prefix + "JOBCLASS_WARRIOR_NAME",
                 skillNameToken = prefix + "JOBCLASS_WARRIOR_NAME",
@@ -273,13 +265,13 @@ namespace MystMod.Modules.Survivors
                 stockToConsume = Mathf.CeilToInt(float.PositiveInfinity),
             };
 
-            RoR2.Skills.SkillDef mysticSkillDef2 = Skills.CreateSkillDef(mysticSkillDefInfo);
+            RoR2.Skills.SkillDef warriorSkillDef = Skills.CreateSkillDef(skillDefInfo);
 
             #endregion class 2
 
             #region class 3
 
-            mysticSkillDefInfo = new SkillDefInfo
+            skillDefInfo = new SkillDefInfo
             {
                 skillName = prefix + "JOBCLASS_SORCERER_NAME",
                 skillNameToken = prefix + "JOBCLASS_SORCERER_NAME",
@@ -302,13 +294,13 @@ namespace MystMod.Modules.Survivors
                 stockToConsume = Mathf.CeilToInt(float.PositiveInfinity),
             };
 
-            RoR2.Skills.SkillDef mysticSkillDef3 = Skills.CreateSkillDef(mysticSkillDefInfo);
+            RoR2.Skills.SkillDef sorcererSkillDef = Skills.CreateSkillDef(skillDefInfo);
 
             #endregion class 3
 
             #region class 4
 
-            mysticSkillDefInfo = new SkillDefInfo
+            skillDefInfo = new SkillDefInfo
             {
                 skillName = prefix + "JOBCLASS_CHAD_NAME",
                 skillNameToken = prefix + "JOBCLASS_CHAD_NAME",
@@ -331,18 +323,18 @@ namespace MystMod.Modules.Survivors
                 stockToConsume = Mathf.CeilToInt(float.PositiveInfinity),
             };
 
-            RoR2.Skills.SkillDef mysticSkillDef4 = Skills.CreateSkillDef(mysticSkillDefInfo);
+            RoR2.Skills.SkillDef nomadSkillDef = Skills.CreateSkillDef(skillDefInfo);
             #endregion class 4
 
             // The array order sets the variant order in the passive family, and the first class is
             // the default selection.
-            Skills.AddExtraSkills(characterPrefab, baseSkillFamily, new RoR2.Skills.SkillDef[] { mysticSkillDef1, mysticSkillDef2, mysticSkillDef3, mysticSkillDef4 });
+            Skills.AddExtraSkills(characterPrefab, passiveFamily, new RoR2.Skills.SkillDef[] { mysticSkillDef, warriorSkillDef, sorcererSkillDef, nomadSkillDef });
             #endregion Passive
 
             // MAIN SKILLS
 
             #region Primary
-            mysticSkillDefInfo = new SkillDefInfo
+            skillDefInfo = new SkillDefInfo
             {
                 skillName = prefix + "BASEFORM_SLASH_NAME",
                 skillNameToken = prefix + "BASEFORM_SLASH_NAME",
@@ -366,7 +358,7 @@ namespace MystMod.Modules.Survivors
                 stockToConsume = 1,
             };
 
-            SkillDef primarySlashDef = Skills.CreateSkillDef(mysticSkillDefInfo);
+            SkillDef primarySlashDef = Skills.CreateSkillDef(skillDefInfo);
 
             Skills.AddPrimarySkill(characterPrefab, primarySlashDef);
 
@@ -374,7 +366,7 @@ namespace MystMod.Modules.Survivors
             #endregion Primary
 
             #region Secondary
-            mysticSkillDefInfo = new SkillDefInfo
+            skillDefInfo = new SkillDefInfo
             {
                 skillName = prefix + "BASEFORM_BLOCK_NAME",
                 skillNameToken = prefix + "BASEFORM_BLOCK_NAME",
@@ -398,9 +390,9 @@ namespace MystMod.Modules.Survivors
                 stockToConsume = Mathf.CeilToInt(float.PositiveInfinity),
             };
 
-            SkillDef secondaryBlockDef = Skills.CreateSkillDef(mysticSkillDefInfo);
+            SkillDef secondaryBlockDef = Skills.CreateSkillDef(skillDefInfo);
 
-            mysticSkillDefInfo = new SkillDefInfo
+            skillDefInfo = new SkillDefInfo
             {
                 skillName = prefix + "BASEFORM_DASH_NAME",
                 skillNameToken = prefix + "BASEFORM_DASH_NAME",
@@ -424,7 +416,7 @@ namespace MystMod.Modules.Survivors
                 stockToConsume = Mathf.CeilToInt(float.PositiveInfinity),
             };
 
-            SkillDef secondaryDashDef = Skills.CreateSkillDef(mysticSkillDefInfo);
+            SkillDef secondaryDashDef = Skills.CreateSkillDef(skillDefInfo);
 
             // The array order sets the variant order in the secondary family, and the first entry,
             // the dash, is the default pick. Both variants start the same MystSecondaryAttack
@@ -433,7 +425,7 @@ namespace MystMod.Modules.Survivors
             #endregion Secondary
 
             #region Utility
-            mysticSkillDefInfo = new SkillDefInfo
+            skillDefInfo = new SkillDefInfo
             {
                 skillName = prefix + "BASEFORM_MAGICMENU_NAME",
                 skillNameToken = prefix + "BASEFORM_MAGICMENU_NAME",
@@ -459,13 +451,13 @@ namespace MystMod.Modules.Survivors
 
             // beginSkillCooldownOnSkillEnd means the 0.5 s wait starts only after the menu state
             // ends, not when the key is pressed.
-            SkillDef utilityMagicMenuDef = Skills.CreateSkillDef(mysticSkillDefInfo);
+            SkillDef utilityMagicMenuDef = Skills.CreateSkillDef(skillDefInfo);
 
             Skills.AddUtilitySkills(characterPrefab, new RoR2.Skills.SkillDef[] { utilityMagicMenuDef });
             #endregion Utility
 
             #region Special
-            mysticSkillDefInfo = new SkillDefInfo
+            skillDefInfo = new SkillDefInfo
             {
                 skillName = prefix + "BASEFORM_LIMITMENU_NAME",
                 skillNameToken = prefix + "BASEFORM_LIMITMENU_NAME",
@@ -491,7 +483,7 @@ namespace MystMod.Modules.Survivors
 
             // This uses the same stock and cooldown rules as the utility menu: a 0.5 s wait after
             // the state ends, then a full refill.
-            SkillDef specialLimitMenuDef = Skills.CreateSkillDef(mysticSkillDefInfo);
+            SkillDef specialLimitMenuDef = Skills.CreateSkillDef(skillDefInfo);
 
             Skills.AddSpecialSkills(characterPrefab, new RoR2.Skills.SkillDef[] { specialLimitMenuDef });
             #endregion Special
