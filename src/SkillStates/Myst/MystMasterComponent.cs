@@ -18,7 +18,7 @@ namespace MystMod.SkillStates.Myst
         public ObtainedMagicite[] inventoryMagicites = new ObtainedMagicite[100];
         public ObtainedMagicite[] equippedMagicites;
         /// <summary>
-        /// These have no readers or writers in this file.
+        /// Kept on the master so the limit outlives a body; MystPassiveManager reads and writes them.
         /// </summary>
         public float limitRN = 0f;
         public int limitNo = 0;
@@ -140,10 +140,10 @@ namespace MystMod.SkillStates.Myst
         /// Fallback loadout with the same sixteen entries in the same order as LOMystic. The chat
         /// lines tell the player which error number to report.
         /// </summary>
-        private void LODebug(int num)
+        private void LODebug(int errorNumber)
         {
             Chat.AddMessage("MystMasterComponent failed to find Loadout, Defaulting to Jobclass:Mystic");
-            Chat.AddMessage("Please report this to ValroDor: error# " + num);
+            Chat.AddMessage("Please report this to ValroDor: error# " + errorNumber);
             equippedMagicites = new ObtainedMagicite[] {
                         new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.fireball] },
                         new ObtainedMagicite() { magicite = MagiciteDefs.magicites[(int)MagiciteDefs.MagiciteIndex.callLightning] },
@@ -303,7 +303,7 @@ namespace MystMod.SkillStates.Myst
             // returns the same array it was given. Every slot from LowIndex to HighIndex must hold
             // an entry with a non-null magicite, and both bounds must be valid indices with
             // LowIndex <= HighIndex.
-            int ughh = obtainedMagicites[LowIndex].magicite.ID;
+            int pivotID = obtainedMagicites[LowIndex].magicite.ID;
             // Hoare-style partition. When it ends, j < i, every slot up to j has ID <= pivot, and
             // every slot from i on has ID >= pivot. Entries equal to the pivot can land on either
             // side, so entries with the same ID are not kept in their original order.
@@ -311,10 +311,10 @@ namespace MystMod.SkillStates.Myst
             {
                 // This scan needs no bounds check because the pivot value always lies at or beyond
                 // i, so the loop stops at it.
-                while (obtainedMagicites[i].magicite.ID < ughh) { i++; }
+                while (obtainedMagicites[i].magicite.ID < pivotID) { i++; }
                 // This scan needs no bounds check because the pivot value always lies at or before
                 // j.
-                while (obtainedMagicites[j].magicite.ID > ughh) { j--; }
+                while (obtainedMagicites[j].magicite.ID > pivotID) { j--; }
                 if (i <= j)
                 {
                     ObtainedMagicite tempMagicite = obtainedMagicites[i];

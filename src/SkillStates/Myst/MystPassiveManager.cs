@@ -63,7 +63,7 @@ namespace MystMod.SkillStates.Myst
         public EntityStateMachine skillStateMachine;
         public MystTextBoxHandler textBoxHandler;
         public ForcedCamera cinematicCam;
-        private Sprite equipIndex;
+        private Sprite shownEquipmentIcon;
 
 
         //MAGIC
@@ -967,17 +967,17 @@ namespace MystMod.SkillStates.Myst
                 var equip = EquipmentCatalog.GetEquipmentDef(equipSlot.equipmentIndex);
                 // An empty slot reports EquipmentIndex.None. The branch below only clears the
                 // display once, after something was shown.
-                if (!(equipSlot.equipmentIndex == RoR2.EquipmentIndex.None)) //keep an eye on if equipSlot.equipmentIndex ever changes even with no equipment
+                if (equipSlot.equipmentIndex != RoR2.EquipmentIndex.None) //keep an eye on if equipSlot.equipmentIndex ever changes even with no equipment
                 {
                     // The icon sprite serves as the change marker, so the tooltip and image are
                     // rebuilt only when the equipment changes.
-                    if (equip.pickupIconSprite != this.equipIndex)
+                    if (equip.pickupIconSprite != this.shownEquipmentIcon)
                     {
                         this.equipmentImage.sprite = equip.pickupIconSprite;
                         this.equipmentTooltip.tooltipName = equip.nameToken;
                         this.equipmentTooltip.tooltipDescription = equip.descriptionToken;
                         this.equipmentTooltip.UpdateTooltip();
-                        this.equipIndex = equip.pickupIconSprite;
+                        this.shownEquipmentIcon = equip.pickupIconSprite;
                         this.equipSlotRemoveCheck = true;
                     }
                     if (equipSlot.stock > 0)
@@ -992,7 +992,7 @@ namespace MystMod.SkillStates.Myst
                         equipmentImage.color = new Color(0.2f, 0.2f, 0.2f);
                         // The cooldown can be infinite, in which case a blank is shown instead of
                         // a number.
-                        if (!(equipSlot.cooldownTimer == Mathf.Infinity))
+                        if (equipSlot.cooldownTimer != Mathf.Infinity)
                         {
                             equipmentCooldown.text = Mathf.Ceil(equipSlot.cooldownTimer).ToString();
                         }
@@ -1013,7 +1013,7 @@ namespace MystMod.SkillStates.Myst
                     equipmentTooltip.tooltipName = "";
                     equipmentTooltip.tooltipDescription = "";
                     this.equipmentTooltip.UpdateTooltip();
-                    this.equipIndex = null;
+                    this.shownEquipmentIcon = null;
                     this.equipSlotRemoveCheck = false;
                 }
 
@@ -1051,7 +1051,7 @@ namespace MystMod.SkillStates.Myst
                 if (!this.MystHuD && isAuthority)
                 {
                     //bad code but it works
-                    if ((bool)MystRunComponent.Instance)
+                    if (MystRunComponent.Instance)
                     {
                         MystRunComponent m = MystRunComponent.Instance;
 
@@ -1107,7 +1107,7 @@ namespace MystMod.SkillStates.Myst
                         KeybindSetup();
                         // The custom HUD is shown by scaling it up and the default HUD is hidden
                         // by scaling it to zero. OnDestroy reverses this.
-                        this.HUDrectTransform.localScale = new Vector2(1, 1) * 1f;
+                        this.HUDrectTransform.localScale = Vector2.one;
                         this.defaultUI.localScale = Vector2.zero;
                         // A body that spawns holding the key items opens their slots now.
                         SetUpAccessorySlots();
@@ -1263,24 +1263,24 @@ namespace MystMod.SkillStates.Myst
             }
         }
 
-        private string GetKeybind(UserProfile uP, int num)
+        private string GetKeybind(UserProfile uP, int actionId)
         {
             // The keyboard map is checked before the mouse map. An action bound to neither returns
             // null, which leaves that label empty.
-            if (uP.keyboardMap.GetFirstButtonMapWithAction(num) != null)
+            if (uP.keyboardMap.GetFirstButtonMapWithAction(actionId) != null)
             {
-                return uP.keyboardMap.GetFirstButtonMapWithAction(num).elementIdentifierName;
+                return uP.keyboardMap.GetFirstButtonMapWithAction(actionId).elementIdentifierName;
             }
-            else if (uP.mouseMap.GetFirstButtonMapWithAction(num) != null)
+            else if (uP.mouseMap.GetFirstButtonMapWithAction(actionId) != null)
             {
-                return uP.mouseMap.GetFirstButtonMapWithAction(num).elementIdentifierName;
+                return uP.mouseMap.GetFirstButtonMapWithAction(actionId).elementIdentifierName;
             }
             else { return null; }
         }
 
         public void SetUpAccessorySlots()
         {
-            if ((bool)MystHuD)
+            if (MystHuD)
             {
                 int numberOfMissingSlots = 8;
                 // The scepter item is referenced only when its plugin is loaded, so its type is
@@ -1439,7 +1439,7 @@ namespace MystMod.SkillStates.Myst
             spell.MagThrift = 150;
             spell.WildMagicCast = true;
 
-            skillStateMachine.SetNextState((EntityState)spell);
+            skillStateMachine.SetNextState(spell);
         }
 
         private void CinematicCamera()
@@ -1477,13 +1477,13 @@ namespace MystMod.SkillStates.Myst
             }
         }
 
-        public void GrantFormchange(float form)
+        public void GrantFormchange(float remainingTime)
         {
             // The timer is only refreshed while already in a form; outside a form the value is
             // ignored.
             if (this.isInFormchange)
             {
-                this.formchangeRN = form;
+                this.formchangeRN = remainingTime;
             }
         }
 
@@ -1498,7 +1498,7 @@ namespace MystMod.SkillStates.Myst
                 RoR2.EffectManager.SpawnEffect(Assets.FormchangeExit, new EffectData 
                 {
                     rootObject = this.characterBody.gameObject,
-                    origin = this.characterBody.transform.position + new Vector3(0,0,0),
+                    origin = this.characterBody.transform.position,
                     rotation = this.characterBody.characterDirection.targetTransform.rotation,
                     scale = 1
                 }, true);
@@ -1613,7 +1613,7 @@ namespace MystMod.SkillStates.Myst
                 }
                 else 
                 {
-                    this.HUDrectTransform.localScale = new Vector2(1, 1) * 1f;
+                    this.HUDrectTransform.localScale = Vector2.one;
                     this.defaultUI.localScale = Vector2.zero;
                 }
             }

@@ -32,9 +32,9 @@ namespace MystMod.SkillStates.Myst.Networking
         public void OnReceived() // Method called when message is recieved
         {
             
-            foreach (var gameObject in NetworkUser.readOnlyInstancesList)
+            foreach (var networkUser in NetworkUser.readOnlyInstancesList)
             {
-                CharacterMaster currentMaster = gameObject.master;
+                CharacterMaster currentMaster = networkUser.master;
                 if (!currentMaster) { continue; }
                 if (currentMaster && currentMaster.netId == this.networkMasterID)
                 {
@@ -60,15 +60,15 @@ namespace MystMod.SkillStates.Myst.Networking
         public void Serialize(NetworkWriter writer) // Serialize
         {
             writer.Write(networkMasterID);
-            writer.Write((double)Limit);
-            writer.Write((double)Magic);
-            writer.Write((bool)MagicRecharge);
-            writer.Write((double)magiciteEXP);
-            writer.Write((bool)blockExtendBool);
-            writer.Write((bool)parryExtendBool);
-            writer.Write((bool)reflExtendBool);
-            writer.Write((Vector3)blockExtendDir);
-            writer.Write((bool)randomSkill);
+            writer.Write(Limit);
+            writer.Write(Magic);
+            writer.Write(MagicRecharge);
+            writer.Write(magiciteEXP);
+            writer.Write(blockExtendBool);
+            writer.Write(parryExtendBool);
+            writer.Write(reflExtendBool);
+            writer.Write(blockExtendDir);
+            writer.Write(randomSkill);
             writer.Write((byte)synthesis);
             writer.Write((byte)desynthesis);
         }

@@ -60,11 +60,11 @@ namespace MystMod.SkillStates.Myst.Passives
                 textDuration -= Time.fixedDeltaTime;
             }
         }
-        public void SetTextNetworked(string text, float Time)
+        public void SetTextNetworked(string text, float duration)
         {
             MainText.text = text;
             SubText.text = text;
-            textDuration = Time;
+            textDuration = duration;
             hasText = true;
         }
 
