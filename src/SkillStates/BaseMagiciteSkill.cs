@@ -56,7 +56,7 @@ namespace MystMod.SkillStates
             }
             // Chains only while the primary button has been held since entry; one release in
             // FixedUpdate clears buttonHoldM for good.
-            if (buttonHoldM && base.inputBank.skill1.down == true && finisherIndex > 0)
+            if (buttonHoldM && base.inputBank.skill1.down && finisherIndex > 0)
             {
                 // Index 8 and above falls through to the swing, so the finisher list is read only
                 // for indices 1 to 7; an entry whose Skillstate matches a fresh SpellDef's counts

@@ -34,29 +34,29 @@ namespace MystMod.SkillStates
         /// </summary>
         public static void SetUpEmpty()
         {
-            SkillDefInfo Mainbuilder = new SkillDefInfo();
-            Mainbuilder.skillName = "";
-            Mainbuilder.skillNameToken = "";
-            Mainbuilder.skillDescriptionToken = "";
-            Mainbuilder.skillIcon = Modules.Assets.mainAssetBundle.LoadAsset<Sprite>("texBazookaOutIcon");
-            Mainbuilder.activationState = new SerializableEntityStateType(typeof(EmptySkill));
-            Mainbuilder.activationStateMachineName = "Weapon";
-            Mainbuilder.baseMaxStock = 1;
-            Mainbuilder.baseRechargeInterval = 0f;
-            Mainbuilder.beginSkillCooldownOnSkillEnd = false;
-            Mainbuilder.canceledFromSprinting = false;
-            Mainbuilder.forceSprintDuringState = false;
-            Mainbuilder.fullRestockOnAssign = true;
-            Mainbuilder.interruptPriority = InterruptPriority.Any;
-            Mainbuilder.resetCooldownTimerOnUse = false;
-            Mainbuilder.isCombatSkill = false;
-            Mainbuilder.mustKeyPress = false;
-            Mainbuilder.cancelSprintingOnActivation = false;
-            Mainbuilder.rechargeStock = 1;
-            Mainbuilder.requiredStock = 1;
-            Mainbuilder.stockToConsume = 1;
+            SkillDefInfo skillDefInfo = new SkillDefInfo();
+            skillDefInfo.skillName = "";
+            skillDefInfo.skillNameToken = "";
+            skillDefInfo.skillDescriptionToken = "";
+            skillDefInfo.skillIcon = Modules.Assets.mainAssetBundle.LoadAsset<Sprite>("texBazookaOutIcon");
+            skillDefInfo.activationState = new SerializableEntityStateType(typeof(EmptySkill));
+            skillDefInfo.activationStateMachineName = "Weapon";
+            skillDefInfo.baseMaxStock = 1;
+            skillDefInfo.baseRechargeInterval = 0f;
+            skillDefInfo.beginSkillCooldownOnSkillEnd = false;
+            skillDefInfo.canceledFromSprinting = false;
+            skillDefInfo.forceSprintDuringState = false;
+            skillDefInfo.fullRestockOnAssign = true;
+            skillDefInfo.interruptPriority = InterruptPriority.Any;
+            skillDefInfo.resetCooldownTimerOnUse = false;
+            skillDefInfo.isCombatSkill = false;
+            skillDefInfo.mustKeyPress = false;
+            skillDefInfo.cancelSprintingOnActivation = false;
+            skillDefInfo.rechargeStock = 1;
+            skillDefInfo.requiredStock = 1;
+            skillDefInfo.stockToConsume = 1;
             // Stock 1 with zero recharge interval means the slot is always ready to fire again.
-            Empty = Skills.CreateSkillDef(Mainbuilder);
+            Empty = Skills.CreateSkillDef(skillDefInfo);
         }
 
         public override void FixedUpdate()

@@ -29,39 +29,39 @@ namespace MystMod.SkillStates
         {
             base.FixedUpdate();
             bool buttonRN = false;
-            if (base.inputBank.skill1.down == true)
+            if (base.inputBank.skill1.down)
 			{
 				buttonRN = true;
 			}
-            if (base.inputBank.skill2.down == true)
+            if (base.inputBank.skill2.down)
 			{
 				buttonRN = true;
 			}
-            if (base.inputBank.skill3.down == true)
+            if (base.inputBank.skill3.down)
 			{
 				buttonRN = true;
 			}
-            if (base.inputBank.skill4.down == true)
+            if (base.inputBank.skill4.down)
 			{
 				buttonRN = true;
 			}
-            if (Input.GetKey(Config.ExtraSlot1.Value.MainKey) == true)
+            if (Input.GetKey(Config.ExtraSlot1.Value.MainKey))
             {
                 buttonRN = true;
             }
-            if (Input.GetKey(Config.ExtraSlot2.Value.MainKey) == true)
+            if (Input.GetKey(Config.ExtraSlot2.Value.MainKey))
             {
                 buttonRN = true;
             }
-            if (Input.GetKey(Config.ExtraSlot3.Value.MainKey) == true)
+            if (Input.GetKey(Config.ExtraSlot3.Value.MainKey))
             {
                 buttonRN = true;
             }
-            if (Input.GetKey(Config.ExtraSlot4.Value.MainKey) == true)
+            if (Input.GetKey(Config.ExtraSlot4.Value.MainKey))
             {
                 buttonRN = true;
             }
-            if (buttonRN == false)
+            if (!buttonRN)
             {
 				outer.SetNextStateToMain();
 			}

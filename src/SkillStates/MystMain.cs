@@ -70,14 +70,13 @@ namespace MystMod.SkillStates
                     base.characterBody.isSprinting = false;
                     outer.SetInterruptState(new MystTaunt(), InterruptPriority.PrioritySkill);
                 }
-                else { }
             }
         }
 
         public override void FixedUpdate()
         {
             base.FixedUpdate();
-            if ((bool)animator)
+            if (animator)
             {
                 float value = 1f;
                 if (animator.GetBool("isGrounded"))
@@ -87,7 +86,7 @@ namespace MystMod.SkillStates
                 animator.SetFloat("inAir", value);
                 animator.SetBool("inCombat", !base.characterBody.outOfCombat || !base.characterBody.outOfDanger);
             }
-            if ((bool)mystController)
+            if (mystController)
             {
                 // The animator is used here with only the controller checked, so this relies on
                 // both being present.

@@ -7,10 +7,10 @@ namespace MystMod.SkillStates.BaseStates
     /// </summary>
     public class BaseHenrySkillState : EntityStates.BaseSkillState
     {
-        protected MystController henryController;
+        protected MystController mystController;
         public override void OnEnter()
         {
-            henryController = GetComponent<MystController>();
+            mystController = GetComponent<MystController>();
             base.OnEnter();
         }
     }

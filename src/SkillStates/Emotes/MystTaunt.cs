@@ -1,5 +1,4 @@
 using MystMod.Modules;
-using CustomEmotesAPI;
 using EntityStates;
 
 namespace MystMod.SkillStates.Emotes

@@ -70,8 +70,7 @@ namespace MystMod.SkillStates.Myst
             // length scales the speed.
             if (base.fixedAge < BlockExtend.duration && base.characterMotor && base.characterDirection && attackDirection != Vector3.zero)
             {
-                Vector3 vector = this.attackDirection * this.knockbackspeed;
-                base.characterMotor.velocity = vector;
+                base.characterMotor.velocity = this.attackDirection * this.knockbackspeed;
             }
             // Unlike BlockEnter, release is checked from the first tick.
             if (base.isAuthority && !base.inputBank.skill2.down)

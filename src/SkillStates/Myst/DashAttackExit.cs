@@ -102,11 +102,7 @@ namespace MystMod.SkillStates.Myst
                         {
                             // A hurtbox with no health component, or with zero health after the
                             // hit, counts as a kill.
-                            if (target.healthComponent && target.healthComponent.health > 0)
-                            {
-                                
-                            }
-                            else
+                            if (!(target.healthComponent && target.healthComponent.health > 0))
                             {
                                 killCheck = true;
                             }

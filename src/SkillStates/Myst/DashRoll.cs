@@ -42,12 +42,6 @@ namespace MystMod.SkillStates.Myst
                 forwardDirection = (inputBank.moveVector == Vector3.zero ? characterDirection.forward : inputBank.moveVector).normalized;
             }
 
-            Vector3 rhs = characterDirection ? characterDirection.forward : forwardDirection;
-            Vector3 rhs2 = Vector3.Cross(Vector3.up, rhs);
-
-            float num = Vector3.Dot(forwardDirection, rhs);
-            float num2 = Vector3.Dot(forwardDirection, rhs2);
-
             RecalculateRollSpeed();
 
             if (characterMotor && characterDirection)
@@ -56,10 +50,9 @@ namespace MystMod.SkillStates.Myst
                 characterMotor.velocity = forwardDirection * rollSpeed;
             }
 
-            Vector3 b = characterMotor ? characterMotor.velocity : Vector3.zero;
             // Placed one velocity step behind so that the first tick's displacement points along
             // the roll.
-            previousPosition = base.transform.position - b;
+            previousPosition = base.transform.position - (characterMotor ? characterMotor.velocity : Vector3.zero);
 
             PlayAnimation("FullBody, Override", "DashRoll", "Roll.playbackRate", duration);
 
@@ -95,8 +88,7 @@ namespace MystMod.SkillStates.Myst
                 Vector3 vector = normalized * rollSpeed;
                 // Clamped at zero, so movement against the roll stops the character instead of
                 // pushing backward.
-                float num = Mathf.Max(Vector3.Dot(vector, forwardDirection), 0f);
-                vector = forwardDirection * num;
+                vector = forwardDirection * Mathf.Max(Vector3.Dot(vector, forwardDirection), 0f);
                 vector.y = 0f;
                 characterMotor.velocity = vector;
             }

@@ -13,7 +13,7 @@ namespace MystMod.SkillStates.Myst
     /// </summary>
     public class LimitMenu : BaseSkillState
     {
-        private MystPassiveManager MystHuD;
+        private MystPassiveManager passiveManager;
         /// <summary>
         /// Skill4 likely opened this menu, so it must be released once before it can pick slot 3.
         /// </summary>
@@ -23,14 +23,14 @@ namespace MystMod.SkillStates.Myst
         {
             base.OnEnter();
             buttonReleased = false;
-            MystHuD = GetComponent<MystPassiveManager>();
-            MystHuD.SetIconsLimit();
+            passiveManager = GetComponent<MystPassiveManager>();
+            passiveManager.SetIconsLimit();
         }
 
         public override void OnExit()
         {
             base.OnExit();
-            MystHuD.SetIconsDefault();
+            passiveManager.SetIconsDefault();
         }
 
         public override void FixedUpdate()
@@ -51,37 +51,37 @@ namespace MystMod.SkillStates.Myst
                 }
                 if (base.inputBank.skill1.down)
                 {
-                    outer.SetNextState(MystHuD.limitList[0].Skillstate);
+                    outer.SetNextState(passiveManager.limitList[0].Skillstate);
                 }
                 if (base.inputBank.skill2.down)
                 {
-                    outer.SetNextState(MystHuD.limitList[1].Skillstate);
+                    outer.SetNextState(passiveManager.limitList[1].Skillstate);
                 }
                 if (base.inputBank.skill3.down)
                 {
-                    outer.SetNextState(MystHuD.limitList[2].Skillstate);
+                    outer.SetNextState(passiveManager.limitList[2].Skillstate);
                 }
                 if (base.inputBank.skill4.down && buttonReleased)
                 {
-                    outer.SetNextState(MystHuD.limitList[3].Skillstate);
+                    outer.SetNextState(passiveManager.limitList[3].Skillstate);
                 }
                 // Extra slots read the Unity key directly rather than the input bank, so they
                 // ignore rebinds made in the game's own input system.
-                if (Input.GetKey(Modules.Config.ExtraSlot1.Value.MainKey) == true)
+                if (Input.GetKey(Modules.Config.ExtraSlot1.Value.MainKey))
                 {
-                    outer.SetNextState(MystHuD.limitList[4].Skillstate);
+                    outer.SetNextState(passiveManager.limitList[4].Skillstate);
                 }
-                if (Input.GetKey(Modules.Config.ExtraSlot2.Value.MainKey) == true)
+                if (Input.GetKey(Modules.Config.ExtraSlot2.Value.MainKey))
                 {
-                    outer.SetNextState(MystHuD.limitList[5].Skillstate);
+                    outer.SetNextState(passiveManager.limitList[5].Skillstate);
                 }
-                if (Input.GetKey(Modules.Config.ExtraSlot3.Value.MainKey) == true)
+                if (Input.GetKey(Modules.Config.ExtraSlot3.Value.MainKey))
                 {
-                    outer.SetNextState(MystHuD.limitList[6].Skillstate);
+                    outer.SetNextState(passiveManager.limitList[6].Skillstate);
                 }
-                if (Input.GetKey(Modules.Config.ExtraSlot4.Value.MainKey) == true)
+                if (Input.GetKey(Modules.Config.ExtraSlot4.Value.MainKey))
                 {
-                    outer.SetNextState(MystHuD.limitList[7].Skillstate);
+                    outer.SetNextState(passiveManager.limitList[7].Skillstate);
                 }
             }
         }

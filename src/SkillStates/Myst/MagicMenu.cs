@@ -12,7 +12,7 @@ namespace MystMod.SkillStates.Myst
     /// </summary>
     public class MagicMenu : BaseSkillState
     {
-        private MystPassiveManager MystHuD;
+        private MystPassiveManager passiveManager;
         private bool buttonReleased;
 
         public override void OnEnter()
@@ -21,8 +21,8 @@ namespace MystMod.SkillStates.Myst
             base.characterBody.isSprinting = false;
             base.OnEnter();
             buttonReleased = false;
-            MystHuD = GetComponent<MystPassiveManager>();
-            MystHuD.SetIconsMagic();
+            passiveManager = GetComponent<MystPassiveManager>();
+            passiveManager.SetIconsMagic();
             // Selects once on entry so a button already held picks on the same frame, except
             // skill3 before its release.
             SpellSelect();
@@ -31,7 +31,7 @@ namespace MystMod.SkillStates.Myst
         public override void OnExit()
         {
             base.OnExit();
-            MystHuD.SetIconsDefault();
+            passiveManager.SetIconsDefault();
         }
 
         public override void FixedUpdate()
@@ -52,35 +52,35 @@ namespace MystMod.SkillStates.Myst
                 }
                 if (base.inputBank.skill1.down)
                 {
-                    outer.SetNextState(MystHuD.spellList[0].Skillstate);
+                    outer.SetNextState(passiveManager.spellList[0].Skillstate);
                 }
                 if (base.inputBank.skill2.down)
                 {
-                    outer.SetNextState(MystHuD.spellList[1].Skillstate);
+                    outer.SetNextState(passiveManager.spellList[1].Skillstate);
                 }
                 if (base.inputBank.skill3.down && buttonReleased)
                 {
-                    outer.SetNextState(MystHuD.spellList[2].Skillstate);
+                    outer.SetNextState(passiveManager.spellList[2].Skillstate);
                 }
                 if (base.inputBank.skill4.down)
                 {
-                    outer.SetNextState(MystHuD.spellList[3].Skillstate);
+                    outer.SetNextState(passiveManager.spellList[3].Skillstate);
                 }
-                if (Input.GetKey(Modules.Config.ExtraSlot1.Value.MainKey) == true)
+                if (Input.GetKey(Modules.Config.ExtraSlot1.Value.MainKey))
                 {
-                    outer.SetNextState(MystHuD.spellList[4].Skillstate);
+                    outer.SetNextState(passiveManager.spellList[4].Skillstate);
                 }
-                if (Input.GetKey(Modules.Config.ExtraSlot2.Value.MainKey) == true)
+                if (Input.GetKey(Modules.Config.ExtraSlot2.Value.MainKey))
                 {
-                    outer.SetNextState(MystHuD.spellList[5].Skillstate);
+                    outer.SetNextState(passiveManager.spellList[5].Skillstate);
                 }
-                if (Input.GetKey(Modules.Config.ExtraSlot3.Value.MainKey) == true)
+                if (Input.GetKey(Modules.Config.ExtraSlot3.Value.MainKey))
                 {
-                    outer.SetNextState(MystHuD.spellList[6].Skillstate);
+                    outer.SetNextState(passiveManager.spellList[6].Skillstate);
                 }
-                if (Input.GetKey(Modules.Config.ExtraSlot4.Value.MainKey) == true)
+                if (Input.GetKey(Modules.Config.ExtraSlot4.Value.MainKey))
                 {
-                    outer.SetNextState(MystHuD.spellList[7].Skillstate);
+                    outer.SetNextState(passiveManager.spellList[7].Skillstate);
                 }
             }
         }

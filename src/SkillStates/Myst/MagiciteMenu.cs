@@ -12,7 +12,7 @@ namespace MystMod.SkillStates.Myst
     /// </summary>
     public class MagiciteMenu : BaseSkillState
     {
-        private MystPassiveManager MystHuD;
+        private MystPassiveManager passiveManager;
         private Animator animator;
         public bool normalizeModel;
 
@@ -20,10 +20,10 @@ namespace MystMod.SkillStates.Myst
         {
             base.OnEnter();
             animator = GetModelAnimator();
-            MystHuD = GetComponent<MystPassiveManager>();
-            MystHuD.OpenMagiciteMenu();
+            passiveManager = GetComponent<MystPassiveManager>();
+            passiveManager.OpenMagiciteMenu();
             base.characterBody.hideCrosshair = true;
-            if ((bool)GetAimAnimator())
+            if (GetAimAnimator())
             {
                 GetAimAnimator().enabled = false;
             }
@@ -45,15 +45,15 @@ namespace MystMod.SkillStates.Myst
                 MPEventSystemManager.combinedEventSystem.cursorOpenerCount--;
             }
             // Null check covers an exit before OnEnter finished fetching the manager.
-            if (MystHuD != null)
+            if (passiveManager != null)
             {
-                MystHuD.CloseMagiciteMenu();
+                passiveManager.CloseMagiciteMenu();
             }
-            if ((bool)GetAimAnimator())
+            if (GetAimAnimator())
             {
                 GetAimAnimator().enabled = true;
             }
-            if ((bool)animator)
+            if (animator)
             {
                 animator.SetBool("attacking", true);
                 animator.SetLayerWeight(animator.GetLayerIndex("AimPitch"), 1f);
@@ -78,7 +78,7 @@ namespace MystMod.SkillStates.Myst
             if (base.isAuthority)
             {
                 // Each link is checked because a body may have no master or network user.
-                if ((bool)base.characterBody && (bool)base.characterBody.master && (bool)base.characterBody.master.playerCharacterMasterController && (bool)base.characterBody.master.playerCharacterMasterController.networkUser && base.characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
+                if (base.characterBody && base.characterBody.master && base.characterBody.master.playerCharacterMasterController && base.characterBody.master.playerCharacterMasterController.networkUser && base.characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
                 {
                     outer.SetNextStateToMain();
                 }else if (Input.GetKeyDown(KeyCode.Escape))
@@ -87,8 +87,6 @@ namespace MystMod.SkillStates.Myst
                     // closing.
                     Console.instance.SubmitCmd(null, "pause");
                     outer.SetNextStateToMain();
-                }else
-                {
                 }
             }
         }

@@ -23,7 +23,7 @@ namespace MystMod.SkillStates.Myst
         public void OnPointerEnter(PointerEventData eventData)
         {
             Util.PlaySound("Play_UI_menuHover", RoR2Application.instance.gameObject);
-            frame.color = new Color(1, 1, 1, 1);
+            frame.color = Color.white;
             menuManager.EquippedSlotDisplayUpdate(slotNo,slotEQ);
             menuManager.CursorHover(slotNo,slotEQ);
         }

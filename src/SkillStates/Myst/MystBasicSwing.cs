@@ -197,9 +197,9 @@ namespace MystMod.SkillStates.Myst
         public override void OnDeserialize(NetworkReader reader)
         {
             base.OnDeserialize(reader);
-            this.swingIndex = (int)reader.ReadByte();
+            this.swingIndex = reader.ReadByte();
             this.areFinishers = reader.ReadBoolean();
-            this.attackNo = (int)reader.ReadByte();
+            this.attackNo = reader.ReadByte();
         }
 
         public override InterruptPriority GetMinimumInterruptPriority()

@@ -175,7 +175,6 @@ namespace MystMod.SkillStates.Myst
 
         private void SynthesisItem(int slotID)
         {
-            Inventory inventory = characterBody.inventory;
             // The cost of 2 white items is checked through the game's WhiteItem cost type, the one
             // RemoveIngredients pays, using this body's Interactor.
             if(CostTypeCatalog.GetCostTypeDef(CostTypeIndex.WhiteItem).IsAffordable(2, characterBody.GetComponent<Interactor>()))
@@ -259,8 +258,7 @@ namespace MystMod.SkillStates.Myst
         {
             System.Random random = new System.Random();
             // Next(9) returns 0 to 8, so the default case is never reached.
-            int rng = random.Next(9);
-            switch (rng)
+            switch (random.Next(9))
             {
                 case 0: MagiciteSelect(MagiciteDefs.SpellMagicites, random); break;
                 case 1: MagiciteSelect(MagiciteDefs.SpellMagicites, random); break;
@@ -600,7 +598,7 @@ namespace MystMod.SkillStates.Myst
             MagiciteInfo.text = "";
             MagiciteEXP.text = "";
             MagiciteLevel.text = "";
-            MagiciteIcon.color = new Color(0, 0, 0, 0);
+            MagiciteIcon.color = Color.clear;
 
         }
     }

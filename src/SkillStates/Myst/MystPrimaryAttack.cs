@@ -27,7 +27,7 @@ namespace MystMod.SkillStates.Myst
             tracker = GetComponent<MystTracker>();
             // Finishers count as available when the first finisher slot's Skillstate differs from
             // that of a fresh SpellDef.
-            bool finisherCheck = !(GetComponent<MystPassiveManager>().finisherList[0].Skillstate == new SpellDef().Skillstate);
+            bool finisherCheck = GetComponent<MystPassiveManager>().finisherList[0].Skillstate != new SpellDef().Skillstate;
             if (!tracker.GetTrackingTarget())
             {
                 outer.SetNextState(new MystBasicSwing
