@@ -195,7 +195,6 @@ namespace MystMod.SkillStates.Myst.Limits
 
                     if (base.isAuthority)
                     {
-                        Ray aimRay = base.GetAimRay();
                         OrbManager.instance.AddOrb(new SkillStates.Myst.Spells.Orbs.MystDelayBlastDamage
                         {
                             attacker = base.gameObject,

@@ -233,7 +233,7 @@ namespace MystMod.SkillStates.Myst.Limits
                         // gives 10 per hit, dealt as FlatHealth.
                         var blast = new MystDelayBlastDamage {
                             attacker = base.gameObject,
-                            damageValue = (float)(base.characterBody.damage * baseDamageCoefficient),
+                            damageValue = base.characterBody.damage * baseDamageCoefficient,
                             baseForce = -300f,
                             bonusForce = new Vector3(0f, 1200f, 0f),
                             radius = 24f,

@@ -133,7 +133,7 @@ namespace MystMod.SkillStates.Myst.Limits
                 // to 4 s and comes back at 10 s, when Fire also destroys the controller.
                 if (base.isAuthority && base.characterBody.isPlayerControlled)
                 {
-                    this.volumeController = (VolumeController)base.gameObject.AddComponent(typeof(VolumeController));
+                    this.volumeController = base.gameObject.AddComponent<VolumeController>();
                     this.volumeController.fadeOutStartTime = 0f;
                     this.volumeController.fadeOutEndTime = 4f;
                     this.volumeController.fadeInStartTime = 10f;
@@ -259,14 +259,14 @@ namespace MystMod.SkillStates.Myst.Limits
 
                                 if (targets[i])
                                 {
-                                    Collider hurtBox = targets[i];
+                                    Collider collider = targets[i];
                                     RoR2.HealthComponent hp = null;
-                                    if (hurtBox)
+                                    if (collider)
                                     {
-                                        RoR2.HurtBox component2 = hurtBox.GetComponent<HurtBox>();
-                                        if (component2)
+                                        RoR2.HurtBox hurtBox = collider.GetComponent<HurtBox>();
+                                        if (hurtBox)
                                         {
-                                            hp = component2.healthComponent;
+                                            hp = hurtBox.healthComponent;
                                         }
                                     }
 
@@ -283,7 +283,7 @@ namespace MystMod.SkillStates.Myst.Limits
                                                     hp.body.master.enabled = true;
 
                                                     var aiComponents = hp.body.master.aiComponents;
-                                                    for (int x = aiComponents.Length, j = 0; j < x; j++)
+                                                    for (int count = aiComponents.Length, j = 0; j < count; j++)
                                                     {
                                                         if (aiComponents[j]) { aiComponents[j].enabled = true; }
                                                     }
@@ -316,7 +316,7 @@ namespace MystMod.SkillStates.Myst.Limits
                             BlastAttack blast = new BlastAttack
                             {
                                 attacker = base.gameObject,
-                                baseDamage = (float)(base.characterBody.damage * currentDamageCoefficient / numberOfHits),
+                                baseDamage = base.characterBody.damage * currentDamageCoefficient / numberOfHits,
                                 baseForce = 0f,
                                 bonusForce = new Vector3(0f, 0f, 0f),
                                 crit = RoR2.Util.CheckRoll(base.characterBody.crit, base.characterBody.master),
@@ -353,7 +353,6 @@ namespace MystMod.SkillStates.Myst.Limits
                 {
                     if (base.characterBody.isServer)
                     {
-                        Ray aimRay = base.GetAimRay();
                         float safeRadius = (JudgementCutEnd.baseRadius * (1 + (MagAll * 0.2f)));
                         // The entityPrecise mask returns one collider per hurtbox, so a body can
                         // appear several times. Repeating the disable on it does nothing extra.
@@ -365,14 +364,14 @@ namespace MystMod.SkillStates.Myst.Limits
 
                             if (targets[i])
                             {
-                                Collider hurtBox = targets[i];
+                                Collider collider = targets[i];
                                 RoR2.HealthComponent hp = null;
-                                if (hurtBox)
+                                if (collider)
                                 {
-                                    RoR2.HurtBox component2 = hurtBox.GetComponent<HurtBox>();
-                                    if (component2)
+                                    RoR2.HurtBox hurtBox = collider.GetComponent<HurtBox>();
+                                    if (hurtBox)
                                     {
-                                        hp = component2.healthComponent;
+                                        hp = hurtBox.healthComponent;
                                     }
                                 }
 
@@ -393,7 +392,7 @@ namespace MystMod.SkillStates.Myst.Limits
                                                 hp.body.master.enabled = false;
 
                                                 var aiComponents = hp.body.master.aiComponents;
-                                                for (int x = aiComponents.Length, j = 0; j < x; j++)
+                                                for (int count = aiComponents.Length, j = 0; j < count; j++)
                                                 {
                                                     if (aiComponents[j]) { aiComponents[j].enabled = false; }
                                                 }

@@ -150,14 +150,14 @@ namespace MystMod.SkillStates.Myst.Limits
             {
                 DamageInfo damageInfo = new DamageInfo();
                 damageInfo.attacker = gameObject;
-                GameObject gameObject2 = new GameObject();
-                gameObject2.transform.position = transform.position;
-                HealthComponent healthComponent = gameObject2.AddComponent<HealthComponent>();
+                GameObject victim = new GameObject();
+                victim.transform.position = transform.position;
+                HealthComponent victimHealth = victim.AddComponent<HealthComponent>();
                 // The temporary object only carries the position and the HealthComponent that the
                 // report needs. It is destroyed right after the event.
-                DamageReport damageReport = new DamageReport(damageInfo, healthComponent, 1f, base.healthComponent.combinedHealth);
+                DamageReport damageReport = new DamageReport(damageInfo, victimHealth, 1f, base.healthComponent.combinedHealth);
                 GlobalEventManager.instance.OnCharacterDeath(damageReport);
-                Destroy(gameObject2);
+                Destroy(victim);
             }
         }
 
@@ -282,7 +282,6 @@ namespace MystMod.SkillStates.Myst.Limits
 
                     if (isAuthority && target)
                     {
-                        Ray aimRay = GetAimRay();
                         EffectManager.SpawnEffect(Assets.LimitPowerWordKill, new EffectData
                         {
                             origin = target.healthComponent.body.footPosition + Vector3.up * 2,
@@ -290,34 +289,34 @@ namespace MystMod.SkillStates.Myst.Limits
                             scale = 1f,
                         }, true);
 
-                        bool notExpl = true;
+                        bool fullPotency = true;
 
                         // Final bosses and lunar scavengers take 35 percent potency instead of 200
                         // percent.
                         switch (target.healthComponent.body.baseNameToken) {
                             case "BROTHER_BODY_NAME":
-                                notExpl = false;
+                                fullPotency = false;
                             break;
                             case "VOIDRAIDCRAB_BODY_NAME":
-                                notExpl = false;
+                                fullPotency = false;
                             break;
                             case "SCAVLUNAR1_BODY_NAME":
-                                notExpl = false;
+                                fullPotency = false;
                             break;
                             case "SCAVLUNAR2_BODY_NAME":
-                                notExpl = false;
+                                fullPotency = false;
                             break;
                             case "SCAVLUNAR3_BODY_NAME":
-                                notExpl = false;
+                                fullPotency = false;
                             break;
                             case "SCAVLUNAR4_BODY_NAME":
-                                notExpl = false;
+                                fullPotency = false;
                             break;
                         }
 
                         // The authority sends the hit to the server, where the damage is applied.
                         new MystTargetEffect { attacker = characterBody.gameObject, target = target.healthComponent.body.gameObject, isHealing = false,
-                         potencyPercentile = notExpl ? 200f : 35f, ProcCoeficient = -500f, isCrit = false }.
+                         potencyPercentile = fullPotency ? 200f : 35f, ProcCoeficient = -500f, isCrit = false }.
                         Send(NetworkDestination.Server);
                     }
                 }

@@ -121,12 +121,12 @@ namespace MystMod.SkillStates.Myst.Limits
             {
                 DamageInfo damageInfo = new DamageInfo();
                 damageInfo.attacker = gameObject;
-                GameObject gameObject2 = new GameObject();
-                gameObject2.transform.position = transform.position;
-                HealthComponent healthComponent = gameObject2.AddComponent<HealthComponent>();
-                DamageReport damageReport = new DamageReport(damageInfo, healthComponent, 1f, base.healthComponent.combinedHealth);
+                GameObject victim = new GameObject();
+                victim.transform.position = transform.position;
+                HealthComponent victimHealth = victim.AddComponent<HealthComponent>();
+                DamageReport damageReport = new DamageReport(damageInfo, victimHealth, 1f, base.healthComponent.combinedHealth);
                 GlobalEventManager.instance.OnCharacterDeath(damageReport);
-                Destroy(gameObject2);
+                Destroy(victim);
             }
         }
 
@@ -211,8 +211,7 @@ namespace MystMod.SkillStates.Myst.Limits
 
                         // The loop goes over team indices -10 through 19 and skips the caster's
                         // own team. Indices with no members give an empty list.
-                        int i = -10;
-                        for (; i < 20; i++)
+                        for (int i = -10; i < 20; i++)
                         {
                             if (i != (int)GetTeam())
                             {
@@ -234,7 +233,6 @@ namespace MystMod.SkillStates.Myst.Limits
                                         cb.healthComponent.TakeDamage(damageInfo);
                                     }
                                     j--;
-                                    continue;
                                 }
                             }
                         }

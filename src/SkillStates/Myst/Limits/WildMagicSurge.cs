@@ -68,9 +68,9 @@ namespace MystMod.SkillStates.Myst.Limits
             // The magic cost is the base scaled by MagTurbo (+20% each) and MagThrift (-10% each),
             // plus a flat 11 - n for MagUse and for MagKill. Each flat part is clamped at zero, so
             // MagUse 3 adds 8 and MagUse 12 adds nothing.
-            currentMagicCost = (float)(baseMagicCost * (1 + 0.2f * MagTurbo + -0.1f * MagThrift)
+            currentMagicCost = baseMagicCost * (1 + 0.2f * MagTurbo + -0.1f * MagThrift)
                 + Mathf.Max(MagUse > 0 ? 11 + (-1 * MagUse) : 0, 0)
-                + Mathf.Max(MagKill > 0 ? 11f + (-1f * MagKill) : 0f, 0f));
+                + Mathf.Max(MagKill > 0 ? 11f + (-1f * MagKill) : 0f, 0f);
         }
 
         private void MagicCastProcMethod()
@@ -393,9 +393,9 @@ namespace MystMod.SkillStates.Myst.Limits
         private void RandomSummonEffect(System.Random random)
         {
             // Any master prefab, equipment def and item can be picked.
-            GameObject gameObject = MasterCatalog.aiMasterPrefabs[random.Next(MasterCatalog.aiMasterPrefabs.Length)].gameObject;
-            GameObject equipmentMaster = Object.Instantiate<GameObject>(gameObject, transform.position, Quaternion.identity);
-            CharacterMaster characterMaster = equipmentMaster.GetComponent<CharacterMaster>();
+            GameObject masterPrefab = MasterCatalog.aiMasterPrefabs[random.Next(MasterCatalog.aiMasterPrefabs.Length)].gameObject;
+            GameObject summonedMaster = Object.Instantiate<GameObject>(masterPrefab, transform.position, Quaternion.identity);
+            CharacterMaster characterMaster = summonedMaster.GetComponent<CharacterMaster>();
             // The summon joins the caster's team before it spawns, so the spawned body fights on
             // the caster's side.
             characterMaster.teamIndex = base.teamComponent.teamIndex;
@@ -409,7 +409,7 @@ namespace MystMod.SkillStates.Myst.Limits
                 }
             }
 
-            NetworkServer.Spawn(equipmentMaster);
+            NetworkServer.Spawn(summonedMaster);
             // The body appears 5 units in front of the caster, and the stat buffs below are
             // permanent stacks of 1 to 100.
             characterMaster.SpawnBody(base.transform.position + base.characterBody.transform.forward * 5f, Quaternion.identity);

@@ -52,19 +52,17 @@ namespace MystMod.SkillStates.Myst.Limits
             tracker = GetComponent<MystTracker>();
             base.fixedAge = 0f;
             hasFired = false;
-            float abilitySpeed = 1f;
             duration = baseDuration;
             fireTime = 0.4f;
-            // transitionTime is effectively disabled until Fire sets it to 0.8 s. That is also
-            // after the 1.5 s duration ends the state only if the state is still running; the
-            // transition is checked before the exit.
+            // transitionTime is effectively disabled until Fire sets it to 0.8 s, within the
+            // 1.5 s duration; the transition is checked before the exit.
             transitionTime = 9999;
             characterBody.SetAimTimer(2f);
             animator = GetModelAnimator();
             muzzle = animator.gameObject.GetComponent<ChildLocator>().FindChild("SwordTipLeft");
             passiveManager = GetComponent<MystPassiveManager>();
 
-            PlayAnimation("Gesture, Override", "SwordCastU", "SpellCast.playbackRate", 1f * abilitySpeed);
+            PlayAnimation("Gesture, Override", "SwordCastU", "SpellCast.playbackRate", 1f);
             StartAimMode(0.5f + duration, false);
             characterBody.outOfCombatStopwatch = 0f;
             animator.SetBool("attacking", true);
@@ -72,9 +70,9 @@ namespace MystMod.SkillStates.Myst.Limits
 
         private void MagicSupportMethod()
         {
-            currentMagicCost = (float)(baseMagicCost * (1 + 0.2f * MagTurbo + -0.1f * MagThrift)
+            currentMagicCost = baseMagicCost * (1 + 0.2f * MagTurbo + -0.1f * MagThrift)
                 + Mathf.Max(MagUse > 0 ? 11 + (-1 * MagUse) : 0, 0)
-                + Mathf.Max(MagKill > 0 ? 11f + (-1f * MagKill) : 0f, 0f));
+                + Mathf.Max(MagKill > 0 ? 11f + (-1f * MagKill) : 0f, 0f);
         }
 
         private void MagicCastProcMethod()

@@ -50,9 +50,9 @@ namespace MystMod.SkillStates.Myst.Formchanges.Berserk
             // This holds the reciprocal of attack speed, so multiplying by it shortens the state.
             // For example, at 2.0 attack speed a 1 s base duration becomes 0.5 s, and the hit
             // lands at 0.2 s.
-            float attackSpeedStat = 1f / this.attackSpeedStat;
+            float abilitySpeed = 1f / this.attackSpeedStat;
 
-            this.duration = BerserkImpact.baseDuration * attackSpeedStat;
+            this.duration = BerserkImpact.baseDuration * abilitySpeed;
             this.fireTime = 0.4f * this.duration;
             base.characterBody.SetAimTimer(2f);
             this.animator = base.GetModelAnimator();
@@ -60,7 +60,7 @@ namespace MystMod.SkillStates.Myst.Formchanges.Berserk
             this.muzzle = this.animator.gameObject.GetComponent<ChildLocator>().FindChild("SwordTipLeft");
             this.passiveManager = base.GetComponent<MystPassiveManager>();
 
-            base.PlayAnimation("FullBody, Override", "BSK_Slam", "Slash.playbackRate", Mathf.Max(0.1f, 1f * attackSpeedStat));
+            base.PlayAnimation("FullBody, Override", "BSK_Slam", "Slash.playbackRate", Mathf.Max(0.1f, 1f * abilitySpeed));
             base.StartAimMode(duration, true);
             base.characterBody.outOfCombatStopwatch = 0f;
             this.animator.SetBool("attacking", true);
@@ -73,7 +73,7 @@ namespace MystMod.SkillStates.Myst.Formchanges.Berserk
             // Dividing by the reciprocal multiplies by attack speed, so the camera blend takes
             // longer at higher attack speed. For example, at 2.0 attack speed the 0.2 s blend
             // becomes 0.4 s.
-            camOverrideHandle = base.cameraTargetParams.AddParamsOverride(request, 0.2f / attackSpeedStat);
+            camOverrideHandle = base.cameraTargetParams.AddParamsOverride(request, 0.2f / abilitySpeed);
             if (NetworkServer.active)
             {
                 base.characterBody.AddTimedBuff(RoR2Content.Buffs.Slow50, this.duration);
@@ -81,7 +81,7 @@ namespace MystMod.SkillStates.Myst.Formchanges.Berserk
 
             HitBoxGroup hitBoxGroup = null;
             Transform modelTransform = base.GetModelTransform();
-            if ((bool)modelTransform)
+            if (modelTransform)
             {
                 hitBoxGroup = System.Array.Find<HitBoxGroup>(modelTransform.GetComponents<HitBoxGroup>(), element => element.groupName == "SwordLarge");
             }

@@ -56,9 +56,9 @@ namespace MystMod.SkillStates.Myst.Formchanges.Berserk
             base.fixedAge = 0f;
             this.hasFired = false;
 
-            float attackSpeedStat = 1f / this.attackSpeedStat;
+            float abilitySpeed = 1f / this.attackSpeedStat;
 
-            this.duration = BerserkReave.baseDuration * attackSpeedStat;
+            this.duration = BerserkReave.baseDuration * abilitySpeed;
             this.fireTime = 0.4f * this.duration;
             base.characterBody.SetAimTimer(2f);
             this.animator = base.GetModelAnimator();
@@ -68,7 +68,7 @@ namespace MystMod.SkillStates.Myst.Formchanges.Berserk
             this.grounded = base.isGrounded;
             this.passiveManager = base.GetComponent<MystPassiveManager>();
 
-            base.PlayAnimation("FullBody, Override", "BSK_Spin", "Slash.playbackRate", Mathf.Max(0.1f, 1f * attackSpeedStat));
+            base.PlayAnimation("FullBody, Override", "BSK_Spin", "Slash.playbackRate", Mathf.Max(0.1f, 1f * abilitySpeed));
             base.characterBody.outOfCombatStopwatch = 0f;
             this.animator.SetBool("attacking", true);
 
@@ -77,7 +77,7 @@ namespace MystMod.SkillStates.Myst.Formchanges.Berserk
                 cameraParamsData = limitCameraParams,
                 priority = 0,
             };
-            camOverrideHandle = base.cameraTargetParams.AddParamsOverride(request, 0.2f / attackSpeedStat);
+            camOverrideHandle = base.cameraTargetParams.AddParamsOverride(request, 0.2f / abilitySpeed);
             if (NetworkServer.active)
             {
                 base.characterBody.AddTimedBuff(RoR2Content.Buffs.Slow50, this.duration);
