@@ -53,8 +53,7 @@ namespace MystMod.SkillStates.Myst.Finishers
             animator.SetBool("attacking", true);
 
             interval = baseInterval * abilitySpeed;
-            // The large negative start keeps the timers from firing before hasFired; Fire resets
-            // the slash timer so the first slash comes on the next tick.
+            // Far below zero so the first slash and sound land on the tick Fire runs.
             intervalTimer = -50f;
             soundIntervalTimer = -50f;
 
@@ -136,23 +135,23 @@ namespace MystMod.SkillStates.Myst.Finishers
                 }
                 if (characterMotor)
                 {
-                    float num;
+                    float speedCoefficient;
                     if (startedstategrounded)
                     {
                         // On the ground, forward speed follows the slide curve over six seconds at
                         // a quarter of move speed. In the air, vertical velocity is zeroed and the
                         // caster rises along the curve over 1.5 s while drifting forward at a
                         // sixth of move speed.
-                        num = SlideState.forwardSpeedCoefficientCurve.Evaluate(fixedAge / 6f);
-                        characterMotor.rootMotion += num / 4f * moveSpeedStat * forwardDirection * Time.fixedDeltaTime;
+                        speedCoefficient = SlideState.forwardSpeedCoefficientCurve.Evaluate(fixedAge / 6f);
+                        characterMotor.rootMotion += speedCoefficient / 4f * moveSpeedStat * forwardDirection * Time.fixedDeltaTime;
                     }
                     else
                     {
-                        num = SlideState.forwardSpeedCoefficientCurve.Evaluate(fixedAge / 1.5f);
+                        speedCoefficient = SlideState.forwardSpeedCoefficientCurve.Evaluate(fixedAge / 1.5f);
                         characterMotor.velocity.y = 0f;
-                        characterMotor.rootMotion += num / 3f * moveSpeedStat * characterBody.transform.up * Time.fixedDeltaTime;
-                        num = SlideState.forwardSpeedCoefficientCurve.Evaluate(fixedAge / 6f);
-                        characterMotor.rootMotion += num / 6f * moveSpeedStat * forwardDirection * Time.fixedDeltaTime;
+                        characterMotor.rootMotion += speedCoefficient / 3f * moveSpeedStat * characterBody.transform.up * Time.fixedDeltaTime;
+                        speedCoefficient = SlideState.forwardSpeedCoefficientCurve.Evaluate(fixedAge / 6f);
+                        characterMotor.rootMotion += speedCoefficient / 6f * moveSpeedStat * forwardDirection * Time.fixedDeltaTime;
                     }
                 }
             }
@@ -182,7 +181,7 @@ namespace MystMod.SkillStates.Myst.Finishers
                         attacker = base.gameObject,
                         baseDamage = base.characterBody.damage * this.currentDamageCoefficient,
                         baseForce = 0f,
-                        bonusForce = new Vector3(0, 0, 0),
+                        bonusForce = Vector3.zero,
                         crit = Util.CheckRoll(base.characterBody.crit, base.characterBody.master),
                         damageColorIndex = DamageColorIndex.Default,
                         damageType = DamageType.BonusToLowHealth,

@@ -91,8 +91,7 @@ namespace MystMod.SkillStates.Myst.Finishers
             base.StartAimMode(0.5f + this.duration, false);
             base.characterBody.outOfCombatStopwatch = 0f;
             this.animator.SetBool("attacking", true);
-            bool isNetworking = NetworkServer.active;
-            if (isNetworking)
+            if (NetworkServer.active)
             {
                 // Timed buffs are only applied on the server, so clients skip this.
                 base.characterBody.AddTimedBuff(RoR2Content.Buffs.Slow50, this.duration);

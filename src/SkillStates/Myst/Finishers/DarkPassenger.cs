@@ -67,8 +67,7 @@ namespace MystMod.SkillStates.Myst.Finishers
             // and then re-enable it to the correct direction when the skill ends.
             this.characterDirection.enabled = false;
             // Timed buffs are only applied on the server.
-            bool isNetworking = NetworkServer.active;
-            if (isNetworking)
+            if (NetworkServer.active)
             {
                 base.characterBody.AddTimedBuff(RoR2Content.Buffs.Slow50, this.duration * 0.8f);
             }

@@ -61,8 +61,7 @@ namespace MystMod.SkillStates.Myst.Finishers
             base.StartAimMode(0.5f + this.duration, false);
             base.characterBody.outOfCombatStopwatch = 0f;
             this.animator.SetBool("attacking", true);
-            bool isNetworking = NetworkServer.active;
-            if (isNetworking)
+            if (NetworkServer.active)
             {
                 // Entangle roots the user for the whole state. It is only applied on the server.
                 base.characterBody.AddTimedBuff(RoR2Content.Buffs.Entangle, this.duration);
@@ -107,7 +106,7 @@ namespace MystMod.SkillStates.Myst.Finishers
                         {
                             attacker = base.gameObject,
                             baseForce = -100f,
-                            bonusForce = new Vector3(0f, 0f, 0f),
+                            bonusForce = Vector3.zero,
                             damageColorIndex = DamageColorIndex.Default,
                             damageType = (DamageType.Stun1s),
                             damageValue = base.characterBody.damage * this.currentDamageCoefficient / 6,

@@ -63,8 +63,7 @@ namespace MystMod.SkillStates.Myst.Finishers
             base.StartAimMode(0.5f + this.duration, false);
             base.characterBody.outOfCombatStopwatch = 0f;
             this.animator.SetBool("attacking", true);
-            bool isNetworking = NetworkServer.active;
-            if (isNetworking)
+            if (NetworkServer.active)
             {
                 base.characterBody.AddTimedBuff(RoR2Content.Buffs.Slow50, this.duration);
             }

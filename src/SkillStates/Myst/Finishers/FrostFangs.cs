@@ -61,8 +61,7 @@ namespace MystMod.SkillStates.Myst.Finishers
             base.StartAimMode(0.5f + this.duration, false);
             base.characterBody.outOfCombatStopwatch = 0f;
             this.animator.SetBool("attacking", true);
-            bool isNetworking = NetworkServer.active;
-            if (isNetworking)
+            if (NetworkServer.active)
             {
                 // Entangle roots the user for the whole state. It is only applied on the server.
                 base.characterBody.AddTimedBuff(RoR2Content.Buffs.Entangle, this.duration);

@@ -65,8 +65,7 @@ namespace MystMod.SkillStates.Myst.Finishers
             base.StartAimMode(0.4f + this.duration, true);
             base.characterBody.outOfCombatStopwatch = 0f;
             this.animator.SetBool("attacking", true);
-            bool isNetworking = NetworkServer.active;
-            if (isNetworking)
+            if (NetworkServer.active)
             {
                 base.characterBody.AddTimedBuff(RoR2Content.Buffs.Slow50, this.duration);
             }

@@ -58,9 +58,10 @@ namespace MystMod.SkillStates.Myst.Finishers
             base.fixedAge = 0f;
             hasFired = false;
 
-            // x is the inverse of attack speed and only shortens the slash interval; duration
-            // stays 0.8s. Attack speed 2 with a base interval of 0.2 gives a slash every 0.1s.
-            float x = 1f / attackSpeedStat;
+            // speedCoeff is the inverse of attack speed and only shortens the slash interval;
+            // duration stays 0.8s. Attack speed 2 with a base interval of 0.2 gives a slash every
+            // 0.1s.
+            float speedCoeff = 1f / attackSpeedStat;
             duration = baseDuration;
             fireTime = 0.1f * duration;
             this.characterBody.SetAimTimer(2f);
@@ -80,7 +81,7 @@ namespace MystMod.SkillStates.Myst.Finishers
             characterBody.outOfCombatStopwatch = 0;
 
             animator.SetBool("attacking", true);
-            interval = baseInterval * x;
+            interval = baseInterval * speedCoeff;
             // Far below zero so the first slash and sound land on the tick Fire runs.
             intervalTimer = -50;
             soundIntervalTimer = -50;
@@ -191,7 +192,7 @@ namespace MystMod.SkillStates.Myst.Finishers
                         attacker = base.gameObject,
                         baseDamage = base.characterBody.damage * currentDamageCoefficient,
                         baseForce = 0f,
-                        bonusForce = new Vector3(0f, 0f, 0f),
+                        bonusForce = Vector3.zero,
                         crit = Util.CheckRoll(base.characterBody.crit, base.characterBody.master),
                         damageColorIndex = DamageColorIndex.Default,
                         damageType = DamageType.BonusToLowHealth,

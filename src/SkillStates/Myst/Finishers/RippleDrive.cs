@@ -46,10 +46,10 @@ namespace MystMod.SkillStates.Myst.Finishers
             base.fixedAge = 0f;
             hasFired = false;
 
-            float x = 1f / attackSpeedStat;
+            float speedCoeff = 1f / attackSpeedStat;
             // Duration shrinks with attack speed: at attack speed 1.6, duration is 0.5s and the
             // blast fires at 0.225s.
-            duration = baseDuration * x;
+            duration = baseDuration * speedCoeff;
             fireTime = 0.45f * duration;
             this.characterBody.SetAimTimer(2f);
             animator = base.GetModelAnimator();
@@ -57,7 +57,7 @@ namespace MystMod.SkillStates.Myst.Finishers
             passiveManager = base.GetComponent<MystPassiveManager>();
             
             // The 0.1 floor keeps the playback rate from reaching zero at very high attack speed.
-            PlayAnimation("FullBody, Override", "UpperSlash", "Slash.playbackRate", Mathf.Max(0.1f, 1f * x));
+            PlayAnimation("FullBody, Override", "UpperSlash", "Slash.playbackRate", Mathf.Max(0.1f, 1f * speedCoeff));
             CameraTargetParams.CameraParamsOverrideRequest limitCameraOverrideRequest = new CameraTargetParams.CameraParamsOverrideRequest
             {
                 cameraParamsData = limitCameraParams,
@@ -110,10 +110,9 @@ namespace MystMod.SkillStates.Myst.Finishers
                 {
                     // Each MagAll point adds 20 percent: MagAll 5 gives 18 × 2 = 36.
                     float radius = baseRadius * (1 + MagAll * 0.2f);
-                    OrbManager instance = OrbManager.instance;
                     // Centred 4.5 units above the feet; the 1500 upward bonus force is what
                     // launches targets.
-                    MystDelayBlastDamage orb = new MystDelayBlastDamage
+                    OrbManager.instance.AddOrb(new MystDelayBlastDamage
                     {
                         attacker = base.gameObject,
                         baseForce = 1000f,
@@ -128,8 +127,7 @@ namespace MystMod.SkillStates.Myst.Finishers
                         position = base.characterBody.transform.position + Vector3.up * 4.5f,
                         impactEffect = Modules.Assets.FinisherExplosionImpact,
                         blastDelay = 0f
-                    };
-                    instance.AddOrb(orb);
+                    });
 
                     EffectManager.SpawnEffect(Modules.Assets.FinisherRippleDrive, new EffectData
                     {

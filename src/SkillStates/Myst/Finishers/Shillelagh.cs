@@ -40,17 +40,17 @@ namespace MystMod.SkillStates.Myst.Finishers
             base.fixedAge = 0f;
             hasFired = false;
 
-            float x = 1f / attackSpeedStat;
+            float speedCoeff = 1f / attackSpeedStat;
 
             // At attack speed 2, duration is 0.4s and the thrust lands at 0.18s.
-            duration = baseDuration * x;
+            duration = baseDuration * speedCoeff;
             fireTime = 0.45f * duration;
             this.characterBody.SetAimTimer(2f);
             animator = base.GetModelAnimator();
             this.muzzle = animator.gameObject.GetComponent<ChildLocator>().FindChild("SwordTipLeft");
             passiveManager = base.GetComponent<MystPassiveManager>();
             
-            PlayAnimation("FullBody, Override", "HelmBreaker", "SpellCast.playbackRate", Mathf.Max(0.1f, 1f * x));
+            PlayAnimation("FullBody, Override", "HelmBreaker", "SpellCast.playbackRate", Mathf.Max(0.1f, 1f * speedCoeff));
             base.StartAimMode(0.4f + duration, true);
             characterBody.outOfCombatStopwatch = 0;
 
@@ -99,7 +99,7 @@ namespace MystMod.SkillStates.Myst.Finishers
                         // Aimed along the body's facing rather than the camera aim, starting from
                         // the body's core.
                         Ray aimRay = new Ray(base.characterBody.corePosition, base.characterDirection.forward);
-                        // An empty stopperMask lets the 3-unit-thick ray pass through every
+                        // An empty stopperMask lets the 3-unit-radius ray pass through every
                         // hurtbox within range instead of stopping at the first.
                         BulletAttack bulletAttack = new BulletAttack
                         {
@@ -159,9 +159,9 @@ namespace MystMod.SkillStates.Myst.Finishers
                         // Fire calls the callback during the call, so didHit is settled once Fire
                         // returns.
                         bool didHit = false;
-                        bulletAttack.hitCallback = (BulletAttack bulletAttack1, ref BulletAttack.BulletHit info) =>
+                        bulletAttack.hitCallback = (BulletAttack attack, ref BulletAttack.BulletHit info) =>
                         {
-                            bool result = BulletAttack.defaultHitCallback(bulletAttack1, ref info);
+                            bool result = BulletAttack.defaultHitCallback(attack, ref info);
                             didHit = result;
                             return result;
                         };
