@@ -78,7 +78,7 @@ namespace MystMod.SkillStates.Myst.Spells
                 {
                     attacker = gameObject
                 };
-                GameObject dummyBody = new GameObject { };
+                GameObject dummyBody = new GameObject();
                 dummyBody.transform.position = transform.position;
                 HealthComponent refferenceHealthComponent = dummyBody.AddComponent<HealthComponent>();
                 DamageReport killingDamage = new DamageReport(damageInfo, refferenceHealthComponent, 1, healthComponent.combinedHealth);

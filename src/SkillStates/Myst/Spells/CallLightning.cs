@@ -79,7 +79,7 @@ namespace MystMod.SkillStates.Myst.Spells
                 {
                     attacker = gameObject
                 };
-                GameObject dummyBody = new GameObject { };
+                GameObject dummyBody = new GameObject();
                 dummyBody.transform.position = transform.position;
                 HealthComponent refferenceHealthComponent = dummyBody.AddComponent<HealthComponent>();
                 DamageReport killingDamage = new DamageReport(damageInfo, refferenceHealthComponent, 1, healthComponent.combinedHealth);
@@ -132,7 +132,6 @@ namespace MystMod.SkillStates.Myst.Spells
                     MagicSyphonMethod();
                     if (base.isAuthority)
                     {
-                        Ray aimRay = GetAimRay();
                         OrbManager.instance.AddOrb(new MystCallLightningOrb
                         {
                             attacker = base.gameObject, //needed
@@ -142,7 +141,7 @@ namespace MystMod.SkillStates.Myst.Spells
                             procCoefficient = procCoefficient, //needed
                             damageColorIndex = DamageColorIndex.Default, //needed
                             target = target ? target: null
-                        });;
+                        });
                         if (target && MagAll > 0)
                         {
                             HurtBox[] targets = tracker.GetSecondaryTargets();
@@ -162,7 +161,7 @@ namespace MystMod.SkillStates.Myst.Spells
                                             procCoefficient = procCoefficient, //needed
                                             damageColorIndex = DamageColorIndex.Default, //needed
                                             target = secondtarget
-                                        }); ;
+                                        });
                                     }
                                 }
                             }

@@ -78,7 +78,7 @@ namespace MystMod.SkillStates.Myst.Spells
                 {
                     attacker = gameObject
                 };
-                GameObject dummyBody = new GameObject { };
+                GameObject dummyBody = new GameObject();
                 dummyBody.transform.position = transform.position;
                 HealthComponent refferenceHealthComponent = dummyBody.AddComponent<HealthComponent>();
                 DamageReport killingDamage = new DamageReport(damageInfo, refferenceHealthComponent, 1, healthComponent.combinedHealth);
@@ -129,7 +129,6 @@ namespace MystMod.SkillStates.Myst.Spells
                     MagicSyphonMethod();
                     if (base.isAuthority)
                     {
-                        Ray aimRay = GetAimRay();
                         float spawnRange = 5f * (1 + MagAll * 0.2f);
                         for (int i = 0; i < 6; i++)
                         {

@@ -67,7 +67,7 @@ namespace MystMod.SkillStates.Myst.Spells
 
             base.PlayAnimation("Gesture, Override", "SwordCastO",
                 "SpellCast.playbackRate", 1f * animationSpeed);
-            base.StartAimMode(0.5f + (float)this.duration, false);
+            base.StartAimMode(0.5f + this.duration, false);
             base.characterBody.outOfCombatStopwatch = 0f;
             animator.SetBool("attacking", true);
         }
@@ -99,9 +99,9 @@ namespace MystMod.SkillStates.Myst.Spells
 
                 // A throwaway object with a HealthComponent serves as the victim of the made-up
                 // death report, then is destroyed in the same frame.
-                GameObject gameObject = new GameObject();
-                gameObject.transform.position = base.transform.position;
-                HealthComponent victim = gameObject.AddComponent<HealthComponent>();
+                GameObject dummyBody = new GameObject();
+                dummyBody.transform.position = base.transform.position;
+                HealthComponent victim = dummyBody.AddComponent<HealthComponent>();
                 
                 // Victim health uses the caster's combined health, so effects scaled by the
                 // victim's health read the caster's health.
@@ -109,7 +109,7 @@ namespace MystMod.SkillStates.Myst.Spells
 
                 GlobalEventManager.instance.OnCharacterDeath(damageReport);
 
-                Destroy(gameObject);
+                Destroy(dummyBody);
             }
         }
 
@@ -140,13 +140,13 @@ namespace MystMod.SkillStates.Myst.Spells
 
             // Runs every tick after fireTime; the hasFired check inside Fire makes sure the cast
             // resolves only once.
-            if ((double)base.fixedAge >= (double)this.fireTime)
+            if (base.fixedAge >= this.fireTime)
             {
                 Fire();
             }
             // Only the authority picks the next state, so the combo chain is not started twice
             // across the network.
-            if ((double)base.fixedAge >= (double)this.duration && base.isAuthority)
+            if (base.fixedAge >= this.duration && base.isAuthority)
             {
                 // A repeat is queued only when the cast actually resolved; a failed resource
                 // payment ends the chain.
@@ -189,7 +189,7 @@ namespace MystMod.SkillStates.Myst.Spells
 
                 // Repeats in a chain are free because the first cast paid the cost, which already
                 // includes the MagMulti markup.
-                if ((spellComboIndex > 0 || passiveManager.ResourceCost(currentMagicCost, baseLimitCost)) == true)
+                if (spellComboIndex > 0 || passiveManager.ResourceCost(currentMagicCost, baseLimitCost))
                 {
                     succeed = true;
                     MagicCastProcMethod();

@@ -60,12 +60,12 @@ namespace MystMod.SkillStates.Myst.Spells
             base.PlayAnimation("FullBody, Override", "ChannelCastEnter",
                         "SpellCast.playbackRate", 1f * animationSpeed);
 
-            base.StartAimMode(0.5f + (float)this.duration, false);
+            base.StartAimMode(0.5f + this.duration, false);
             base.characterBody.outOfCombatStopwatch = 0f;
             animator.SetBool("attacking", true);
 
             //cast vfx
-            this.channelVFX = UnityEngine.Object.Instantiate<GameObject>(Modules.Assets.MystChannelDamage, base.characterBody.footPosition, base.characterBody.transform.rotation, base.characterBody.transform);
+            this.channelVFX = UnityEngine.Object.Instantiate(Modules.Assets.MystChannelDamage, base.characterBody.footPosition, base.characterBody.transform.rotation, base.characterBody.transform);
             ChannelSFX = Util.PlaySound("Magic_Channel", this.gameObject);
                 if (NetworkServer.active)
                 {
@@ -93,15 +93,15 @@ namespace MystMod.SkillStates.Myst.Spells
                 DamageInfo damageInfo = new DamageInfo();
                 damageInfo.attacker = base.gameObject;
 
-                GameObject gameObject = new GameObject();
-                gameObject.transform.position = base.transform.position;
-                HealthComponent victim = gameObject.AddComponent<HealthComponent>();
+                GameObject dummyBody = new GameObject();
+                dummyBody.transform.position = base.transform.position;
+                HealthComponent victim = dummyBody.AddComponent<HealthComponent>();
 
                 DamageReport damageReport = new DamageReport(damageInfo, victim, 1f, base.healthComponent.combinedHealth);
 
                 GlobalEventManager.instance.OnCharacterDeath(damageReport);
 
-                Destroy(gameObject);
+                Destroy(dummyBody);
             }
         }
 
@@ -147,11 +147,11 @@ namespace MystMod.SkillStates.Myst.Spells
         {
             base.FixedUpdate();
 
-            if ((double)base.fixedAge >= (double)this.fireTime)
+            if (base.fixedAge >= this.fireTime)
             {
                 Fire();
             }
-            if ((double)base.fixedAge >= (double)this.duration && base.isAuthority)
+            if (base.fixedAge >= this.duration && base.isAuthority)
             {
                 if (succeed && spellComboIndex < MagMulti)
                 {
@@ -186,7 +186,7 @@ namespace MystMod.SkillStates.Myst.Spells
                 part.ParticleFadeTime = 5f;
                 AkSoundEngine.StopPlayingID(ChannelSFX, 1, AkCurveInterpolation.AkCurveInterpolation_Linear);
 
-                if ((spellComboIndex > 0 || passiveManager.ResourceCost(currentMagicCost, baseLimitCost)) == true)
+                if (spellComboIndex > 0 || passiveManager.ResourceCost(currentMagicCost, baseLimitCost))
                 {
                     succeed = true;
                     Util.PlaySound("Play_voidDevastator_m2_shoot", this.gameObject);
@@ -194,10 +194,8 @@ namespace MystMod.SkillStates.Myst.Spells
                     MagicSyphonMethod();
                     if (base.isAuthority)
                     {
-                        Ray aimRay = GetAimRay();
                         
-                        FireProjectileInfo fireProjectileInfo;
-                        fireProjectileInfo = new FireProjectileInfo
+                        FireProjectileInfo fireProjectileInfo = new FireProjectileInfo
                         {
                             position = characterBody.corePosition + Vector3.up * 2,
                             rotation = Quaternion.LookRotation(transform.up),

@@ -62,7 +62,7 @@ namespace MystMod.SkillStates.Myst.Spells
 
             base.PlayAnimation("FullBody, Override", "SwordCastU",
                 "SpellCast.playbackRate", 1f * animationSpeed);
-            base.StartAimMode(0.5f + (float)this.duration, false);
+            base.StartAimMode(0.5f + this.duration, false);
             base.characterBody.outOfCombatStopwatch = 0f;
             animator.SetBool("attacking", true);
             // Roots the caster for the cast's duration.
@@ -91,15 +91,15 @@ namespace MystMod.SkillStates.Myst.Spells
                 DamageInfo damageInfo = new DamageInfo();
                 damageInfo.attacker = base.gameObject;
 
-                GameObject gameObject = new GameObject();
-                gameObject.transform.position = base.transform.position;
-                HealthComponent victim = gameObject.AddComponent<HealthComponent>();
+                GameObject dummyBody = new GameObject();
+                dummyBody.transform.position = base.transform.position;
+                HealthComponent victim = dummyBody.AddComponent<HealthComponent>();
 
                 DamageReport damageReport = new DamageReport(damageInfo, victim, 1f, base.healthComponent.combinedHealth);
 
                 GlobalEventManager.instance.OnCharacterDeath(damageReport);
 
-                Destroy(gameObject);
+                Destroy(dummyBody);
             }
         }
 
@@ -124,11 +124,11 @@ namespace MystMod.SkillStates.Myst.Spells
         {
             base.FixedUpdate();
 
-            if ((double)base.fixedAge >= (double)this.fireTime)
+            if (base.fixedAge >= this.fireTime)
             {
                 Fire();
             }
-            if ((double)base.fixedAge >= (double)this.duration && base.isAuthority)
+            if (base.fixedAge >= this.duration && base.isAuthority)
             {
                 if (succeed && spellComboIndex < MagMulti)
                 {
@@ -162,7 +162,7 @@ namespace MystMod.SkillStates.Myst.Spells
                     targets = tracker.GetSecondaryTargets();
                 }
 
-                if ((spellComboIndex > 0 || passiveManager.ResourceCost(currentMagicCost, baseLimitCost)) == true)
+                if (spellComboIndex > 0 || passiveManager.ResourceCost(currentMagicCost, baseLimitCost))
                 {
                     succeed = true;
                     MagicCastProcMethod();
@@ -205,7 +205,7 @@ namespace MystMod.SkillStates.Myst.Spells
                             damageColorIndex = DamageColorIndex.Default,
                             damageType = DamageType.Generic,
                             damageValue = characterBody.damage * currentDamageCoefficient,
-                            isCrit = Util.CheckRoll((float)base.characterBody.crit, base.characterBody.master),
+                            isCrit = Util.CheckRoll(base.characterBody.crit, base.characterBody.master),
                             procChainMask = default(ProcChainMask),
                             procCoefficient = procCoefficient,
                             range = 20f,
@@ -251,7 +251,7 @@ namespace MystMod.SkillStates.Myst.Spells
                                         damageColorIndex = DamageColorIndex.Default,
                                         damageType = DamageType.Generic,
                                         damageValue = characterBody.damage * currentDamageCoefficient,
-                                        isCrit = Util.CheckRoll((float)base.characterBody.crit, base.characterBody.master),
+                                        isCrit = Util.CheckRoll(base.characterBody.crit, base.characterBody.master),
                                         procChainMask = default(ProcChainMask),
                                         procCoefficient = procCoefficient,
                                         range = 20f,

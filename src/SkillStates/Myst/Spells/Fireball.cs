@@ -49,8 +49,8 @@ namespace MystMod.SkillStates.Myst.Spells
             hasFired = false;
             // Attack speed shortens the whole cast. Follow-up casts in a combo (spellComboIndex >
             // 0) run five times faster, so 0.65 s at attack speed 1 becomes 0.13 s.
-            float num = ((spellComboIndex > 0) ? (1f / attackSpeedStat / 5f) : (1f / attackSpeedStat));
-            duration = baseDuration * num;
+            float animationSpeed = ((spellComboIndex > 0) ? (1f / attackSpeedStat / 5f) : (1f / attackSpeedStat));
+            duration = baseDuration * animationSpeed;
             // The projectile leaves at 60% of the cast. For example, a 0.65 s cast fires at 0.39
             // s.
             fireTime = 0.6f * duration;
@@ -61,7 +61,7 @@ namespace MystMod.SkillStates.Myst.Spells
             // Must run before Fire, because Fire charges currentMagicCost and the syphon amounts
             // are derived from it.
             MagicSupportMethod();
-            PlayAnimation("Gesture, Override", "SwordCastF", "SpellCast.playbackRate", 1f * num);
+            PlayAnimation("Gesture, Override", "SwordCastF", "SpellCast.playbackRate", 1f * animationSpeed);
             StartAimMode(0.5f + duration);
             characterBody.outOfCombatStopwatch = 0f;
             animator.SetBool("attacking", true);

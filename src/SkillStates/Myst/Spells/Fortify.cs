@@ -47,8 +47,8 @@ namespace MystMod.SkillStates.Myst.Spells
             hasFired = false;
             // Attack speed shortens the channel, and follow-up casts in a combo run five times
             // faster. Example: 2.5 s at attack speed 1 becomes 0.5 s when repeated.
-            float num = ((spellComboIndex > 0) ? (1f / attackSpeedStat / 5f) : (1f / attackSpeedStat));
-            duration = baseDuration * num;
+            float animationSpeed = ((spellComboIndex > 0) ? (1f / attackSpeedStat / 5f) : (1f / attackSpeedStat));
+            duration = baseDuration * animationSpeed;
             // The buff lands at 80% of the channel, so at attack speed 1 it lands at 2.0 s.
             fireTime = 0.8f * duration;
             characterBody.SetAimTimer(2f);
@@ -59,7 +59,7 @@ namespace MystMod.SkillStates.Myst.Spells
             // magic pool.
             currentMagicCost = passiveManager.magicMAX;
             MagicSupportMethod();
-            PlayAnimation("FullBody, Override", "ChannelCastEnter", "SpellCast.playbackRate", 1f * num);
+            PlayAnimation("FullBody, Override", "ChannelCastEnter", "SpellCast.playbackRate", 1f * animationSpeed);
             StartAimMode(0.5f + duration);
             // Resetting the stopwatch keeps the caster counted as in combat while channelling.
             characterBody.outOfCombatStopwatch = 0f;
@@ -215,7 +215,6 @@ namespace MystMod.SkillStates.Myst.Spells
                     MagicSyphonMethod();
                     if (base.isAuthority)
                     {
-                        Ray aimRay = base.GetAimRay();
                         EffectManager.SpawnEffect(Modules.Assets.SpellBarrier, new EffectData
                         {
                             origin = characterBody.footPosition,

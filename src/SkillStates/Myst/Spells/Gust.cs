@@ -36,8 +36,8 @@ namespace MystMod.SkillStates.Myst.Spells
             hasFired = false;
             // Attack speed shortens the cast, and combo repeats run five times faster. Example:
             // 0.65 s becomes 0.13 s.
-            float num = ((spellComboIndex > 0) ? (1f / attackSpeedStat / 5f) : (1f / attackSpeedStat));
-            duration = baseDuration * num;
+            float animationSpeed = ((spellComboIndex > 0) ? (1f / attackSpeedStat / 5f) : (1f / attackSpeedStat));
+            duration = baseDuration * animationSpeed;
             // The blast goes off at 60% of the cast.
             fireTime = 0.6f * duration;
             characterBody.SetAimTimer(2f);
@@ -45,7 +45,7 @@ namespace MystMod.SkillStates.Myst.Spells
             muzzle = animator.gameObject.GetComponent<ChildLocator>().FindChild("SwordTipLeft");
             passiveManager = GetComponent<MystPassiveManager>();
             MagicSupportMethod();
-            PlayAnimation("Gesture, Override", "SwordCastF", "SpellCast.playbackRate", 1f * num);
+            PlayAnimation("Gesture, Override", "SwordCastF", "SpellCast.playbackRate", 1f * animationSpeed);
             StartAimMode(0.5f + duration);
             characterBody.outOfCombatStopwatch = 0f;
             animator.SetBool("attacking", true);
@@ -138,7 +138,6 @@ namespace MystMod.SkillStates.Myst.Spells
                     MagicSyphonMethod();
                     if (base.isAuthority)
                     {
-                        Ray aimRay = base.GetAimRay();
                         // Each MagAll adds 20% to the radius. Example: MagAll 2 gives 5 * 1.4 = 7.
                         float radius = 5f * (1f + (MagAll * 0.2f));
                         BlastAttack blastAttack = new BlastAttack

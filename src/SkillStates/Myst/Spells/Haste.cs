@@ -47,8 +47,8 @@ namespace MystMod.SkillStates.Myst.Spells
             hasFired = false;
             // Attack speed shortens the channel, and combo repeats run five times faster. Example:
             // 1.5 s becomes 0.3 s.
-            float num = ((spellComboIndex > 0) ? (1f / attackSpeedStat / 5f) : (1f / attackSpeedStat));
-            duration = baseDuration * num;
+            float animationSpeed = ((spellComboIndex > 0) ? (1f / attackSpeedStat / 5f) : (1f / attackSpeedStat));
+            duration = baseDuration * animationSpeed;
             // The buff lands at 80% of the channel, which is 1.2 s at attack speed 1.
             fireTime = 0.8f * duration;
             characterBody.SetAimTimer(2f);
@@ -59,7 +59,7 @@ namespace MystMod.SkillStates.Myst.Spells
             // Overwrites the value just read from magicMAX. The final cost comes from
             // baseMagicCost.
             MagicSupportMethod();
-            PlayAnimation("FullBody, Override", "ChannelCastEnter", "SpellCast.playbackRate", 1f * num);
+            PlayAnimation("FullBody, Override", "ChannelCastEnter", "SpellCast.playbackRate", 1f * animationSpeed);
             StartAimMode(0.5f + duration);
             characterBody.outOfCombatStopwatch = 0f;
             animator.SetBool("attacking", true);
@@ -199,7 +199,6 @@ namespace MystMod.SkillStates.Myst.Spells
                     MagicSyphonMethod();
                     if (base.isAuthority)
                     {
-                        Ray aimRay = base.GetAimRay();
                         EffectManager.SpawnEffect(Modules.Assets.SpellHaste, new EffectData
                         {
                             origin = characterBody.footPosition,

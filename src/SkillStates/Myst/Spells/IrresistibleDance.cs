@@ -194,7 +194,6 @@ namespace MystMod.SkillStates.Myst.Spells
 
                     if (NetworkServer.active)
                     {
-                        Ray aimRay = GetAimRay();
 
                         // The radius grows by 20% per MagAll stack: MagAll 2 gives 35 * 1.4 = 49.
                         // The effect scale below uses the same factor, so the visual matches the
@@ -206,7 +205,7 @@ namespace MystMod.SkillStates.Myst.Spells
                             attacker = gameObject,
                             baseDamage = base.characterBody.damage * currentDamageCoefficient,
                             baseForce = 0f,
-                            bonusForce = new Vector3(0f, 0f, 0f),
+                            bonusForce = Vector3.zero,
                             crit = Util.CheckRoll(characterBody.crit, characterBody.master),
                             damageColorIndex = DamageColorIndex.Default,
                             damageType = DamageType.Generic | DamageType.Stun1s,
@@ -226,8 +225,7 @@ namespace MystMod.SkillStates.Myst.Spells
                         // One roll per cast, so every enemy hit by this cast gets the same emote
                         // and the same TimeLock length.
                         System.Random rnd = new System.Random();
-                        int num = rnd.Next(20);
-                        switch (num)
+                        switch (rnd.Next(20))
                         {
                             case 1: //In theory, this applies in 1/20 castings or 5% of the time
                                 emoteName = "Specialist";
@@ -267,18 +265,18 @@ namespace MystMod.SkillStates.Myst.Spells
                                 // from halting the loop for the rest.
                                 try
                                 {
-                                    BoneMapper booly = hit.hurtBox.GetComponentInChildren<BoneMapper>();
-                                    if (!booly && hit.hurtBox.healthComponent.modelLocator.modelTransform)
+                                    BoneMapper boneMapper = hit.hurtBox.GetComponentInChildren<BoneMapper>();
+                                    if (!boneMapper && hit.hurtBox.healthComponent.modelLocator.modelTransform)
                                     {
-                                        booly = hit.hurtBox.healthComponent.modelLocator.modelTransform.GetComponentInChildren<BoneMapper>();
+                                        boneMapper = hit.hurtBox.healthComponent.modelLocator.modelTransform.GetComponentInChildren<BoneMapper>();
                                     }
-                                    if (!booly && hit.hurtBox.healthComponent.body.modelLocator.modelBaseTransform)
+                                    if (!boneMapper && hit.hurtBox.healthComponent.body.modelLocator.modelBaseTransform)
                                     {
-                                        booly = hit.hurtBox.healthComponent.body.modelLocator.modelBaseTransform.GetComponentInChildren<BoneMapper>();
+                                        boneMapper = hit.hurtBox.healthComponent.body.modelLocator.modelBaseTransform.GetComponentInChildren<BoneMapper>();
                                     }
-                                    if (booly)
+                                    if (boneMapper)
                                     {
-                                        EmotesAPI.CustomEmotesAPI.PlayAnimation(emoteName, booly, -2);
+                                        EmotesAPI.CustomEmotesAPI.PlayAnimation(emoteName, boneMapper, -2);
                                     }
                                     else
                                     {

@@ -183,8 +183,6 @@ namespace MystMod.SkillStates.Myst.Spells
 
         private void Fire()
         {
-            bool primeval = true;
-            
             succeed = false;
             // Charges per-shot cost times the shots still left, on the first shot only.
             // castAttempt stops any repeat charge, and the later shots reuse castSucceed.
@@ -214,13 +212,12 @@ namespace MystMod.SkillStates.Myst.Spells
 
                         // A random up vector rolls each missile around the aim axis, so the
                         // missiles in a volley don't all start along one path.
-                        var trigger = new Vector3(random.Next(200) - 100, random.Next(200) - 100, random.Next(200) - 100);
+                        var upVector = new Vector3(random.Next(200) - 100, random.Next(200) - 100, random.Next(200) - 100);
 
-                        FireProjectileInfo fireProjectileInfo;
-                        fireProjectileInfo = new FireProjectileInfo
+                        FireProjectileInfo fireProjectileInfo = new FireProjectileInfo
                         {
                             position = muzzle.position,
-                            rotation = Quaternion.LookRotation(aimRay.direction, trigger.normalized),
+                            rotation = Quaternion.LookRotation(aimRay.direction, upVector.normalized),
                             crit = characterBody.RollCrit(),
                             damage = characterBody.damage * currentDamageCoefficient,
                             damageColorIndex = DamageColorIndex.Default,

@@ -179,7 +179,6 @@ namespace MystMod.SkillStates.Myst.Spells
 
                     if (isAuthority)
                     {
-                        Ray aimRay = GetAimRay();
                         FireProjectileInfo fireProjectileInfo;
                             fireProjectileInfo = new FireProjectileInfo
                             {

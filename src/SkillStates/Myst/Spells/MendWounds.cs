@@ -109,12 +109,12 @@ namespace MystMod.SkillStates.Myst.Spells
                 DamageInfo damageInfo = new DamageInfo();
                 damageInfo.attacker = base.gameObject;
 
-                GameObject bruh = new GameObject();
-                bruh.transform.position = base.transform.position;
-                HealthComponent healthComp = bruh.AddComponent<HealthComponent>();
+                GameObject fakeTarget = new GameObject();
+                fakeTarget.transform.position = base.transform.position;
+                HealthComponent healthComp = fakeTarget.AddComponent<HealthComponent>();
                 DamageReport damageReport = new DamageReport(damageInfo, healthComp, 1, base.healthComponent.combinedHealth);
                 GlobalEventManager.instance.OnCharacterDeath(damageReport);
-                Destroy(bruh);
+                Destroy(fakeTarget);
             }
         }
 
@@ -193,7 +193,7 @@ namespace MystMod.SkillStates.Myst.Spells
 
         private void Fire()
         {
-            if (hasFired == false)
+            if (!hasFired)
             {
                 this.hasFired = true;
                 this.succeed = false; //Default is False
@@ -209,7 +209,6 @@ namespace MystMod.SkillStates.Myst.Spells
                     this.succeed = true;
                     MagicCastProcMethod();
                     MagicSyphonMethod();
-                    Ray aimRay = base.GetAimRay();
                     // Effects and heal messages are sent only from the authority, so each heal is
                     // requested once rather than once per peer.
                     if (isAuthority)

@@ -86,12 +86,12 @@ namespace MystMod.SkillStates.Myst.Spells
                 DamageInfo damageInfo = new DamageInfo();
                 damageInfo.attacker = base.gameObject;
 
-                GameObject bruh = new GameObject();
-                bruh.transform.position = base.transform.position;
-                HealthComponent healthComp = bruh.AddComponent<HealthComponent>();
+                GameObject fakeTarget = new GameObject();
+                fakeTarget.transform.position = base.transform.position;
+                HealthComponent healthComp = fakeTarget.AddComponent<HealthComponent>();
                 DamageReport damageReport = new DamageReport(damageInfo, healthComp, 1, base.healthComponent.combinedHealth);
                 GlobalEventManager.instance.OnCharacterDeath(damageReport);
-                Destroy(bruh);
+                Destroy(fakeTarget);
             }
         }
         private void MagicSyphonMethod()
@@ -135,7 +135,7 @@ namespace MystMod.SkillStates.Myst.Spells
 
         private void Fire()
         {
-            if (hasFired == false)
+            if (!hasFired)
             {
                 this.hasFired = true;
                 this.succeed = false; //Default is False
@@ -165,9 +165,9 @@ namespace MystMod.SkillStates.Myst.Spells
                             posAim = aimRay.GetPoint(80f);
                         }
 
-                        GameObject creat = BodyCatalog.FindBodyPrefab("ExplosivePotDestructibleBody");
-                        GameObject bubblePottie = GameObject.Instantiate(creat, posAim, base.characterBody.transform.rotation);
-                        NetworkServer.Spawn(bubblePottie);
+                        GameObject potPrefab = BodyCatalog.FindBodyPrefab("ExplosivePotDestructibleBody");
+                        GameObject pot = GameObject.Instantiate(potPrefab, posAim, base.characterBody.transform.rotation);
+                        NetworkServer.Spawn(pot);
                     }
                 }
 

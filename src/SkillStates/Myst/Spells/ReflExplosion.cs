@@ -51,7 +51,7 @@ namespace MystMod.SkillStates.Myst.Spells
 
                 // Damage scales with the share of the stack cap that was filled. For example, 5 of
                 // 10 stacks gives half of baseDamageCoefficient.
-                float statMult = Reflect.baseDamageCoefficient * ((float)base.characterBody.GetBuffCount(Buffs.MystReflect) / (float)Reflextend.buffstacks);
+                float statMult = Reflect.baseDamageCoefficient * ((float)base.characterBody.GetBuffCount(Buffs.MystReflect) / Reflextend.buffstacks);
                 // The count is read before the clear; swapping the two lines would make the
                 // multiplier 0.
                 base.characterBody.ClearTimedBuffs(Buffs.MystReflect);
@@ -63,7 +63,7 @@ namespace MystMod.SkillStates.Myst.Spells
                 {
                     attacker = base.gameObject,
                     baseForce = 0f,
-                    bonusForce = new Vector3(0, 0, 0),
+                    bonusForce = Vector3.zero,
                     damageColorIndex = DamageColorIndex.Default,
                     damageType = DamageType.DoT,
                     damageValue = base.characterBody.damage * statMult,

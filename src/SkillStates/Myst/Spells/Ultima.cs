@@ -56,11 +56,11 @@ namespace MystMod.SkillStates.Myst.Spells
             this.hasFired = false;
 
             // scaling
-            float attackSpeed = this.spellComboIndex > 0 ? 1f / this.attackSpeedStat / 5f : 1f / this.attackSpeedStat;
-            // attackSpeed holds a time scale of 1/attackSpeedStat, cut to a fifth for chained
-            // casts. With attackSpeedStat 2, a first cast lasts 3.5 × 0.5 = 1.75 s and fires at
-            // about 1.49 s. A chained cast lasts 0.35 s.
-            this.duration = baseDuration * attackSpeed;
+            float attackSpeedCoefficient = this.spellComboIndex > 0 ? 1f / this.attackSpeedStat / 5f : 1f / this.attackSpeedStat;
+            // attackSpeedCoefficient holds a time scale of 1/attackSpeedStat, cut to a fifth for
+            // chained casts. With attackSpeedStat 2, a first cast lasts 3.5 × 0.5 = 1.75 s and fires
+            // at about 1.49 s. A chained cast lasts 0.35 s.
+            this.duration = baseDuration * attackSpeedCoefficient;
             this.fireTime = 0.85f * this.duration;
 
             this.characterBody.SetAimTimer(2f);
@@ -73,7 +73,7 @@ namespace MystMod.SkillStates.Myst.Spells
             this.currentMagicCost = passiveManager.magicMAX;
 
             MagicSupportMethod();
-            PlayAnimation("FullBody, Override", "ChannelCastEnter", "SpellCast.playbackRate", 1f * attackSpeed);
+            PlayAnimation("FullBody, Override", "ChannelCastEnter", "SpellCast.playbackRate", 1f * attackSpeedCoefficient);
             StartAimMode(0.5f + this.duration, false);
             this.characterBody.outOfCombatStopwatch = 0f;
             this.animator.SetBool("attacking", true);
@@ -144,7 +144,7 @@ namespace MystMod.SkillStates.Myst.Spells
             // The state was left before Fire ran, so the channel is undone here. Fire already
             // attaches CustomParticleEnd and stops the sound, and the check keeps that from
             // happening twice.
-            if (this.hasFired == false)
+            if (!this.hasFired)
             {
                 PlayAnimation("FullBody, Override", "BufferEmpty", "SpellCast.playbackRate", 1f);
                 if (NetworkServer.active) this.characterBody.ClearTimedBuffs(RoR2Content.Buffs.Entangle); // Removes immobilize if channel is not done
@@ -172,7 +172,7 @@ namespace MystMod.SkillStates.Myst.Spells
             {
                 this.Fire();
             }
-            else if (base.isAuthority && base.characterBody.isPlayerControlled && base.characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18) == true)
+            else if (base.isAuthority && base.characterBody.isPlayerControlled && base.characterBody.master.playerCharacterMasterController.networkUser.inputPlayer.GetButtonDown(18))
             {
                 // OnExit then lifts the root and fades the channel effects.
                 this.outer.SetNextStateToMain();
@@ -229,7 +229,6 @@ namespace MystMod.SkillStates.Myst.Spells
                     // Visuals and blast orbs are created only on the authority.
                     if (base.isAuthority)
                     {
-                        Ray aimRay = GetAimRay();
 
                         // With no target, the blast centres 25 units in front of the body and 12
                         // up. The orb below uses the same point.

@@ -64,10 +64,10 @@ namespace MystMod.SkillStates.Myst.Spells
             this.hasFired = false;
 
             // scaling
-            float attackSpeed = this.spellComboIndex > 0 ? 1f / this.attackSpeedStat / 5f : 1f / this.attackSpeedStat;
+            float attackSpeedCoefficient = this.spellComboIndex > 0 ? 1f / this.attackSpeedStat / 5f : 1f / this.attackSpeedStat;
             // Same time scale as Ultima. attackSpeedStat 1 gives 0.65 s with the hit at 0.39 s,
             // and a chained cast lasts 0.13 s.
-            this.duration = baseDuration * attackSpeed;
+            this.duration = baseDuration * attackSpeedCoefficient;
             this.fireTime = 0.6f * this.duration;
 
             // Animation bs
@@ -77,7 +77,7 @@ namespace MystMod.SkillStates.Myst.Spells
 
             passiveManager = GetComponent<MystPassiveManager>();
             MagicSupportMethod();
-            PlayAnimation("Gesture, Override", "SwordCastO", "SpellCast.playbackRate", 1f * attackSpeed); // No Not lmao
+            PlayAnimation("Gesture, Override", "SwordCastO", "SpellCast.playbackRate", 1f * attackSpeedCoefficient); // No Not lmao
             StartAimMode(0.5f + this.duration, false);
             this.characterBody.outOfCombatStopwatch = 0f;
             this.animator.SetBool("attacking", true);
@@ -198,7 +198,6 @@ namespace MystMod.SkillStates.Myst.Spells
 
                     if (base.isAuthority && target)
                     {
-                        Ray aimRay = GetAimRay();
 
                         // VFX
                         EffectManager.SpawnEffect(Modules.Assets.SpellViciousMockery, new EffectData
@@ -362,13 +361,13 @@ namespace MystMod.SkillStates.Myst.Spells
                 {
                     // Next(Length) returns 0 to Length − 1, always a valid index into responses.
                     System.Random random = new System.Random();
-                    int rng = random.Next(responses.Length);
+                    int responseIndex = random.Next(responses.Length);
 
                     // More Vanilla lol
                     new MystTextBoxSync
                     {
                         characterBody = characterBody.gameObject,
-                        text = responses[rng],
+                        text = responses[responseIndex],
                         textDuration = 5f
                     }.Send(R2API.Networking.NetworkDestination.Clients);
                 }

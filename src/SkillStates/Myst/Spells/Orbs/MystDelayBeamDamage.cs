@@ -83,8 +83,8 @@ namespace MystMod.SkillStates.Myst.Spells.Orbs
                 // You can set a custom modded damage type so that you can get the damage value when it hits and do funky stuff.
                 switch (this.moddedDamageType)
                 {
-                    // Only value 1 adds a modded type, Blind15s; any other value adds none.
-                    case 1: // status
+                    // Only DamageTypes.lunar adds a modded type, Blind15s; any other value adds none.
+                    case CompatDLL.DamageTypes.lunar: // status
                         bulletAttack.AddModdedDamageType(Modules.Buffs.Blind15s);
                         break;
                 }
